@@ -1,0 +1,24 @@
+using MvvmCross;
+using MvvmCross.IoC;
+using MvvmCross.ViewModels;
+
+namespace ZentaTo.Customer.Core
+{
+    public class App : MvxApplication
+    {
+        public override void Initialize()
+        {
+            // Every creatable type whose name ends in "Services" is registered under each of the
+            // interfaces it implements, as a lazily created singleton. A type that does not follow
+            // this naming rule is not registered by this call.
+            CreatableTypes()
+                .EndingWith("Services")
+                .AsInterfaces()
+                .RegisterAsLazySingleton();
+
+            // AppStart takes over the choice of the first screen in place of the default first
+            // view model.
+            RegisterCustomAppStart<AppStart>();
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using ZentaTo.Core.Mobile;
+using ZentaTo.Customer.Core.Business;
+using ZentaTo.Customer.Core.Helpers;
+using ZentaTo.Customer.Vm;
+
+namespace ZentaTo.Customer.Core.Services.Data
+{
+    /// <summary>
+    /// Referral and payment link calls, all made as the signed-in customer.
+    /// </summary>
+    public class ReferredData
+    {
+        /// <summary>
+        /// The string result is whatever the backend returns for the saved link.
+        /// </summary>
+        public static ServiceResult<string> SaveLink()
+        {
+            return ServiceFetcher.FetchForPresentation(() => {
+                return ZentaToRestMobile.SaveReferredLink(Settings.AuthToken);
+            });
+        }
+
+        public static ServiceResult<string> GetLinkPayment()
+        {
+            return ServiceFetcher.FetchForPresentation(() => {
+                return ZentaToRestMobile.GetLinkPayment(Settings.AuthToken);
+            });
+        }
+
+        /// <summary>
+        /// Reads the campaign with the stored session token.
+        /// </summary>
+        public static ServiceResult<RefCampaignResultVm> ReferralCampaign()
+        {
+            return ServiceFetcher.FetchForPresentation(() => {
+                return ZentaToRestMobile.GetReferralCampaign(Settings.AuthToken);
+            });
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using ZentaTo.Customer.Core.Helpers;
+using ZentaTo.Customer.Core.Model.Navigation;
+using ZentaTo.Resources.CatCustomerV3;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace ZentaTo.Customer.Core.ViewModel.Cards
+{
+    public class SelectBankAccountViewModel : SelectAbstractViewModel<List<BankAccountModel>, BankAccountModel>
+    {
+        public string Title => Strings.SelectBankAccount.GetStringResource();
+        /// <summary>
+        /// A null list leaves Items unset. MissingData is copied along with Id and Name, so the
+        /// caller can see it on the returned account.
+        /// </summary>
+        protected override void RealPrepare(List<BankAccountModel>? parameter)
+        {
+            if (parameter == null)
+            {
+                return;
+            }
+
+            Items = new ObservableCollection<BankAccountModel>();
+            parameter.ForEach(x => Items.Add(new BankAccountModel()
+            {
+                Id = x.Id,
+                Name = x.Name,
+                MissingData = x.MissingData
+            }));
+        }
+
+        /// <summary>
+        /// Leaving the screen closes it with a null result, and the call blocks until the close
+        /// completes.
+        /// </summary>
+        public override void ViewDisappearing()
+        {
+            base.ViewDisappearing();
+            CloseResultAsync(null).GetAwaiter().GetResult();
+        }
+    }
+}

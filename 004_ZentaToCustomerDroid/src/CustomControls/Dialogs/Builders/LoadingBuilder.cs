@@ -1,0 +1,19 @@
+using Android.App;
+
+using Com.ExpirationDate.Expirationdatepickerdialog;
+
+using ZentaTo.Customer.Core.Utils;
+
+namespace ZentaTo.Customer.Droid.CustomControls.Dialogs.Builders
+{
+    public partial class LoadingBuilder
+    {
+        /// <summary>
+        /// This is the single entry point LoadingDialogFragment uses to get its dialog.
+        /// </summary>
+        public Dialog Build()
+        {
+            return CreateDialog();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Android.App;
+using System;
+
+namespace ZentaTo.Customer.Droid.Helper
+{
+    public static class Conversor
+    {
+        public static int ConvertDpToPixel(int dp)
+        {
+            var metrics = Application.Context.Resources.DisplayMetrics;
+            // Scales by physical horizontal dpi over 160. For example, at 320 xdpi, 10 dp gives 20
+            // px.
+            int px = (int)Math.Round(dp * (metrics.Xdpi / (int)Android.Util.DisplayMetricsDensity.Default));
+            return px;
+        }
+    }
+}
