@@ -1,0 +1,9 @@
+namespace ZentaTo.Customer.Vm
+{
+    /// <summary>
+    /// One invoice of a wallet's invoice data.
+    /// </summary>
+    public class InvoiceDataModel
+    {
+    }
+}

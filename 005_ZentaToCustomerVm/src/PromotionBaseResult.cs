@@ -1,0 +1,9 @@
+namespace ZentaTo.Customer.Vm
+{
+    /// <summary>
+    /// Base of a promotion result.
+    /// </summary>
+    public class PromotionBaseResult
+    {
+    }
+}

@@ -1,0 +1,119 @@
+// Stand-in for the ZentaTo backend: web pages the app opens (3-D Secure, web shop, terms), uploaded photos, and
+// /_admin hooks for local runs and tests (store charges, annulment requests, payment links, state dump).
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ZentaTo.Backend
+{
+    public static partial class Api
+    {
+        public static void MapPages(WebApplication app)
+        {
+            // 3-D Secure: the app calls interface.OnPageLoad(), gets setAppData({...}), the page posts it back and
+            // reports interface.OnComplete(cardId, transactionId, cardStatusId) or interface.OnError(message).
+            app.MapGet("/3ds/{cardId:int}", ctx => Html(ctx, $@"<!DOCTYPE html><html><head><meta charset=""utf-8""><title>3-D Secure</title></head>
+<body><h3>Autenticación 3-D Secure</h3><p id=""s"">Esperando datos de la tarjeta…</p><button id=""b"" onclick=""authorize()"" disabled>Autorizar</button>
+<script>
+var appData = null;
+function setAppData(d) {{ appData = d; document.getElementById('s').innerText = 'Tarjeta terminada en ' + String(d.CardNumber || '').slice(-4); document.getElementById('b').disabled = false; }}
+function authorize() {{
+  fetch('/3ds/{ctx.GetRouteValue("cardId")}/complete?n=' + encodeURIComponent('{WebUtility.HtmlEncode(ctx.Request.Query["n"].ToString())}'), {{ method: 'POST', headers: {{ 'Content-Type': 'application/json' }}, body: JSON.stringify(appData || {{}}) }})
+    .then(function (r) {{ return r.json(); }})
+    .then(function (r) {{ if (r.ok) interface.OnComplete(r.cardId, 0, r.statusId); else interface.OnError(r.message); }})
+    .catch(function (e) {{ interface.OnError(String(e)); }});
+}}
+window.onload = function () {{ if (window.interface) interface.OnPageLoad(); }};
+</script></body></html>"));
+            app.MapPost("/3ds/{cardId:int}/complete", async ctx =>
+            {
+                var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+                object result;
+                lock (Program.S.Sync)
+                {
+                    result = Complete3Ds(Program.S, int.Parse(ctx.GetRouteValue("cardId").ToString()), ctx.Request.Query["n"], JsonConvert.DeserializeObject<ZentaToThreeDs>(body));
+                }
+                ctx.Response.ContentType = "application/json";
+                await ctx.Response.WriteAsync(JsonConvert.SerializeObject(result));
+            });
+
+            // Web shop of a store (ServiceUrl): a token checked with api/transactions/cs/service/validate, then the
+            // chosen product goes back through interface.onComplete(productId, amountCents, reference, currency, token).
+            app.MapGet("/shop/{storeId:int}", ctx =>
+            {
+                var storeId = int.Parse(ctx.GetRouteValue("storeId").ToString());
+                string token;
+                SeedStore store;
+                lock (Program.S.Sync)
+                {
+                    store = Program.S.Store(storeId);
+                    token = Convert.ToHexString(RandomNumberGenerator.GetBytes(12)).ToLowerInvariant();
+                    Program.S.ShopTokens[token] = storeId;
+                }
+                var currency = Program.S.Currency(store?.Currencies.FirstOrDefault() ?? 0)?.IsoCodeA ?? "USD";
+                return Html(ctx, $@"<!DOCTYPE html><html><head><meta charset=""utf-8""><title>{WebUtility.HtmlEncode(store?.Name)}</title></head>
+<body><h3>{WebUtility.HtmlEncode(store?.Name)}</h3><p id=""s""></p>
+<button onclick=""buy('P1', 500, 'Producto 1')"">Producto 1 - {currency} 5.00</button>
+<button onclick=""buy('P2', 1250, 'Producto 2')"">Producto 2 - {currency} 12.50</button>
+<button onclick=""interface.close()"">Cerrar</button>
+<script>
+var token = '{token}';
+window.setAppData = function (d) {{ document.getElementById('s').innerText = 'Cliente: ' + JSON.stringify(d); }};
+function buy(id, cents, name) {{ interface.onComplete(id, String(cents), name, '{currency}', token); }}
+window.onload = function () {{ if (window.interface) interface.onPageLoad(token); }};
+</script></body></html>");
+            });
+
+            app.MapGet("/terms/{**rest}", ctx => Html(ctx, "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Términos</title></head><body><h3>Términos y condiciones de ZentaTo</h3><p>Servicio de prueba local.</p></body></html>"));
+            app.MapGet("/images/{name}", async ctx =>
+            {
+                if (!Photos.TryGetValue(ctx.GetRouteValue("name").ToString(), out var bytes))
+                {
+                    ctx.Response.StatusCode = 404;
+                    return;
+                }
+                ctx.Response.ContentType = "image/jpeg";
+                await ctx.Response.Body.WriteAsync(bytes);
+            });
+
+            // Admin hooks: what the store side or the bank would do.
+            Program.Map("POST", "/_admin/charges", null, c =>
+            {
+                var p = c.Body<SeedCharge>();
+                var tx = c.S.AddCharge(p);
+                return new JObject { ["Id"] = tx.Id, ["Status"] = tx.Status };
+            });
+            Program.Map("POST", "/_admin/paymentlinks", null, c =>
+            {
+                var p = c.Body<SeedPaymentLink>();
+                if (c.S.Store(p.StoreId) == null)
+                    throw new ApiException(2090, "El comercio no existe");
+                p.Token = string.IsNullOrEmpty(p.Token) ? Convert.ToHexString(RandomNumberGenerator.GetBytes(12)).ToLowerInvariant() : p.Token;
+                c.S.PaymentLinks.Add(p);
+                return new JObject { ["Token"] = p.Token, ["Link"] = c.S.Seed.LinkBase + "?token=" + p.Token };
+            });
+            Program.Map("GET", "/_admin/state", null, c => new JObject
+            {
+                ["Customers"] = JArray.FromObject(c.S.Customers.Select(x => new { x.Id, x.Phone, x.Status, x.Name, x.LastName, x.DeviceToken, PendingCode = x.PendingCode?.Value })),
+                ["Cards"] = JArray.FromObject(c.S.Cards.Select(x => new { x.Id, x.CustomerId, x.Pan, x.StatusId, x.CardTypeId, x.Gift, x.Balance, x.Currency, x.Deleted, x.ActivationCode, ThreeDsUri = x.ThreeDsNonce == null ? null : $"{c.S.BaseUrl}3ds/{x.Id}?n={x.ThreeDsNonce}" })),
+                ["Wallets"] = JArray.FromObject(c.S.Wallets.Select(x => new { x.Id, x.CustomerId, Currency = c.S.Currency(x.CurrencyId).IsoCodeA, x.Balance })),
+                ["Transactions"] = JArray.FromObject(c.S.Transactions.Select(x => new { x.Id, x.Type, x.Status, x.StoreId, x.PayerId, x.PayerPhone, x.ReceiverId, x.ReceiverPhone, x.Total, Currency = c.S.Currency(x.CurrencyId)?.IsoCodeA, x.Reversed, x.Authorization })),
+                ["Codes"] = JArray.FromObject(c.S.Sessions.Values.Where(x => x.Code != null).Select(x => new { x.Kind, x.CustomerId, x.NewPhone, Code = x.Code.Value }))
+            });
+        }
+
+        private static Task Html(HttpContext ctx, string html)
+        {
+            ctx.Response.ContentType = "text/html; charset=utf-8";
+            return ctx.Response.WriteAsync(html);
+        }
+    }
+}
