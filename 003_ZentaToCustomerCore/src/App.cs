@@ -6,6 +6,11 @@ namespace ZentaTo.Customer.Core
 {
     public class App : MvxApplication
     {
+        /// <summary>
+        /// True in development builds; only the environment dialog reads it.
+        /// </summary>
+        public static bool DevMode { get; set; }
+
         public override void Initialize()
         {
             // Every creatable type whose name ends in "Services" is registered under each of the

@@ -13,6 +13,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using ZentaTo.Resources.CatCustomerV3;
 using ZentaTo.Resources;
+using Common = ZentaTo.Resources.Common;
 
 namespace ZentaTo.Customer.Core.Business
 {
@@ -134,7 +135,7 @@ namespace ZentaTo.Customer.Core.Business
                         {
                             _instanceAuth = new HttpClient
                             {
-                                BaseAddress = new Uri(GeneralHelper.CompleteUrl("https://auth.paygateway.example/")),
+                                BaseAddress = new Uri(GeneralHelper.CompleteUrl(Settings.AuthUrl)),
                                 Timeout = TimeSpan.FromSeconds(_timeout)
                             };
                             _instanceAuth.DefaultRequestHeaders.Accept.Clear();
@@ -167,7 +168,7 @@ namespace ZentaTo.Customer.Core.Business
                             _instance = deviceInfo.CurrentPlatform() != DeviceTypeEnum.iOS
                                 ? new HttpClient()
                                 : deviceInfo.HttpClientInstance();
-                            _instance.BaseAddress = new Uri(GeneralHelper.CompleteUrl("https://core.paygateway.example/"));
+                            _instance.BaseAddress = new Uri(GeneralHelper.CompleteUrl(Settings.ApiUrl));
                             _instance.Timeout = TimeSpan.FromSeconds(_timeout);
                             _instance.DefaultRequestHeaders.Accept.Clear();
                             _instance.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
@@ -377,7 +378,7 @@ namespace ZentaTo.Customer.Core.Business
         {
             using (var httpClient = new HttpClient
             {
-                BaseAddress = new Uri(GeneralHelper.CompleteUrl("https://auth.paygateway.example/")),
+                BaseAddress = new Uri(GeneralHelper.CompleteUrl(Settings.AuthUrl)),
                 Timeout = TimeSpan.FromSeconds(_timeout)
             })
             {
@@ -441,7 +442,7 @@ namespace ZentaTo.Customer.Core.Business
         {
             using (var httpClient = new HttpClient
             {
-                BaseAddress = new Uri(GeneralHelper.CompleteUrl("https://auth.paygateway.example/")),
+                BaseAddress = new Uri(GeneralHelper.CompleteUrl(Settings.AuthUrl)),
                 Timeout = TimeSpan.FromSeconds(_timeout)
             })
             {

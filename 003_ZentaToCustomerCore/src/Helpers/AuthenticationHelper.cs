@@ -8,7 +8,7 @@ using ZentaTo.Resources.Customer;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using static ZentaTo.Customer.Core.Settings;
+using static ZentaTo.Customer.Core.Helpers.Settings;
 using Common = ZentaTo.Resources.Common;
 using CatCustomerV3 = ZentaTo.Resources.CatCustomerV3;
 

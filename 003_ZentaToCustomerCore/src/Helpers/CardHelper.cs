@@ -35,7 +35,7 @@ using ZentaTo.Core.Mobile;
 
 namespace ZentaTo.Customer.Core.Helpers
 {
-    public class CardHelper
+    public static class CardHelper
     {
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// "411111XXXXXX1111". Values of 10 characters or fewer, null or empty are returned
         /// unchanged.
         /// </summary>
-        internal static string FormatPan(string cardNumber)
+        internal static string FormatPan(this string cardNumber)
         {
             var stringMask = cardNumber;
 
@@ -267,7 +267,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// 5678", and a 10-character value gives "1234 5678 90". Any exception, including on null,
         /// is swallowed and yields the text built so far.
         /// </summary>
-        public static string FormatCardNumber(string card)
+        public static string FormatCardNumber(this string card)
         {
             string output = "";
             try
@@ -341,7 +341,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// Pads the day and month parts to two digits: "3/2027" gives "03/2027", and "5/3/2027"
         /// gives "05/03/2027". The last part is kept as is. Null or empty input gives "".
         /// </summary>
-        internal static string FormatExpirationdate(string expirationDate)
+        internal static string FormatExpirationdate(this string expirationDate)
         {
             string output = "";
 
@@ -454,7 +454,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// Shortens to the first length characters plus "...", for example "1234567890" gives
         /// "12345678...". Strings within length, null and empty are returned unchanged.
         /// </summary>
-        internal static string ToNVisible(string cardPan, int length = 8)
+        internal static string ToNVisible(this string cardPan, int length = 8)
         {
             return string.IsNullOrEmpty(cardPan) || cardPan.Length <= length ? cardPan : cardPan.Substring(0, length) + "...";
         }

@@ -2,12 +2,12 @@ using System.Globalization;
 using System;
 namespace ZentaTo.Customer.Core.Helpers
 {
-	public class ColorManager
+	public static class ColorManager
 	{
 		/// <summary>
 		/// Parses a hex colour and returns it as a System.Drawing.Color.
 		/// </summary>
-		public static System.Drawing.Color FromHex(string hex)
+		public static System.Drawing.Color FromHex(this string hex)
 		{
 			byte a;
 			byte r;

@@ -50,5 +50,10 @@ namespace ZentaTo.Customer.Core.Helpers
 		/// </summary>
 		public static string EmptyImage = "http://abc.png";
 		public static string TestSuffix = "(Test)";
+		/// <summary>
+		/// The API address in use (Settings.ApiUrl), shown by the environment dialog.
+		/// </summary>
+		public static string BaseMainUrl => Settings.ApiUrl;
+		public static bool SecureProduction => BaseMainUrl.StartsWith("https://");
 	}
 }

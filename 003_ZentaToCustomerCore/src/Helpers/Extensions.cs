@@ -19,7 +19,7 @@ namespace ZentaTo.Customer.Core.Helpers
 {
 	public static class Extensions
 	{
-		public static string ToLocalStringDateFormat(this DateTime datetime, string todayText, CultureInfo culture)
+		public static string ToLocalStringDateFormat(this DateTime datetime, string todayText = null, CultureInfo culture = null)
 		{
 			if (string.IsNullOrEmpty(todayText))
 				return datetime.ToLocalTime().ToString("d", culture) + " " + datetime.ToLocalTime().ToString("t", culture);
@@ -103,7 +103,7 @@ namespace ZentaTo.Customer.Core.Helpers
 		{
 			// The loop runs over this separate copy, so removing from cards does not break the
 			// enumeration.
-			var zentato = cards.Where(x => x.CardTypeId == (long)CardType.ZentaToCard).ToList();
+			var zentato = cards.Where(x => x.CardTypeId == (long)CardTypeEnum.ZentaToCard).ToList();
 			if (zentato.Any())
 			{
 				foreach (var card in zentato)
@@ -183,7 +183,7 @@ namespace ZentaTo.Customer.Core.Helpers
 			return balance;
 		}
 
-		public static string UrlForImage(this string image, int size, string defaultImage = null)
+		public static string UrlForImage(this string image, int width = 300, string defaultImage = null)
 		{
 			if (string.IsNullOrEmpty(image) || image.Contains(CoreConstants.EmptyImage))
 				return defaultImage ?? image;
@@ -191,7 +191,7 @@ namespace ZentaTo.Customer.Core.Helpers
 			// A bare file name, with no scheme, "res:" prefix or path, is turned into an asset URL
 			// at the requested width.
 			if (!image.Contains("http") && !image.StartsWith("res:") && !image.Contains("/"))
-				return $"https://assets.example/image-original-w{size}/{image}";
+				return $"https://assets.example/image-original-w{width}/{image}";
 			return image;
 		}
 

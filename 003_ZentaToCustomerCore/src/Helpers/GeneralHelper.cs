@@ -44,7 +44,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// <summary>
         /// Quitar el cero inicial del numero de telefono
         /// </summary>
-        public static string TrimInitalZero(string phoneNumber)
+        public static string TrimInitalZero(this string phoneNumber)
         {
             // Requires at least two characters, so a lone "0" is returned unchanged.
             if (!string.IsNullOrEmpty(phoneNumber) && phoneNumber.Length >= 2 && phoneNumber[0] == '0')
@@ -115,7 +115,7 @@ namespace ZentaTo.Customer.Core.Helpers
                     await viewModel.ExecuteCommandAsync(() =>
                     {
                         result = ReferredData.SaveLink();
-                    }, isVisibleLoad: true);
+                    });
 
                     // A null result from the command means the server call did not complete, and
                     // the cache is left untouched.
@@ -158,7 +158,7 @@ namespace ZentaTo.Customer.Core.Helpers
                 await viewModel.ExecuteCommandAsync(() =>
                 {
                     result = ReferredData.GetLinkPayment();
-                }, isVisibleLoad: true);
+                });
 
                 if (result == null)
                     return string.Empty;
@@ -202,7 +202,7 @@ namespace ZentaTo.Customer.Core.Helpers
                     await viewModel.ExecuteCommandAsync(() =>
                     {
                         result = ReferredData.SaveLink();
-                    }, isVisibleLoad: true);
+                    });
 
                     if (result == null)
                         return string.Empty;
@@ -351,7 +351,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// <summary>
         /// Formatear el monto recibido del servidor a monto para mostrar en la app
         /// </summary>
-        public static decimal FormatAmountDecimal(string amount)
+        public static decimal FormatAmountDecimal(this string amount)
         {
             if (string.IsNullOrEmpty(amount))
                 amount = "0";
@@ -581,7 +581,7 @@ namespace ZentaTo.Customer.Core.Helpers
         /// <summary>
         /// Generar el voucher con los datos recibidos
         /// </summary>
-        public static async Task ViewVoucher(ServiceResult<TransactionVoucherResultVm> data, IMvxNavigationService navigationService, int statusId, bool reversed)
+        public static async Task ViewVoucher(this ServiceResult<TransactionVoucherResultVm> data, IMvxNavigationService navigationService, int statusId, bool reversed)
         {
             // The region id picks the country receipt screen, and ids not listed fall through to
             // the Ecuador voucher. The cases mutate data.Result in place, prefixing the currency
@@ -790,12 +790,12 @@ namespace ZentaTo.Customer.Core.Helpers
         /// <summary>
         /// Completar el URL con una / al final si es que no existe
         /// </summary>
-        public static string CompleteUrl(string url) => !url.EndsWith("/") ? $"{url}/" : url;
+        public static string CompleteUrl(this string url) => !url.EndsWith("/") ? $"{url}/" : url;
 
         /// <summary>
         /// Sanitizar el monto para poder operar con el
         /// </summary>
-        public static string Sanitize(string amount, string currrency)
+        public static string Sanitize(this string amount, string currrency)
         {
             // An empty amount becomes "0". Every occurrence of the currency text is removed, but
             // surrounding spaces are kept.

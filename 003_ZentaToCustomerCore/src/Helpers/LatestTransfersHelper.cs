@@ -35,8 +35,8 @@ namespace ZentaTo.Customer.Core.Helpers
                     Order = latestTransfer.Order
                 });
 
-            // The second argument asks Realm to update existing rows, so contacts already stored
-            // are overwritten rather than duplicated.
+            // The second argument replaces the stored contacts with this list, so none is
+            // duplicated.
             RealmDatabaseServices.Instance.Add(lastTransfers, true);
             // On iOS the thread blocks for one second after the write before reporting success;
             // callers on the UI thread are blocked for that second too.

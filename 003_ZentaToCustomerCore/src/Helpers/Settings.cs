@@ -29,6 +29,15 @@ namespace ZentaTo.Customer.Core.Helpers
         private static readonly string MutantDefault = string.Empty;
         private static readonly string UserGuidDefault = string.Empty;
         private static readonly string ReferredCodeDefault = string.Empty;
+        private static readonly string AuthUrlDefault = "https://auth.paygateway.example/";
+        private static readonly string ApiUrlDefault = "https://core.paygateway.example/";
+        private static readonly string FirebaseUrlDefault = "https://zentato-environment.example/";
+
+        /// <summary>
+        /// Values of FingerPrintAvailable once a check has run; 0 (the default) means not checked.
+        /// </summary>
+        public const int STATUS_ENABLED = (int)FingerprintAvailabilityPreference.Available;
+        public const int STATUS_DISABLED = (int)FingerprintAvailabilityPreference.Unavailable;
 
         /// <summary>
         /// Resolved on every access, so the platform settings store must be initialised before any
@@ -58,6 +67,11 @@ namespace ZentaTo.Customer.Core.Helpers
         private const string MutantKey = "user_mutant";
         private const string UserGuidKey = "user_guid";
         private const string ReferredCodeKey = "referred_code";
+
+        //Environment
+        private const string AuthUrlKey = "auth_url";
+        private const string ApiUrlKey = "api_url";
+        private const string FirebaseUrlKey = "firebase_url";
         #endregion
 
         /// <summary>
@@ -382,6 +396,37 @@ namespace ZentaTo.Customer.Core.Helpers
             get { return AppSettings.GetValueOrDefault((nameof(TransferData)).ToLower(), null); }
             set { AppSettings.AddOrUpdateValue((nameof(TransferData)).ToLower(), value); }
         }
+
+        #region Environment Settings
+
+        /// <summary>
+        /// Base address of the token service. The REST clients read it once, when first built.
+        /// </summary>
+        public static string AuthUrl
+        {
+            get { return AppSettings.GetValueOrDefault(AuthUrlKey, AuthUrlDefault); }
+            set { AppSettings.AddOrUpdateValue(AuthUrlKey, value); }
+        }
+
+        /// <summary>
+        /// Base address of the API; all api/... calls are relative to it.
+        /// </summary>
+        public static string ApiUrl
+        {
+            get { return AppSettings.GetValueOrDefault(ApiUrlKey, ApiUrlDefault); }
+            set { AppSettings.AddOrUpdateValue(ApiUrlKey, value); }
+        }
+
+        /// <summary>
+        /// Address of the Realtime Database, read when FirebaseDatabaseServices is first built.
+        /// </summary>
+        public static string FirebaseUrl
+        {
+            get { return AppSettings.GetValueOrDefault(FirebaseUrlKey, FirebaseUrlDefault); }
+            set { AppSettings.AddOrUpdateValue(FirebaseUrlKey, value); }
+        }
+
+        #endregion
 
         /// <summary>
         /// Clears the session tokens both in settings and in the REST client's current header, plus

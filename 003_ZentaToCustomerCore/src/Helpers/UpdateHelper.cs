@@ -2,6 +2,7 @@ using Acr.UserDialogs;
 using MvvmCross;
 using ZentaTo.Customer.Core.Model.Sync;
 using ZentaTo.Customer.Core.Services;
+using UpdateConfig = ZentaTo.Customer.Core.Model.Sync.UpdateConfig;
 
 namespace ZentaTo.Customer.Core.Helpers
 {

@@ -1,5 +1,6 @@
 using MvvmCross;
 using MvvmCross.Base;
+using ZentaTo.Customer.Core.Business;
 using ZentaTo.Customer.Core.Model.Database;
 using ZentaTo.Customer.Core.Services;
 using ZentaTo.Customer.Core.Services.Database;
@@ -138,8 +139,7 @@ namespace ZentaTo.Customer.Core.Helpers
                                 Default = currency.Default
                             })
                         .ToList();
-                    // Upsert into Realm, so currencies are overwritten by id rather than
-                    // duplicated.
+                    // The stored currencies are replaced by these, so none is duplicated.
                     RealmDatabaseServices.Instance.Add(currencies, true);
                 }
 

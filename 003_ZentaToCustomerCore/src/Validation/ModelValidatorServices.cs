@@ -54,7 +54,7 @@ namespace ZentaTo.Customer.Core.Validation
         /// <returns>The FluentValidation result</returns>
         public ValidationResult Validate<T>(T instance)
         {
-            return GetValidator(instance).Validate(instance);
+            return GetValidator(instance).Validate(new ValidationContext<object>(instance));
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using ZentaTo.CrossUI.Core.Pcl.IO;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Services;
 using ZentaTo.Customer.Core.ViewModel.Abstract;

@@ -1,4 +1,3 @@
-using ZentaTo.Customer.Core.Model.Remote;
 using Realms;
 
 namespace ZentaTo.Customer.Core.Model.Database

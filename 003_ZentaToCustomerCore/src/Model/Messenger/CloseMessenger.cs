@@ -1,6 +1,5 @@
 using System;
 using MvvmCross.Plugin.Messenger;
-using ZentaTo.Customer.Core.ViewModels;
 
 namespace ZentaTo.Customer.Core.Model.Messenger
 {

@@ -1,7 +1,6 @@
 using MvvmCross;
 using ZentaTo.Core.Mobile;
 using ZentaTo.Customer.Core.Business;
-using ZentaTo.Customer.Core.Data;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Model.Navigation;
 using ZentaTo.Customer.Vm;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZentaTo.Core.Mobile;
 using ZentaTo.Customer.Core.Business;
-using ZentaTo.Customer.Core.Data;
 using ZentaTo.Customer.Core.Model.Database;
 using ZentaTo.Customer.Core.Model.Navigation;
 using ZentaTo.Shared.Vm;

@@ -20,7 +20,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<bool> UpdateFirebaseToken(string token, string firebaseToken)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.UpdateNotificationToken(new NotificationParamVm
                 {
                     NotificationToken = firebaseToken,
@@ -35,7 +35,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<CustomerAuthTokenVm> UserAuthorization(string username, string password, int type, string grantType, string token, string firebaseToken)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<CustomerAuthTokenVm>(() => {
                 return ZentaToRestMobile.AuthorizationUser(username, password, type, grantType, token, firebaseToken);
             });
         }
@@ -45,7 +45,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<CustomerInitialRegistrationResultVm> InitialRegistration(CustomerInitialRegistrationParamVm customerInitialRegistrationParam)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<CustomerInitialRegistrationResultVm>(() => {
                 return ZentaToRestMobile.InitialRegistration(customerInitialRegistrationParam);
             });
         }
@@ -56,21 +56,21 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<InitialData> GetCustomer()
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<InitialData>(() => {
                 return ZentaToRestMobile.GetCustomer(Settings.AuthToken);
             });
         }
 
         public static ServiceResult<CustomerAuthTokenVm> DecouplingDevice(CustomerDecouplingParamVm decouplingUserParam)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<CustomerAuthTokenVm>(() => {
                 return ZentaToRestMobile.DecouplingDevice(Settings.AuthToken, decouplingUserParam);
             });
         }
 
         public static ServiceResult<string> CustomerActivate(StringVm codeSms)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<string>(() => {
                 return ZentaToRestMobile.CustomerActivate(codeSms, Settings.AuthToken);
             });
         }
@@ -84,11 +84,11 @@ namespace ZentaTo.Customer.Core.Services.Data
             ServiceResult<RequestActivationCodeResultVm> codeResult;
 
             if (isCall)
-                codeResult = ServiceFetcher.FetchForPresentation(() => {
+                codeResult = ServiceFetcher.FetchForPresentation<RequestActivationCodeResultVm>(() => {
                     return ZentaToRestMobile.CallRequest(Settings.AuthToken);;
                 });
             else
-                codeResult = ServiceFetcher.FetchForPresentation(() => {
+                codeResult = ServiceFetcher.FetchForPresentation<RequestActivationCodeResultVm>(() => {
                     return ZentaToRestMobile.ResendSms(Settings.AuthToken, hash);;
                 });    
 
@@ -121,11 +121,11 @@ namespace ZentaTo.Customer.Core.Services.Data
             ServiceResult<RequestActivationCodeResultVm> codeResult;
 
             if (isCall)
-                codeResult = ServiceFetcher.FetchForPresentation(() => {
+                codeResult = ServiceFetcher.FetchForPresentation<RequestActivationCodeResultVm>(() => {
                     return ZentaToRestMobile.CallRequestChangePhone(authToken);
                 });
             else
-                codeResult = ServiceFetcher.FetchForPresentation(() => {
+                codeResult = ServiceFetcher.FetchForPresentation<RequestActivationCodeResultVm>(() => {
                     return ZentaToRestMobile.ResendSmsChangePhone(authToken, hash);
                 });
 
@@ -147,21 +147,21 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<CustomerAuthTokenVm> CustomerRegister(CustomerRegisterParamVm customerRegister)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<CustomerAuthTokenVm>(() => {
                 return ZentaToRestMobile.CustomerRegister(customerRegister, Settings.AuthToken);
             });
         }
 
         public static ServiceResult<bool> CustomerEdit(EditCustomerParamVm customerEdit)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.CustomerEdit(customerEdit, Settings.AuthToken);
             });
         }
 
         public static ServiceResult<string> ChangePhoto(byte[] photo)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<string>(() => {
                 return ZentaToRestMobile.ChangeCustomerPhoto(new PhotoVm { Photo = photo }, Settings.AuthToken);
             });
         }
@@ -169,7 +169,7 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<string> ForgotPasswordMail(ForgotCustomerPasswordParamVm forgotPasswordEmail)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<string>(() => {
                 return ZentaToRestMobile.ForgotPasswordMail(forgotPasswordEmail);
             });
         }
@@ -179,7 +179,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<bool> ResendEmail(string _authToken)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.ResendEmail(_authToken, Settings.AuthToken);
             });
         }
@@ -190,21 +190,21 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<string> ForgotPasswordValidateCode(string code, string authToken)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<string>(() => {
                 return ZentaToRestMobile.ForgotPasswordValidateCode(code, authToken);
             });
         }
 
         public static ServiceResult<bool> ForgotPasswordReset(string password, string authToken)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.ForgotPasswordReset(password, authToken);
             });
         }
 
         public static ServiceResult<bool> ChangePassword(string oldPassword, string password, string confirmPassword, string authToken)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.ChangePassword(oldPassword, password, confirmPassword, authToken);
             });
         }
@@ -214,7 +214,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<CustomersP2PResultVm> ListMembers(string phoneNumber, int offset, int limit = 10)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<CustomersP2PResultVm>(() => {
                 return ZentaToRestMobile.ListMembers(phoneNumber, offset, limit, Settings.AuthToken);
             });
         }
@@ -225,7 +225,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<string> ChangePhoneNumber(int countryId, string phoneNumber, string password, string hash)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<string>(() =>
             {
                 return ZentaToRestMobile.VerifyChangePhone(new RequestChangePhoneParamVm()
                 {
@@ -243,7 +243,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<bool> PinChangePhone(StringVm smsCode, string auth)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<bool>(() =>
             {
                return ZentaToRestMobile.PinChangePhone(smsCode, auth);
             });
@@ -254,7 +254,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<int> RegisterAccoutBank(BankAccountRequest bankAccount)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<int>(() =>
             {
                 return ZentaToRestMobile.RegisterAccoutBank(bankAccount, Settings.AuthToken);
             });
@@ -262,7 +262,7 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<BankAccountResponseModel> GetDataAccount(int bankAccount)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<BankAccountResponseModel>(() =>
             {
                 return ZentaToRestMobile.GetDataAccount(bankAccount, Settings.AuthToken);
             });
@@ -270,7 +270,7 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<AmountLinkResultVm> LinkForTransfer(AmountLinkVm linkData)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<AmountLinkResultVm>(() =>
             {
                 return ZentaToRestMobile.GetLinkForTransfer(linkData, Settings.AuthToken);
             });
@@ -278,7 +278,7 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<bool> CheckToken(ValidateTokenParamVm linkData)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<bool>(() =>
             {
                 return ZentaToRestMobile.CheckToken(linkData, Settings.AuthToken);
             });
@@ -289,7 +289,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<ValidatePaymentTokenResultVm> CheckTokenAutopay(ValidateTokenParamVm token)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<ValidatePaymentTokenResultVm>(() =>
             {
                 return ZentaToRestMobile.CheckTokenAutopay(token, Settings.AuthToken);
             });

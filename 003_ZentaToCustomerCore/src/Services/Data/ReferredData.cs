@@ -15,14 +15,14 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<string> SaveLink()
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<string>(() => {
                 return ZentaToRestMobile.SaveReferredLink(Settings.AuthToken);
             });
         }
 
         public static ServiceResult<string> GetLinkPayment()
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<string>(() => {
                 return ZentaToRestMobile.GetLinkPayment(Settings.AuthToken);
             });
         }
@@ -32,7 +32,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<RefCampaignResultVm> ReferralCampaign()
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<RefCampaignResultVm>(() => {
                 return ZentaToRestMobile.GetReferralCampaign(Settings.AuthToken);
             });
         }

@@ -16,7 +16,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<AutopayStoreList> ListAutoPayStores(int offset, int regionId, string search, double lat, double lng, int limit = 10)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<AutopayStoreList>(() => {
                 return ZentaToRestMobile.ListStores(regionId, limit, offset, search, lat, lng, Settings.AuthToken);
             });
         }
@@ -26,7 +26,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<AutopayStore> AutoPayData(int id)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<AutopayStore>(() => {
                 return ZentaToRestMobile.AutoPayStoreId(id, Settings.AuthToken);
             });
         }

@@ -22,7 +22,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         public static ServiceResult<TransactionByCustomerListResultVm> GetTransactionByCustomerList(int limit, int offset, int status = -1, int type = -1, String search = null )
         {
             if(Settings.IsAuthenticated())
-                return ServiceFetcher.FetchForPresentation(() => {
+                return ServiceFetcher.FetchForPresentation<TransactionByCustomerListResultVm>(() => {
                     return ZentaToRestMobile.GetTransactionByCustomerList(limit, offset, Settings.AuthToken, status, type, search);
                 });
             return null;
@@ -34,28 +34,28 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<CompleteTransactionByCustomerListResultVm> GetTransactionCompleteList(int limit, int offset, int status = -1, int type = -1, string search = null)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<CompleteTransactionByCustomerListResultVm>(() => {
                 return ZentaToRestMobile.GetTransactionCompleteList(limit, offset, Settings.AuthToken, status, type, search);
             });
         }
 
         public static ServiceResult<bool> CancelTransaction(Int64 idTransaction)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.CancelTransaction(idTransaction, Settings.AuthToken);
             });
         }
 
         public static ServiceResult<bool> SetCustomerResponseTransaction(CustomerResponseScTransactionParamVm transactionCustomerResponse)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.SetCustomerResponseTransaction(transactionCustomerResponse, Settings.AuthToken);
             });
         }
 
         public static ServiceResult<TransactionStatusVm> TransactionStatus(Int64 idTransaction)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<TransactionStatusVm>(() => {
                 return ZentaToRestMobile.TransactionStatus(Settings.AuthToken, idTransaction);
             });
         }
@@ -65,14 +65,14 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<long> SetCustomerPushTransaction(CustomerPushTransactionParamVm transaction)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<long>(() => {
                 return ZentaToRestMobile.SetCustomerPushTransaction(Settings.AuthToken, transaction);
             });
         }
 
         public static ServiceResult<bool> AnnulTransaction(AnnulmentParamVm annulmentParamVm)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.AnnulTransaction(annulmentParamVm, Settings.AuthToken);
             });
         }
@@ -82,7 +82,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<int> SendP2PTransaction(SendP2PParamVm transaction)
         {           
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<int>(() =>
             {
                 return ZentaToRestMobile.SendP2PTransaction(transaction, Settings.AuthToken);
             });
@@ -90,7 +90,7 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<TransactionSummaryByCustomerVm> TransactionById(long transactionId)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<TransactionSummaryByCustomerVm>(() => {
                 return ZentaToRestMobile.GetTransactionById(transactionId, Settings.AuthToken);
             });
         }
@@ -105,7 +105,7 @@ namespace ZentaTo.Customer.Core.Services.Data
                 Id = transactionId,
                 Mail = email
             };
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.SendTransactionEmail(emailData, Settings.AuthToken);
             });
         }
@@ -121,7 +121,7 @@ namespace ZentaTo.Customer.Core.Services.Data
                 PhoneNumber = phoneNumber,
                 RegionId = countryId
             };
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.SendTransactionSms(smsData, Settings.AuthToken);
             });
         }
@@ -132,7 +132,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<TransactionVoucherResultVm> GetVoucher(long idTransaction)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<TransactionVoucherResultVm>(() =>
             {
                 return ZentaToRestMobile.GetVoucher(idTransaction, TimeZoneInfo.Local.BaseUtcOffset.Hours, Settings.AuthToken);
             });
@@ -143,7 +143,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<bool> SendTransactionMultipleCards(CustomerResponseScTransactionMParamVm transaction)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<bool>(() => {
                 return ZentaToRestMobile.SendTransactionMultipleCards(transaction, Settings.AuthToken);
             });
         }
@@ -153,7 +153,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<bool> CancelP2P(long transactionId)
         {
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<bool>(() =>
             {
                 return ZentaToRestMobile.CancelP2PTransaction(transactionId, Settings.AuthToken);
             });
@@ -161,7 +161,7 @@ namespace ZentaTo.Customer.Core.Services.Data
 
         public static ServiceResult<bool> AcceptP2P(AcceptP2PParamVm transaction)
         {            
-            return ServiceFetcher.FetchForPresentation(() =>
+            return ServiceFetcher.FetchForPresentation<bool>(() =>
             {
                 return ZentaToRestMobile.AcceptP2PTransaction(transaction, Settings.AuthToken);
             });
@@ -172,14 +172,14 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<TransactionSummaryMultByCustomerVm> TransactionMultipleById(long transactionId)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<TransactionSummaryMultByCustomerVm>(() => {
                 return ZentaToRestMobile.GetTransactionMultipleById(transactionId, Settings.AuthToken);
             });
         }
 
         public static ServiceResult<long> SetCustomerPushMultipleTransaction(CustomerPushTransactionMParamVm transaction)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<long>(() => {
                 return ZentaToRestMobile.SetCustomerPushMultipleTransaction(transaction, Settings.AuthToken);
             });
         }
@@ -189,7 +189,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<List<DeferredsAndCardsResultVm>> CardsByTransactionId(long transactionId)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<List<DeferredsAndCardsResultVm>>(() => {
                 return ZentaToRestMobile.GetCardsByTransactionId(transactionId,  Settings.AuthToken);
             });
         }
@@ -199,7 +199,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<List<DeferredsAndCardsResultVm>> CardsByStoreAmoun(int storeId, string currency, long amount)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<List<DeferredsAndCardsResultVm>>(() => {
                 return ZentaToRestMobile.GetCardsByStoreAmount(storeId, currency, amount, Settings.AuthToken);
             });
         }
@@ -210,7 +210,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<LatestAutopayStoreList> LastestTransactions( int limit)
         {
-            return ServiceFetcher.FetchForPresentation(() => {
+            return ServiceFetcher.FetchForPresentation<LatestAutopayStoreList>(() => {
                 return ZentaToRestMobile.GetLastestPayments(limit, Settings.AuthToken);
             });
         }

@@ -18,7 +18,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<List<UserWalletsResponse>> WalletsList()
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.GetWallets(Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<List<UserWalletsResponse>>(() => ZentaToRestMobile.GetWallets(Settings.AuthToken));
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<bool> Recharge(RechargeWalletParamVm data)
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.WalletRecharge(data, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<bool>(() => ZentaToRestMobile.WalletRecharge(data, Settings.AuthToken));
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<TransferResultVm> Transfer(TransferWalletParamVm data)
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.WalletTransfer(data, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<TransferResultVm>(() => ZentaToRestMobile.WalletTransfer(data, Settings.AuthToken));
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<CustomerWalletSearchModel> SearchPerson(string phone)
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.GetPersonForWalletTransfer(phone, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<CustomerWalletSearchModel>(() => ZentaToRestMobile.GetPersonForWalletTransfer(phone, Settings.AuthToken));
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<CustomerWalletSearchModel> SearchPersonFromId(string cId)
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.GetClientForWalletTransfer(cId, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<CustomerWalletSearchModel>(() => ZentaToRestMobile.GetClientForWalletTransfer(cId, Settings.AuthToken));
         }
 
         /// <summary>
@@ -59,12 +59,12 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<ExchangeItemVm> CurrencyExchangeRate(string from, string to)
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.GetExchangeRate(from, to, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<ExchangeItemVm>(() => ZentaToRestMobile.GetExchangeRate(from, to, Settings.AuthToken));
         }
 
         public static ServiceResult<LatestTransferCustomerList> LastTransfer()
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.LastTransfer(Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<LatestTransferCustomerList>(() => ZentaToRestMobile.LastTransfer(Settings.AuthToken));
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace ZentaTo.Customer.Core.Services.Data
                 RegionId = countryId
             };
 
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.SendTransferSms(smsData, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<bool>(() => ZentaToRestMobile.SendTransferSms(smsData, Settings.AuthToken));
         }
         /// <summary>
         /// Sends the transfer receipt to an email address.
@@ -92,7 +92,7 @@ namespace ZentaTo.Customer.Core.Services.Data
                 Mail = email
             };
 
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.SendTransferEmail(emailData, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<bool>(() => ZentaToRestMobile.SendTransferEmail(emailData, Settings.AuthToken));
         }
 
         public static ServiceResult<BankAccountListModel> BankAccounts()
@@ -122,7 +122,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<List<CatalogResultVm>> CountriesCreateBankAccount()
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.CountriesForBankAccount(Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<List<CatalogResultVm>>(() => ZentaToRestMobile.CountriesForBankAccount(Settings.AuthToken));
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace ZentaTo.Customer.Core.Services.Data
         /// </summary>
         public static ServiceResult<List<CompanyCurrency>> GetCurrencyByCountry(int regionId)
         {
-            return ServiceFetcher.FetchForPresentation(() => ZentaToRestMobile.GetCurrencyByCountry(regionId, Settings.AuthToken));
+            return ServiceFetcher.FetchForPresentation<List<CompanyCurrency>>(() => ZentaToRestMobile.GetCurrencyByCountry(regionId, Settings.AuthToken));
         }
     }
 }

@@ -110,7 +110,18 @@ namespace ZentaTo.Customer.Core.Services.Database
             }
         }
 
-        public void Add<T>(object ins, bool delete = true) where T : RealmObject, new()
+        /// <summary>
+        /// Writes the list in one transaction; with delete (the default) it replaces the stored
+        /// rows of T.
+        /// </summary>
+        public void Add<T>(List<T> ins, bool delete = true) where T : RealmObject, new() => AddObject<T>(ins, delete);
+
+        /// <summary>
+        /// Adds one object and keeps the other rows of T.
+        /// </summary>
+        public void Add<T>(T ins) where T : RealmObject, new() => AddObject<T>(ins, false);
+
+        private void AddObject<T>(object ins, bool delete) where T : RealmObject, new()
         {
             Realm realm = null;
 

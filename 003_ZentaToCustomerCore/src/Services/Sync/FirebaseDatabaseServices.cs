@@ -31,7 +31,7 @@ namespace ZentaTo.Customer.Core.Services.Sync
         private IDisposable _subscription;
         private bool _started;
         private readonly string _authToken = "YOUR_FIREBASE_AUTH_TOKEN";
-        private readonly string _firebaseDatabaseUrl = "https://zentato-environment.example/".CompleteUrl();
+        private readonly string _firebaseDatabaseUrl = Settings.FirebaseUrl.CompleteUrl();
 
         private FirebaseClient _firebase;
         private string _countryCode;

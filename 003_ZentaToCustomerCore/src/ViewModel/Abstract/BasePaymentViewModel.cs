@@ -3,7 +3,6 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using ZentaTo.Core.Mobile;
 using ZentaTo.Customer.Core.Helpers;
-using ZentaTo.Customer.Core.Messages;
 using ZentaTo.Customer.Core.Model;
 using ZentaTo.Customer.Core.Model.Database;
 using ZentaTo.Customer.Core.Model.Messenger;
@@ -195,7 +194,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
             }
         }
 
-        protected void InitCurrencies(IEnumerable<CurrencyDb> data, bool useDefault, string isoCode = null)
+        protected void InitCurrencies(IEnumerable<CurrencyDb> data, bool useDefault = true, string isoCode = null)
         {
             Currencies = new ObservableCollection<CurrencyDb>();
 

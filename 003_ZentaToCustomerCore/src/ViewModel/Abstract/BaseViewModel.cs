@@ -10,7 +10,6 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using ZentaTo.Customer.Core.Validation;
 using ZentaTo.Core.Mobile;
-using ZentaTo.Customer.Core.Constants;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Model.Database;
 using ZentaTo.Customer.Core.Model.Messenger;
@@ -35,7 +34,6 @@ using ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu;
 using ZentaTo.Customer.Core.ViewModel.Account;
 using ZentaTo.Customer.Core.ViewModel.Voucher;
 using ZentaTo.Customer.Core.ViewModel.BankAccount;
-using ZentaTo.Customer.Core.ViewModel.Donation;
 using ZentaTo.Customer.Core.ViewModel.Stores;
 using ZentaTo.Customer.Core.ViewModel.Transactions;
 using System.Collections.ObjectModel;
@@ -488,7 +486,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
                         errorAction.Invoke(result);
                     }
                     else
-                        ValidationHandler.Instance.ShowErrors(result.Errors, result.Severiry, showAlert: true);
+                        ValidationHandler.Instance.ShowErrors(result.Errors, result.Severiry, ups: true);
                 }
                 else if (result.Result != null)
                     successAction.Invoke(result.Result);
@@ -503,7 +501,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
             {
                 // A null result is shown with Info severity, and the method returns null, so
                 // callers must handle a missing customer.
-                ValidationHandler.Instance.ShowErrors(customerResult?.Errors, customerResult?.Severiry ?? Constants.Severity.Info, showAlert: true);
+                ValidationHandler.Instance.ShowErrors(customerResult?.Errors, customerResult?.Severiry ?? (int)API.Enumerations.Severity.Info, ups: true);
 
                 return null;
             }

@@ -6,17 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ZentaTo.Customer.Core.Helpers;
-using ZentaTo.Customer.Core.Managers.Data;
-using ZentaTo.Customer.Core.Messenger.Account;
-using ZentaTo.Customer.Core.Messenger.Transactions;
 using ZentaTo.Customer.Core.Model.Database;
 using ZentaTo.Customer.Core.Model.Navigation;
-using ZentaTo.Customer.Core.ViewModel.AccountOld;
-using ZentaTo.Customer.Core.ViewModel.SideMenu;
 using ZentaTo.Customer.Core.ViewModel.Transactions;
-using ZentaTo.CrossCutting.Social.Messenger;
-using ZentaTo.CrossCutting.Social.ViewModel;
-using ZentaTo.CrossCutting.Utils.Messenger;
 using ZentaTo.Resources.CatCustomerV3;
 
 namespace ZentaTo.Customer.Core.ViewModel.Account

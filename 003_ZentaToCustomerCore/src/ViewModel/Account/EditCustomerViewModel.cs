@@ -573,7 +573,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Account
                     CommonStrings.Cancel.GetStringResource(), null,
                     null, buttons);
 
-                cameraModel = await CameraHelper.OnSelectAsync(option);
+                cameraModel = await CameraHelper.OnSelectAsync(option, false);
 
                 // Cancelling the sheet or the camera leaves the current photo and the pending
                 // bytes unchanged.

@@ -1,5 +1,6 @@
 using FluentValidation.Attributes;
 using MvvmCross;
+using MvvmCross.Base;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
@@ -30,7 +31,6 @@ using ZentaTo.Resources.CatCustomerV3;
 using ZentaTo.Resources.Customer;
 using Plugin.Fingerprint.Abstractions;
 using Realms;
-using static ZentaTo.Customer.Core.ViewModel.Blues.ListBlueViewModel;
 using Strings = ZentaTo.Resources.CatCustomerV3.Strings;
 using Common = ZentaTo.Resources.Common;
 
@@ -394,7 +394,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Auth
 
                     #region "insert data to Db"
 
-                    RealmDatabaseServices.Instance.Add(response.Result.Select(x => x.ToRealm()).ToList(), @update: true);
+                    RealmDatabaseServices.Instance.Add(response.Result.Select(x => x.ToRealm()).ToList(), delete: true);
 
                     #endregion
                 }
@@ -515,10 +515,10 @@ namespace ZentaTo.Customer.Core.ViewModel.Auth
                                 });
                             break;
                         case FingerprintAuthenticationResultStatus.NotAvailable:
-                            // NotAvailable writes the NotEnrolled status, so
+                            // NotAvailable writes the Unavailable status, so
                             // RegisterFingerPrintAsync and InitializationAction skip fingerprint
                             // steps afterwards.
-                            Settings.FingerPrintAvailable = (int) FingeprintStatus.NotEnrolled;
+                            Settings.FingerPrintAvailable = (int) FingerprintAvailabilityPreference.Unavailable;
                             break;
                         case FingerprintAuthenticationResultStatus.FallbackRequested:
                             break;
@@ -634,7 +634,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Auth
         {
             // The fingerprint offer appears only after a typed-password login. A fingerprint login
             // clears Password first, so it goes straight to the main screen.
-            if (Settings.FingerPrintAvailable == (int) FingeprintStatus.Enrolled &&
+            if (Settings.FingerPrintAvailable == (int) FingerprintAvailabilityPreference.Available &&
                 !string.IsNullOrEmpty(Password))
             {
                 Settings.FingerPrintPassword = string.Empty;
@@ -793,7 +793,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Auth
                 // enrolled, a stored fingerprint hash, no Type in the navigation parameter, a
                 // country and phone chosen, the entered number equal to the saved one, and no auth
                 // or refresh token left from an earlier session.
-                if (Settings.FingerPrintAvailable == (int) FingeprintStatus.Enrolled &&
+                if (Settings.FingerPrintAvailable == (int) FingerprintAvailabilityPreference.Available &&
                     Settings.FingerPrintPassword != string.Empty && _invokeFingerprint && CountryId != 0 &&
                     !string.IsNullOrEmpty(PhoneNumber) &&
                     Settings.PhoneNumber ==

@@ -12,7 +12,6 @@ using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Model.Database;
 using ZentaTo.Customer.Core.Model.Messenger;
 using ZentaTo.Customer.Core.Model.Navigation;
-using ZentaTo.Customer.Core.Resources.Values;
 using ZentaTo.Customer.Core.Services;
 using ZentaTo.Customer.Core.Services.Data;
 using ZentaTo.Customer.Core.Validators;

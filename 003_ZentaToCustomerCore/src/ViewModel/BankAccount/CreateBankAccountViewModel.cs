@@ -8,7 +8,6 @@ using FluentValidation.Attributes;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using ZentaTo.Core.Client.Dependency;
 using ZentaTo.Core.Mobile;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Model.Database;

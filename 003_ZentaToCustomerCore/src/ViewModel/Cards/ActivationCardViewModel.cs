@@ -134,7 +134,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
 
                         realm.Write(() =>
                         {
-                            card.StatusId = (int)CardStatus.CardActive;
+                            card.StatusId = (int)CardStatusEnum.Active;
                         });
                     });
 

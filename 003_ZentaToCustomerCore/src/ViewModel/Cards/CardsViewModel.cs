@@ -428,10 +428,10 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
                     int.TryParse(result.Name, out int order);
                     switch (order)
                     {
-                        case (int)CardOrderTypeEnum.ByActivate:
+                        case (int)CardStatusEnum.PendingActivation:
                             await NavigationService.Navigate<CheckActivationCardViewModel, ScanCardModel>(new ScanCardModel { Id = result.Id });
                             break;
-                        case (int)CardOrderTypeEnum.ByDocument:
+                        case (int)CardStatusEnum.Denied:
                             var denied = await NavigationService.Navigate<DeniedCardViewModel, ScanCardModel, ItemModel>(new ScanCardModel { Id = result.Id });
                             // The list is refreshed again only when the denied-card screen returns
                             // a card.

@@ -2,7 +2,7 @@ using ZentaTo.Customer.Core.Model.Navigation;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace ZentaTo.Customer.Core.ViewModel.Cards
+namespace ZentaTo.Customer.Core.ViewModel.Abstract
 {
     public class CatalogViewModel : SelectAbstractViewModel<List<ItemModel>, ItemModel>
     {

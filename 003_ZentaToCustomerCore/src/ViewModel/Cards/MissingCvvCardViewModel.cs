@@ -191,8 +191,8 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
                         realm.Write(() =>
                         {
                             card.Cvv = Convert.ToBase64String(encCvv);
-                            // Once the code is stored the card is marked Volatile.
-                            card.StatusId = (int)CardStatusTypesEnum.Volatile;
+                            // Once the code is stored the card is active again.
+                            card.StatusId = (int)CardStatusEnum.Active;
                         });
                     }
                 });

@@ -4,7 +4,7 @@ using ZentaTo.Customer.Core.ViewModel.Abstract;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
-namespace ZentaTo.Customer.Core.ViewModel.Cards
+namespace ZentaTo.Customer.Core.ViewModel.Abstract
 {
     /// <summary>
     /// A picker that receives a list as its parameter and returns the tapped item as its result.

@@ -4,7 +4,7 @@ using ZentaTo.Resources.CatCustomerV3;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace ZentaTo.Customer.Core.ViewModel.Cards
+namespace ZentaTo.Customer.Core.ViewModel.Abstract
 {
     public class SelectBankAccountViewModel : SelectAbstractViewModel<List<BankAccountModel>, BankAccountModel>
     {

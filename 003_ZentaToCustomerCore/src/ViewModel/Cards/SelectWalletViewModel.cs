@@ -2,7 +2,7 @@ using ZentaTo.Customer.Core.Helpers;
 using CatCustomerV3 = ZentaTo.Resources.CatCustomerV3;
 using Common = ZentaTo.Resources.Common;
 
-namespace ZentaTo.Customer.Core.ViewModel.Cards
+namespace ZentaTo.Customer.Core.ViewModel.Abstract
 {
     /// <summary>
     /// Reuses the catalog picker's loading and null-on-disappear behaviour and adds only a title.

@@ -263,7 +263,7 @@ namespace ZentaTo.Customer.Core.ViewModel.ForgotPassword
                 if (serviceResult is null) return;
                 if (serviceResult.HasErrors)
                 {
-                    ValidationHandler.Instance.ShowErrors(serviceResult.Errors, serviceResult.Severiry, iconErrorPermite: true);
+                    ValidationHandler.Instance.ShowErrors(serviceResult.Errors, serviceResult.Severiry, ups: true);
                     return;
                 }
 
@@ -328,7 +328,7 @@ namespace ZentaTo.Customer.Core.ViewModel.ForgotPassword
                if (serviceResult is null) return;
                if (serviceResult.HasErrors)
                {
-                   ValidationHandler.Instance.ShowErrors(serviceResult.Errors, serviceResult.Severiry, iconErrorPermite: true);
+                   ValidationHandler.Instance.ShowErrors(serviceResult.Errors, serviceResult.Severiry, ups: true);
                    return;
                }
 

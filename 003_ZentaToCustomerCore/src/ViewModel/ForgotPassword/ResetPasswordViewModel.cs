@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using FluentValidation.Attributes;
 using MvvmCross;
 using MvvmCross.Commands;
-using MvvmCross.Localization;
 using MvvmCross.Navigation;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Models;
@@ -92,7 +91,7 @@ namespace ZentaTo.Customer.Core.ViewModel.ForgotPassword
             if (serviceResult is null) return;
             if (serviceResult.HasErrors)
             {
-                ValidationHandler.Instance.ShowErrors(serviceResult.Errors, serviceResult.Severiry, iconErrorPermite: true);
+                ValidationHandler.Instance.ShowErrors(serviceResult.Errors, serviceResult.Severiry, ups: true);
                 return;
             }
 

@@ -411,7 +411,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                                 IsBusy = false;
                                 if (resultP2p == null || resultP2p.HasErrors)
                                 {
-                                    ValidationHandler.Instance.ShowErrors(resultP2p?.Errors, resultP2p?.Severiry ?? SeverityP2.NotDefined, true);
+                                    ValidationHandler.Instance.ShowErrors(resultP2p?.Errors, resultP2p?.Severiry ?? (int)API.Enumerations.Severity.NotDefined, true);
                                     return;
                                 }
 

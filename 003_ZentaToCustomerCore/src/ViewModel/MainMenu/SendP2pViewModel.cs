@@ -432,7 +432,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
             // view does not close halfway through accept.
             if (!IsBusy)
             {
-                if (purchase.StatusId == (int)TransactionStateEnum.Approved)
+                if (purchase.StatusId == (int)TransactionStatusEnum.Approved)
                 {
                     if (!Sender)
                     {

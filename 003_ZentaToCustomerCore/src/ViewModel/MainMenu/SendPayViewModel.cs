@@ -207,7 +207,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
         protected override void RealPrepare(PurchaseStoreModel parameter)
         {
             _tokenCard = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<CardChangeMessenger>(OnCardChange);
-            IconPayVisibility = (int)ZentaToTypeEnum.ZentaToCards;
+            IconPayVisibility = (int)PayIconVisibility.Verified;
             _purchase = parameter;
             RaisePropertyChanged(() => RejectString);
             StoreName = parameter.Store;
@@ -434,7 +434,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                             return;
                         }
 
-                        if (IconPayVisibility == (int)ZentaToTypeEnum.OtherCards)
+                        if (IconPayVisibility == (int)PayIconVisibility.Gift)
                         {
                             var cardCurrency = Currencies.FirstOrDefault(x => x.Id == card.Currency);
 
@@ -1132,7 +1132,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
             if (!isWallet)
             {
                 AcceptText = ChooseCardString;
-                IconPayVisibility = (int)ZentaToTypeEnum.Wallets;
+                IconPayVisibility = (int)PayIconVisibility.Both;
                 RaisePropertyChanged(() => AcceptEnabled);
                 // The card just used becomes the first payer of the split, which
                 // TakeZentaToCardId and GetMultipleTransactionData rely on.
@@ -1366,7 +1366,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 {
                     AcceptText = UseItString;
                     BackgroundColor = CoreConstants.ApprovedColor;
-                    IconPayVisibility = (int)ZentaToTypeEnum.OtherCards;
+                    IconPayVisibility = (int)PayIconVisibility.Gift;
                 }
 
                 if (IconPayVisibility == 3)
@@ -1394,7 +1394,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
         {
             if (IconPayVisibility != 3)
             {
-                IconPayVisibility = (int)ZentaToTypeEnum.ZentaToCards;
+                IconPayVisibility = (int)PayIconVisibility.Verified;
             }
             AcceptText = _purchase?.Type == (int)PurchaseType.PurchaseAnnullment ? AnnulString : PayString;
 
@@ -1566,7 +1566,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
 
             var list2 = new DeferredList { DeferredId = obj.DeferredSelected, Deferreds = deferreds };
 
-            var result = await NavigationService.Navigate<Transactions.DeferredSelectionViewModel, DeferredList, DeferredModel>(list2);
+            var result = await NavigationService.Navigate<Transactions.DeferredSelectionViewModel, DeferredList, Model.Navigation.DeferredModel>(list2);
 
             if (result != null && _purchase != null)
             {

@@ -1010,7 +1010,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 Deferreds = deferredsByCard
             };
 
-            var deferredData = await NavigationService.Navigate<DeferredSelectionViewModel, DeferredList, DeferredModel>(param);
+            var deferredData = await NavigationService.Navigate<DeferredSelectionViewModel, DeferredList, Model.Navigation.DeferredModel>(param);
 
             if (deferredData != null)
             {

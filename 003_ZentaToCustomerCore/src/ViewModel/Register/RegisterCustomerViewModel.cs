@@ -27,7 +27,6 @@ using CatCustomerV3Strings = ZentaTo.Resources.CatCustomerV3.Strings;
 using CommonStrings = ZentaTo.Resources.Common.Strings;
 using CustomerStrings = ZentaTo.Resources.Customer.Strings;
 using ZentaTo.Customer.Vm;
-using ZentaTo.Shared.Vm.Shared.Service;
 using Realms;
 using System;
 using System.Collections.Generic;
@@ -413,7 +412,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
             var action = await UserDialogs
                .ActionSheetAsync(Utilities.GetStringResource(CustomerStrings.SelectAnAction), Utilities.GetStringResource(CommonStrings.Cancel), null, buttons: buttons);
 
-            var photo = await CameraHelper.OnSelectAsync(action);
+            var photo = await CameraHelper.OnSelectAsync(action, true);
 
             if (photo == null || photo.ImageFile == null)
                 return;
@@ -485,7 +484,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
             {
                 // Any failure while scanning is logged without crashing, and PromoCode keeps its
                 // previous value.
-                Mvx.IoCProvider.Resolve<ICrashServices>().LogNoFatalException(ex, message: "No se pudo escanear el promo code");
+                Mvx.IoCProvider.Resolve<ICrashServices>().LogNoFatalException(ex, error: "No se pudo escanear el promo code");
             }
         }
 
@@ -862,7 +861,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
             catch (Exception ex)
             {
                 dialogs.Alert(utils.GetStringResource(CustomerStrings.FingerprintError), null, utils.GetStringResource(CommonStrings.Accept));
-                Mvx.IoCProvider.Resolve<ICrashServices>().LogNoFatalException(ex, message: "Error al establecer la huella");
+                Mvx.IoCProvider.Resolve<ICrashServices>().LogNoFatalException(ex, error: "Error al establecer la huella");
                 Settings.FingerPrintPassword = string.Empty;
                 await GoMain();
             }

@@ -142,7 +142,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
             {
 
             }
-            LoadCountriesCommand.Execute();
+            LoadCountriesCommand.Execute(null);
         }
 
         public IMvxAsyncCommand SelectedCountryCommand => new MvxAsyncCommand(SelectCountryActionAsync);
@@ -244,7 +244,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
                     null,
                     okText: Utilities.GetStringResource(Resources_Common.Strings.Continue),
                     cancelText: Utilities.GetStringResource(Resources_Common.Strings.Decline),
-                    link: url);
+                    terms: url);
 
                 // Declining the terms stops here, with no registration call.
                 if (!accepted)

@@ -24,6 +24,7 @@ using PhoneNumbers;
 using Plugin.Permissions;
 using static ZentaTo.Customer.Core.Helpers.ExtensionsDb;
 using CardDb = ZentaTo.Customer.Core.Model.Database.CardDb;
+using CatCustomerV3 = ZentaTo.Resources.CatCustomerV3;
 
 namespace ZentaTo.Customer.Core.ViewModel.Stores
 {
@@ -180,7 +181,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
         {
             base.ViewCreated();
             StartLocationCommand.Execute();
-            LoadCountriesCommand.Execute();
+            LoadCountriesCommand.Execute(null);
             // Card holder search does not load a country list, so the user's own country from
             // settings is used directly. The fields are set without raising change notifications.
             if (SearchType == (int) API.Models.PersonSearchType.TransferStoreEnt)
@@ -328,7 +329,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
                     return;
                 }
                 Utilities.SendFirebaseEvent("order_by_location");
-                RefreshCommand.Execute();
+                RefreshCommand.Execute(true);
             }
         }
 
@@ -658,7 +659,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
 
         private void SearchAction()
         {
-            RefreshCommand.Execute();
+            RefreshCommand.Execute(true);
         }
 
         /// <summary>
@@ -759,7 +760,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
                         Search = phoneNumber.PhoneNumber;
                     }
 
-                    RefreshCommand.Execute();
+                    RefreshCommand.Execute(true);
                     return;
                 }
             }

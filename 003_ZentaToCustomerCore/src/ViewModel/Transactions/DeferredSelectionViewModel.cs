@@ -1,4 +1,3 @@
-using ZentaTo.Customer.Core.Exceptions;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Model.Navigation;
 using ZentaTo.Customer.Core.Services.Database;

@@ -24,7 +24,6 @@ using ZentaTo.Resources.CatCustomerV3;
 using ZentaTo.Shared.Vm;
 using Realms;
 using Message = ZentaTo.Customer.Core.Model.Navigation.FocusFieldMessenger;
-using Utilities = ZentaTo.Customer.Core.Helpers.Utilities;
 
 namespace ZentaTo.Customer.Core.ViewModel.Transactions
 {

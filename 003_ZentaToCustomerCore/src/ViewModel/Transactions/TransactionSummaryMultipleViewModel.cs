@@ -14,7 +14,6 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using ZentaTo.Core.Mobile;
 using ZentaTo.Customer.Core.Helpers;
-using ZentaTo.Customer.Core.Model.Concentrador;
 using ZentaTo.Customer.Core.Model.Messenger;
 using ZentaTo.Customer.Core.Model.Navigation;
 using ZentaTo.Customer.Core.Services;
@@ -24,6 +23,7 @@ using ZentaTo.Resources;
 using ZentaTo.Shared.Vm;
 using Strings = ZentaTo.Resources.Common.Strings;
 using CustomerStrings = ZentaTo.Resources.Customer.Strings;
+using CatCustomerV3 = ZentaTo.Resources.CatCustomerV3;
 
 namespace ZentaTo.Customer.Core.ViewModel.Transactions
 {

@@ -28,6 +28,7 @@ using ZentaTo.Resources.CatCustomerV3;
 using ZentaTo.Resources.Common;
 using ZentaTo.Shared.Vm;
 using Realms;
+using TransactionStatus = ZentaTo.Customer.Core.Helpers.TransactionStatusEnum;
 
 namespace ZentaTo.Customer.Core.ViewModel.Transactions
 {
@@ -199,7 +200,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
                     Type = item.Type,
                     Transformations = new List<ITransformation> { new CircleTransformation() },
                     Brand = item.Wallet || item.Type == (int)TypeTransaction.Transference ? (int)BrandType.Unknown : item.Brand,
-                    BrandVisibility = !item.Wallet && item.Type != (int)TypeTransaction.Transference && item.CardType != (int)CardType.Gift && !string.IsNullOrEmpty(item.Pan),
+                    BrandVisibility = !item.Wallet && item.Type != (int)TypeTransaction.Transference && item.CardType != (int)CardTypeEnum.ZentaToCard && !string.IsNullOrEmpty(item.Pan),
                     Currency = item.Currency,
                     GiftVisibility = !string.IsNullOrEmpty(item.Pan) && item.GiftCard,
                     SenderVisibility = TransferIcon(item.Type, item.Receiver),
@@ -353,7 +354,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
             {
                 if (Mvx.IoCProvider.Resolve<IDeviceServices>().CurrentPlatform() == DeviceTypeEnum.iOS)
                 {
-                    this.Messenger.Publish(new NavigateMessenger(this) { navigateScreen = iOSScreens.CurrencyPreferenceView });
+                    this.Messenger.Publish(new NavigateMessenger(this) { navigateScreen = (int)NavigateMyAccountScreenEnum.CurrencyPreferenceView });
                 }
                 else
                 {
@@ -370,7 +371,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
                     {
                         // Rejected transfers, links and splits open the summary screen instead of
                         // a receipt.
-                        if (selected.StatusId == (int)TransactionStatus.Rejected)
+                        if (selected.StatusId == (int)TransactionStatus.Canceled)
                         {
                             await NavigationService.Navigate<TransactionSummaryViewModel, PurchaseSummaryModel>(selected);
                             return;

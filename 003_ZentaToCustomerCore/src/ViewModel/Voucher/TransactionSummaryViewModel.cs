@@ -645,7 +645,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Voucher
             // -1 marks "no brand", used for wallet payments and type 14. LoadOtherData swaps in
             // the empty-user image for it.
             var brand = !data.Result.Wallet && _parameter.Type != 14 ? data.Result.BrandId : -1;
-            var brandVisiblity = !data.Result.Wallet && _parameter.Type != 14 && (data.Result.CardType != CardTypeEnum.Bitsa && !string.IsNullOrEmpty(data.Result.Pan));
+            var brandVisiblity = !data.Result.Wallet && _parameter.Type != 14 && (data.Result.CardType != (int)CardTypeEnum.ZentaToCard && !string.IsNullOrEmpty(data.Result.Pan));
             var amount = _parameter.Currency + " " + data.Result.Amount.ToString().FormatForDecimal();
             HeaderText = data.Result.Status == 1 ? WaitingApproveString : PaymentDetailString;
             // A Reference that came with the parameter takes precedence over the server's Ref.

@@ -30,7 +30,6 @@ using ZentaTo.Customer.Core.ViewModel.Register;
 using ZentaTo.Customer.Core.ViewModel.Transactions;
 using ZentaTo.Customer.iOS.Models;
 using ZentaTo.Customer.Vm;
-using ZentaTo.Shared.Mobile.Helpers;
 using ZentaTo.Shared.Vm;
 using PhoneNumbers;
 using FFImageLoading.Work;
@@ -839,7 +838,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu
                 if (result.IsNullOrEmpty())
                     return;
 
-                var deferredModel = await NavigationService.Navigate<DeferredSelectionViewModel, DeferredList, DeferredModel>(model);
+                var deferredModel = await NavigationService.Navigate<DeferredSelectionViewModel, DeferredList, Model.Navigation.DeferredModel>(model);
                 if (deferredModel != null && _purchase != null)
                 {
                     Messenger.Publish(new CardChangeMessenger(this, false)
@@ -925,7 +924,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu
                     Id = transaction.Id,
                     Store = transaction.Name.AddTestIfNotExist(transaction.Test),
                     Amount = (_amountOld = transaction.Currency + " " + transaction.Amount.ToString().FormatForDecimal()),
-                    DateTime = transaction.Date.ToLocalStringDateFormat(Culture: Culture),
+                    DateTime = transaction.Date.ToLocalStringDateFormat(culture: Culture),
                     Image = transaction.Image.UrlForImage(DownsampleWidth),
                     ImageBack = transaction.CatImage.UrlForImage(DownsampleWidth),
                     Test = transaction.Test,

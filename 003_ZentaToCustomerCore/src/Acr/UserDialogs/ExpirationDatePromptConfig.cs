@@ -1,0 +1,21 @@
+using System;
+
+namespace Acr.UserDialogs {
+    /// <summary>
+    /// Month and year picker; only the month and year of the dates are meaningful.
+    /// </summary>
+    public class ExpirationDatePromptConfig : IAndroidStyleDialogConfig {
+        public static string DefaultOkText { get; set; } = "Ok";
+        public static string DefaultCancelText { get; set; } = "Cancel";
+        public static int? DefaultAndroidStyleId { get; set; }
+
+        public string Title { get; set; }
+        public string OkText { get; set; } = DefaultOkText;
+        public string CancelText { get; set; } = DefaultCancelText;
+        public int? AndroidStyleId { get; set; } = DefaultAndroidStyleId;
+        public DateTime? SelectedDate { get; set; }
+        public DateTime? MinimumDate { get; set; }
+        public DateTime? MaximumDate { get; set; }
+        public Action<ExpirationDatePromptResult> OnAction { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZentaTo.Customer.Core.Helpers
+{
+    public enum BrandType
+    {
+        Unknown = -1
+    }
+}

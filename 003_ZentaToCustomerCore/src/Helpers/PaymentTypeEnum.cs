@@ -1,0 +1,8 @@
+namespace ZentaTo.Customer.Core.Helpers
+{
+    public enum PaymentTypeEnum
+    {
+        Normal = 1,
+        DeferredWithInterest = 2
+    }
+}
