@@ -295,7 +295,7 @@ namespace ZentaTo.Backend
             card.Attempts++;
             if (card.Attempts >= 3)
             {
-                card.StatusId = 7;
+                card.StatusId = 10;
                 throw new ApiException(2042, "Demasiados intentos fallidos; por seguridad la tarjeta debe eliminarse");
             }
             throw new ApiException(code, message);

@@ -72,6 +72,8 @@ namespace ZentaTo.Backend
                 : TokenResult(Program.NewSession(s, "access", c.Id, s.AccessLifetime), Program.NewSession(s, "refresh", c.Id, s.RefreshLifetime));
             if (string.IsNullOrEmpty(c.DeviceToken))
                 c.DeviceToken = deviceToken;
+            if (!decoupling && !string.IsNullOrEmpty(deviceToken))
+                s.DeviceLogins[deviceToken] = c.Id;
             result["Data"] = Convert.ToBase64String(data);
             result["Status"] = c.Status;
             result["Decoupling"] = decoupling;

@@ -120,6 +120,8 @@ namespace ZentaTo.Backend
                     throw new ApiException(2063, "La transacción ya fue anulada o no puede anularse");
                 }
                 Refund(c.S, parent);
+                parent.Status = 2;
+                parent.Message = "Transacción anulada";
                 tx.Status = 3;
                 tx.Authorization = Authorization();
                 Program.Print($"[TX] annulment {tx.Id} approved: transaction {parent.Id} reversed");
@@ -137,10 +139,13 @@ namespace ZentaTo.Backend
             Program.Map("GET", "api/transactions/sc/{id:long}/status", "access", c =>
             {
                 var tx = Visible(c, c.RouteLong("id"));
+                // Balance is what the app writes back to the payer it used: the ZentaTo/gift card, or else the wallet (units).
                 var prepaid = tx.Parts.Select(x => c.S.Cards.FirstOrDefault(k => k.Id == x.CardId)).LastOrDefault(x => x != null && x.Prepaid);
+                var wallet = c.S.Wallets.FirstOrDefault(w => w.Id == tx.Parts.LastOrDefault(x => x.WalletId != null)?.WalletId);
                 return new TransactionStatusVm
                 {
-                    Id = tx.Id, Status = tx.Status, Message = tx.Message, Balance = prepaid == null ? null : State.Money(prepaid.Balance),
+                    Id = tx.Id, Status = tx.Status, Message = tx.Message,
+                    Balance = prepaid != null ? State.Money(prepaid.Balance) : wallet != null ? State.Money(wallet.Balance / 100m) : null,
                     Multiple = tx.Multiple, ShowVoucher = ShowVoucher(tx)
                 };
             });
@@ -150,7 +155,7 @@ namespace ZentaTo.Backend
                 if (long.TryParse(c.Query("transactionId"), out var txId))
                     store = c.S.Store(Visible(c, txId).StoreId ?? 0);
                 else
-                    store = Store(c, c.QueryInt("storeId", 0));
+                    store = c.QueryInt("storeId", 0) == 0 ? null : Store(c, c.QueryInt("storeId", 0));
                 return CardOptions(c, store).Select(x => new
                 {
                     x.CardId,
@@ -194,7 +199,7 @@ namespace ZentaTo.Backend
                         return new TransactionSummaryMultItem
                         {
                             Id = p.Id, Amount = State.Money(p.Amount), Auth = tx.Authorization, Brand = card?.Bin?.Brand, BrandId = card?.Bin?.BrandId ?? 0,
-                            Pan = card?.Pan, Message = tx.Message, CardType = card?.CardTypeId ?? 0, Wallet = p.WalletId != null, ShowVoucher = ShowVoucher(tx),
+                            Pan = p.WalletId != null ? "Billetera" : card?.Pan, Message = tx.Message, CardType = card?.CardTypeId ?? 0, Wallet = p.WalletId != null, ShowVoucher = ShowVoucher(tx),
                             IsZentaToGiftCard = card?.Gift == true, GiftCard = card?.Gift == true, StatusId = tx.Status
                         };
                     }).ToList()
@@ -226,7 +231,8 @@ namespace ZentaTo.Backend
                 var p = c.Body<AcceptP2PParamVm>();
                 var tx = c.S.Transactions.FirstOrDefault(x => x.Id == p.TransactionId && x.Type == 8 && x.ReceiverId == c.Customer.Id)
                     ?? throw new ApiException(2060, "La transacción no existe");
-                Pending(tx);
+                if (tx.Status != 1)
+                    throw new ApiException(2029, "La transacción ya fue procesada");
                 CheckPassword(c.Customer, p.Password);
                 var card = OwnCard(c, p.CardId);
                 if (card.StatusId != 3)
@@ -276,7 +282,7 @@ namespace ZentaTo.Backend
                 var currency = c.S.Currency(p.CurrencyId) ?? throw new ApiException(3021, "Moneda no válida");
                 if (p.Amount < 0.10m)
                     throw new ApiException(3022, "Monto no válido");
-                var tx = new Tx { Id = c.S.NewTxId(), Type = 15, PayerId = c.Customer.Id, ReceiverId = c.Customer.Id, Amount = p.Amount, CurrencyId = currency.Id, Reference = p.Tag };
+                var tx = new Tx { Id = c.S.NewTxId(), Type = 16, PayerId = c.Customer.Id, ReceiverId = c.Customer.Id, Amount = p.Amount, CurrencyId = currency.Id, Reference = p.Tag };
                 var card = OwnCard(c, p.CardId);
                 if (card.Prepaid)
                     throw new ApiException(3072, "No puedes recargar con esta tarjeta");
@@ -317,7 +323,7 @@ namespace ZentaTo.Backend
                     Customers = people.Select(x => new LatestTransferCustomer
                     {
                         CustomerId = x.Customer.Id.ToString(), Name = x.Customer.Name, LastName = x.Customer.LastName, PhoneNumber = x.Customer.Phone,
-                        Image = x.Customer.Image ?? CoreEmptyImage, Order = x.Order
+                        Image = Photo(x.Customer), Order = x.Order
                     }).ToList()
                 };
             });
@@ -392,7 +398,7 @@ namespace ZentaTo.Backend
                 wallet.Balance -= p.Amount;
                 var tx = new Tx
                 {
-                    Id = c.S.NewTxId(), Type = 16, PayerId = c.Customer.Id, Amount = amount, CurrencyId = currency.Id, Reference = p.Reference,
+                    Id = c.S.NewTxId(), Type = 17, PayerId = c.Customer.Id, Amount = amount, CurrencyId = currency.Id, Reference = p.Reference,
                     BankAccountId = account.Id, Fee = fee
                 };
                 tx.Parts.Add(new TxPart { Id = tx.Id, WalletId = wallet.Id, Amount = amount, Debited = amount });
@@ -408,6 +414,9 @@ namespace ZentaTo.Backend
         }
 
         private const string CoreEmptyImage = "http://abc.png";
+
+        /// <summary>The app reads CoreEmptyImage (or an empty image) as "number not registered", so a customer without a photo gets a default one.</summary>
+        private static string Photo(Customer c) => c.Image ?? "profile.png";
 
         private static SeedStore Store(Call c, int id) => c.S.Store(id) ?? throw new ApiException(2090, "El comercio no existe");
 
@@ -478,7 +487,7 @@ namespace ZentaTo.Backend
             tx.Status = 3;
             tx.Authorization = Authorization();
             tx.Message = "Transacción aprobada";
-            tx.Date = DateTime.Now;
+            tx.Date = DateTime.UtcNow;
             if (!s.Transactions.Contains(tx))
                 s.Transactions.Add(tx);
         }
@@ -524,7 +533,7 @@ namespace ZentaTo.Backend
             }
 
             var card = c.S.Cards.FirstOrDefault(x => x.Id == id && x.CustomerId == c.Customer.Id && !x.Deleted) ?? throw new ApiException(2030, "La tarjeta no existe");
-            if (card.StatusId == 7)
+            if (card.StatusId == 10)
                 throw new ApiException(3108, "La tarjeta está bloqueada");
             if (card.StatusId != 3)
                 throw new ApiException(3054, "La tarjeta no está activa");
@@ -556,7 +565,7 @@ namespace ZentaTo.Backend
                     card.Attempts++;
                     if (card.Attempts >= 3)
                     {
-                        card.StatusId = 7;
+                        card.StatusId = 10;
                         throw new ApiException(3108, "La tarjeta fue bloqueada por intentos fallidos");
                     }
                     throw new ApiException(3050, "El código de seguridad no es correcto");
@@ -636,7 +645,7 @@ namespace ZentaTo.Backend
                 Total = 1,
                 Customers = new List<CustomerP2PResultVm>
                 {
-                    new CustomerP2PResultVm { Id = receiver.Id.ToString(), Name = receiver.FullName, Image = receiver.Image ?? CoreEmptyImage, PhoneNumber = receiver.Phone, Cards = CommonCards(c.S, c.Customer, receiver) }
+                    new CustomerP2PResultVm { Id = receiver.Id.ToString(), Name = receiver.FullName, Image = Photo(receiver), PhoneNumber = receiver.Phone, Cards = CommonCards(c.S, c.Customer, receiver) }
                 }
             };
         }
@@ -654,7 +663,7 @@ namespace ZentaTo.Backend
                 Name = person?.Name ?? phone,
                 LastName = person?.LastName,
                 PhoneNumber = phone,
-                Image = person == null ? CoreEmptyImage : person.Image ?? string.Empty,
+                Image = person == null ? CoreEmptyImage : Photo(person),
                 Order = 0,
                 CountryId = country.Id,
                 Currencies = CountryCurrencies(c.S, country),
@@ -730,7 +739,7 @@ namespace ZentaTo.Backend
         {
             var tx = Visible(c, id);
             var currency = c.S.Currency(tx.CurrencyId);
-            var text = $"ZentaTo: transacción {tx.Id} {Describe(c, tx)} {currency.IsoCodeA} {State.Money(tx.Total)} el {tx.Date:dd/MM/yyyy HH:mm}, autorización {tx.Authorization}, estado {StatusText(tx.Status)}";
+            var text = $"ZentaTo: transacción {tx.Id} {Describe(c, tx)} {currency.IsoCodeA} {State.Money(tx.Total)} el {tx.Date.ToLocalTime():dd/MM/yyyy HH:mm}, autorización {tx.Authorization}, estado {(tx.Reversed ? "Anulada" : StatusText(tx.Status))}";
             if (mail != null)
             {
                 if (!mail.Contains("@"))
@@ -756,12 +765,13 @@ namespace ZentaTo.Backend
             if (store != null)
                 return store.Name;
             var other = c.S.Customer(tx.PayerId == c.Customer.Id ? tx.ReceiverId : tx.PayerId);
-            return tx.Type == 15 ? "Recarga de billetera" : tx.Type == 16 ? "Retiro a cuenta bancaria" : other?.FullName ?? "+" + tx.ReceiverPhone;
+            return tx.Type == 16 ? "Recarga de billetera" : tx.Type == 17 ? "Retiro a cuenta bancaria" : other?.FullName ?? "+" + tx.ReceiverPhone;
         }
 
-        private static bool ShowVoucher(Tx tx) => tx.Status == 3 && tx.StoreId != null && (tx.Type == 1 || tx.Type == 10);
+        private static bool ShowVoucher(Tx tx) => (tx.Status == 3 || tx.Reversed) && tx.StoreId != null && (tx.Type == 1 || tx.Type == 10);
 
-        /// <summary>Pending items are the ones waiting for this customer: store charges and annulment requests to pay, P2P to accept.</summary>
+        /// <summary>Pending items are the ones waiting for this customer: store charges and annulment requests to pay, P2P to accept.
+        /// An answered annulment request is not listed: its payment shows as annulled.</summary>
         private static List<Tx> History(Call c)
         {
             var me = c.Customer.Id;
@@ -769,7 +779,8 @@ namespace ZentaTo.Backend
             var type = c.QueryInt("type", -1);
             var name = c.Query("storeName");
             return c.S.Transactions.Where(tx =>
-                    (status == 1
+                    (tx.Type != 6 || tx.Status == 1)
+                    && (status == 1
                         ? tx.Status == 1 && (((tx.Type == 1 || tx.Type == 6) && tx.PayerId == me) || (tx.Type == 8 && tx.ReceiverId == me))
                         : (tx.PayerId == me || tx.ReceiverId == me) && (status == -1 || tx.Status == status) && !(tx.Type == 10 && tx.Status == 1))
                     && (type == -1 || tx.Type == type)
@@ -805,6 +816,9 @@ namespace ZentaTo.Backend
         {
             var item = new TransactionCompleteByCustomerResultVm();
             FillBase(c, tx, item);
+            // The history opens a receipt only for its "Payment" type (1), so customer payments (10) are listed as 1 too.
+            if (tx.Type == 10)
+                item.Type = 1;
             var card = c.S.Cards.FirstOrDefault(k => k.Id == (tx.PayerId == c.Customer.Id ? tx.Parts.LastOrDefault()?.CardId : tx.ReceiverCardId));
             item.Brand = card?.Bin?.BrandId ?? 0;
             item.Deferred = tx.Deferred?.Description;
@@ -842,7 +856,7 @@ namespace ZentaTo.Backend
             var store = c.S.Store(tx.StoreId ?? 0) ?? throw new ApiException(2061, "La transacción no tiene comprobante");
             var currency = c.S.Currency(tx.CurrencyId);
             var card = c.S.Cards.FirstOrDefault(k => k.Id == tx.Parts.LastOrDefault()?.CardId);
-            var date = tx.Date.ToUniversalTime().AddHours(utcOffsetHours);
+            var date = tx.Date.AddHours(utcOffsetHours);
             var iva = store.IvaPercentage;
             var base12 = iva > 0 ? tx.Amount : 0m;
             var base0 = iva > 0 ? 0m : tx.Amount;

@@ -247,7 +247,7 @@ namespace ZentaTo.Backend
         public int CustomerId { get; set; }
         public int CurrencyId { get; set; }
         public long Balance { get; set; }
-        public DateTime CreationDate { get; set; } = DateTime.Now;
+        public DateTime CreationDate { get; set; } = DateTime.UtcNow;
     }
 
     public class TxPart
@@ -259,13 +259,15 @@ namespace ZentaTo.Backend
         public decimal Debited { get; set; }
     }
 
-    /// <summary>Types: 1 store charge, 6 annulment request, 8 P2P, 10 customer payment, 14 wallet transfer, 15 recharge, 16 payout. Status: 1 pending, 2 canceled, 3 approved.</summary>
+    /// <summary>Types: 1 store charge, 6 annulment request, 8 P2P, 10 customer payment, 14 wallet transfer, 16 recharge (the
+    /// history's wallet item), 17 payout. Status: 1 pending, 2 canceled, 3 approved; an annulled payment is 2 with Reversed.
+    /// Dates are UTC (the app shows them with ToLocalTime).</summary>
     public class Tx
     {
         public long Id { get; set; }
         public int Type { get; set; }
         public int Status { get; set; } = 1;
-        public DateTime Date { get; set; } = DateTime.Now;
+        public DateTime Date { get; set; } = DateTime.UtcNow;
         public int? StoreId { get; set; }
         public int PayerId { get; set; }
         public string PayerPhone { get; set; }
@@ -320,6 +322,8 @@ namespace ZentaTo.Backend
         public readonly List<SeedPaymentLink> PaymentLinks = new List<SeedPaymentLink>();
         public readonly List<CustomerLink> CustomerLinks = new List<CustomerLink>();
         public readonly Dictionary<string, int> ShopTokens = new Dictionary<string, int>();
+        /// <summary>Device token → the customer who last logged in on it (several accounts may share a device).</summary>
+        public readonly Dictionary<string, int> DeviceLogins = new Dictionary<string, int>();
 
         private int _nextCustomer = 1;
         private int _nextCard = 1001;

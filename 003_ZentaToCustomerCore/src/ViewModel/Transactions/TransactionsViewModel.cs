@@ -28,7 +28,6 @@ using ZentaTo.Resources.CatCustomerV3;
 using ZentaTo.Resources.Common;
 using ZentaTo.Shared.Vm;
 using Realms;
-using TransactionStatus = ZentaTo.Customer.Core.Helpers.TransactionStatusEnum;
 
 namespace ZentaTo.Customer.Core.ViewModel.Transactions
 {
@@ -371,7 +370,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
                     {
                         // Rejected transfers, links and splits open the summary screen instead of
                         // a receipt.
-                        if (selected.StatusId == (int)TransactionStatus.Canceled)
+                        if (selected.StatusId == (int)TransactionStatus.Rejected)
                         {
                             await NavigationService.Navigate<TransactionSummaryViewModel, PurchaseSummaryModel>(selected);
                             return;
