@@ -1,0 +1,1792 @@
+// Stand-in for Mono.Android (not served by any registry; no Android runtime here): Android.Views (+ Animations,
+// InputMethods), Android.Animation and Android.Resource — the members the project calls. Views keep what is set on
+// them and raise their events; there are no layout files, so FindViewById gives the view registered under that id in
+// the tree and makes it on first lookup (see ViewLookup and /work/notes/android-design.md).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views.Animations;
+using Android.Widget;
+
+namespace Android
+{
+    public sealed class Resource
+    {
+        public sealed class Id
+        {
+            public const int Content = 16908290;
+            public const int Home = 16908332;
+            public const int Text1 = 16908308;
+            public const int Text2 = 16908309;
+            public const int Empty = 16908292;
+            public const int List = 16908298;
+        }
+
+        public sealed class Layout
+        {
+            public const int SimpleListItem1 = 17367043;
+            public const int SimpleSpinnerItem = 17367048;
+            public const int SimpleSpinnerDropDownItem = 17367049;
+        }
+
+        public sealed class Attribute
+        {
+            public const int SelectableItemBackground = 16843534;
+        }
+    }
+}
+
+namespace Android.Views
+{
+    public interface IViewParent : IJavaObject
+    {
+        IViewParent Parent { get; }
+    }
+
+    public interface IViewManager : IJavaObject
+    {
+        void AddView(View view, ViewGroup.LayoutParams @params);
+        void RemoveView(View view);
+    }
+
+    public enum ViewStates
+    {
+        Visible = 0,
+        Invisible = 4,
+        Gone = 8,
+    }
+
+    [Flags]
+    public enum GravityFlags
+    {
+        NoGravity = 0,
+        Center = 17,
+        CenterHorizontal = 1,
+        CenterVertical = 16,
+        Left = 3,
+        Right = 5,
+        Top = 48,
+        Bottom = 80,
+        Start = 8388611,
+        End = 8388613,
+        FillHorizontal = 7,
+    }
+
+    public enum MeasureSpecMode
+    {
+        Unspecified = 0,
+        Exactly = 1073741824,
+        AtMost = -2147483648,
+    }
+
+    [Flags]
+    public enum SoftInput
+    {
+        StateUnspecified = 0,
+        StateHidden = 2,
+        StateAlwaysHidden = 3,
+        StateVisible = 4,
+        StateAlwaysVisible = 5,
+        AdjustResize = 16,
+        AdjustPan = 32,
+        AdjustNothing = 48,
+    }
+
+    [Flags]
+    public enum StatusBarVisibility
+    {
+        Visible = 0,
+        Hidden = 1,
+    }
+
+    [Flags]
+    public enum SystemUiFlags
+    {
+        Visible = 0,
+        LowProfile = 1,
+        HideNavigation = 2,
+        Fullscreen = 4,
+        LayoutStable = 256,
+        LayoutHideNavigation = 512,
+        LayoutFullscreen = 1024,
+        Immersive = 2048,
+        ImmersiveSticky = 4096,
+        LightStatusBar = 8192,
+    }
+
+    public enum WindowFeatures
+    {
+        OptionsPanel = 0,
+        NoTitle = 1,
+        ActionBar = 8,
+        ContentTransitions = 12,
+        ActivityTransitions = 13,
+    }
+
+    [Flags]
+    public enum WindowManagerFlags
+    {
+        DimBehind = 0x2,
+        NotFocusable = 0x8,
+        NotTouchable = 0x10,
+        KeepScreenOn = 0x80,
+        LayoutNoLimits = 0x200,
+        Fullscreen = 0x400,
+        Secure = 0x2000,
+        TranslucentStatus = 0x4000000,
+        TranslucentNavigation = 0x8000000,
+        DrawsSystemBarBackgrounds = int.MinValue,
+    }
+
+    public enum Keycode
+    {
+        Unknown = 0,
+        Home = 3,
+        Back = 4,
+        Num0 = 7,
+        Num1 = 8,
+        Num2 = 9,
+        Num3 = 10,
+        Num4 = 11,
+        Num5 = 12,
+        Num6 = 13,
+        Num7 = 14,
+        Num8 = 15,
+        Num9 = 16,
+        DpadUp = 19,
+        DpadDown = 20,
+        Tab = 61,
+        Space = 62,
+        Enter = 66,
+        Del = 67,
+        Menu = 82,
+        Search = 84,
+    }
+
+    public enum KeyEventActions
+    {
+        Down = 0,
+        Up = 1,
+        Multiple = 2,
+    }
+
+    public class KeyEvent : Java.Lang.Object
+    {
+        public KeyEvent(KeyEventActions action, Keycode code)
+        {
+            Action = action;
+            KeyCode = code;
+        }
+
+        public KeyEventActions Action { get; }
+        public Keycode KeyCode { get; }
+        public int RepeatCount => 0;
+    }
+
+    public enum MotionEventActions
+    {
+        Down = 0,
+        Up = 1,
+        Move = 2,
+        Cancel = 3,
+        Outside = 4,
+    }
+
+    public class MotionEvent : Java.Lang.Object
+    {
+        public MotionEvent(MotionEventActions action, float x = 0, float y = 0)
+        {
+            Action = action;
+            RawX = x;
+            RawY = y;
+        }
+
+        public MotionEventActions Action { get; }
+        public MotionEventActions ActionMasked => Action;
+        public float RawX { get; }
+        public float RawY { get; }
+
+        public float GetX() => RawX;
+
+        public float GetY() => RawY;
+    }
+
+    public interface IMenuItem : IJavaObject
+    {
+        int ItemId { get; }
+        int GroupId { get; }
+        bool IsChecked { get; }
+        bool IsVisible { get; }
+        bool IsEnabled { get; }
+        string TitleFormatted { get; }
+        IMenuItem SetChecked(bool @checked);
+        IMenuItem SetVisible(bool visible);
+        IMenuItem SetEnabled(bool enabled);
+        IMenuItem SetTitle(string title);
+        IMenuItem SetIcon(int iconRes);
+    }
+
+    public interface IMenu : IJavaObject
+    {
+        IMenuItem FindItem(int id);
+        IMenuItem GetItem(int index);
+        int Size();
+        IMenuItem Add(int groupId, int itemId, int order, string title);
+        void RemoveItem(int id);
+        void Clear();
+    }
+
+    // A plain menu: the items added to it (menus are otherwise inflated from resources, which don't exist here).
+    public class Menu : Java.Lang.Object, IMenu
+    {
+        readonly List<MenuItem> _items = new List<MenuItem>();
+
+        public IReadOnlyList<MenuItem> Items => _items;
+
+        public IMenuItem FindItem(int id) => _items.FirstOrDefault(i => i.ItemId == id);
+
+        public IMenuItem GetItem(int index) => _items[index];
+
+        public int Size() => _items.Count;
+
+        public IMenuItem Add(int groupId, int itemId, int order, string title)
+        {
+            var item = new MenuItem(groupId, itemId, title);
+            _items.Add(item);
+            return item;
+        }
+
+        public void RemoveItem(int id) => _items.RemoveAll(i => i.ItemId == id);
+
+        public void Clear() => _items.Clear();
+    }
+
+    public class MenuItem : Java.Lang.Object, IMenuItem
+    {
+        public MenuItem(int groupId, int itemId, string title)
+        {
+            GroupId = groupId;
+            ItemId = itemId;
+            TitleFormatted = title;
+        }
+
+        public int ItemId { get; }
+        public int GroupId { get; }
+        public bool IsChecked { get; private set; }
+        public bool IsVisible { get; private set; } = true;
+        public bool IsEnabled { get; private set; } = true;
+        public string TitleFormatted { get; private set; }
+        public int IconRes { get; private set; }
+
+        public IMenuItem SetChecked(bool @checked)
+        {
+            IsChecked = @checked;
+            return this;
+        }
+
+        public IMenuItem SetVisible(bool visible)
+        {
+            IsVisible = visible;
+            return this;
+        }
+
+        public IMenuItem SetEnabled(bool enabled)
+        {
+            IsEnabled = enabled;
+            return this;
+        }
+
+        public IMenuItem SetTitle(string title)
+        {
+            TitleFormatted = title;
+            return this;
+        }
+
+        public IMenuItem SetIcon(int iconRes)
+        {
+            IconRes = iconRes;
+            return this;
+        }
+
+        public override string ToString() => TitleFormatted;
+    }
+
+    public class MenuInflater : Java.Lang.Object
+    {
+        public void Inflate(int menuRes, IMenu menu)
+        {
+        }
+    }
+
+    public interface IWindowManager : IViewManager
+    {
+        Display DefaultDisplay { get; }
+    }
+
+    public sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
+    {
+        public static readonly WindowManagerImpl Default = new WindowManagerImpl();
+
+        public Display DefaultDisplay { get; } = new Display();
+
+        public void AddView(View view, ViewGroup.LayoutParams @params)
+        {
+        }
+
+        public void RemoveView(View view)
+        {
+        }
+    }
+
+    public class Display : Java.Lang.Object
+    {
+        public void GetMetrics(DisplayMetrics outMetrics)
+        {
+            var metrics = Android.App.Application.Instance.Resources.DisplayMetrics;
+            outMetrics.WidthPixels = metrics.WidthPixels;
+            outMetrics.HeightPixels = metrics.HeightPixels;
+            outMetrics.Density = metrics.Density;
+            outMetrics.DensityDpi = metrics.DensityDpi;
+            outMetrics.ScaledDensity = metrics.ScaledDensity;
+            outMetrics.Xdpi = metrics.Xdpi;
+            outMetrics.Ydpi = metrics.Ydpi;
+        }
+
+        public void GetRealMetrics(DisplayMetrics outMetrics) => GetMetrics(outMetrics);
+
+        public void GetSize(Point outSize)
+        {
+            var metrics = Android.App.Application.Instance.Resources.DisplayMetrics;
+            outSize.X = metrics.WidthPixels;
+            outSize.Y = metrics.HeightPixels;
+        }
+    }
+
+    public class ContextThemeWrapper : ContextWrapper
+    {
+        public ContextThemeWrapper() : base(Android.App.Application.Instance)
+        {
+        }
+
+        public ContextThemeWrapper(Context @base, int themeResId) : base(@base)
+        {
+        }
+
+        public ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : this()
+        {
+        }
+
+        public virtual void SetTheme(int resid)
+        {
+        }
+    }
+
+    public class ViewTreeObserver : Java.Lang.Object
+    {
+        readonly List<IOnGlobalLayoutListener> _listeners = new List<IOnGlobalLayoutListener>();
+
+        public interface IOnGlobalLayoutListener : IJavaObject
+        {
+            void OnGlobalLayout();
+        }
+
+        public event EventHandler GlobalLayout;
+
+        public bool IsAlive => true;
+
+        public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener) => _listeners.Add(listener);
+
+        public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener listener) => _listeners.Remove(listener);
+
+        public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener listener) => _listeners.Remove(listener);
+
+        // Raised by the window after its views have been laid out (after the activity resumes).
+        public void DispatchOnGlobalLayout()
+        {
+            GlobalLayout?.Invoke(this, EventArgs.Empty);
+            foreach (var listener in _listeners.ToList())
+            {
+                listener.OnGlobalLayout();
+            }
+        }
+    }
+
+    internal sealed class WindowToken : Java.Lang.Object, IBinder
+    {
+    }
+
+    public class View : Java.Lang.Object
+    {
+        public const int NoId = -1;
+
+        ViewStates _visibility;
+        bool _enabled = true;
+        ViewGroup.LayoutParams _layoutParams;
+        ViewTreeObserver _observer;
+        IOnClickListener _clickListener;
+        IOnLongClickListener _longClickListener;
+        IOnTouchListener _touchListener;
+        IOnFocusChangeListener _focusListener;
+        Dictionary<int, View> _lookups;
+        Dictionary<int, Java.Lang.Object> _keyedTags;
+
+        public View(Context context)
+        {
+            Context = context;
+        }
+
+        public View(Context context, IAttributeSet attrs) : this(context)
+        {
+        }
+
+        public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context)
+        {
+        }
+
+        public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context)
+        {
+        }
+
+        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public Context Context { get; internal set; }
+
+        public int Id { get; set; } = NoId;
+
+        public Java.Lang.Object Tag { get; set; }
+
+        public string ContentDescription { get; set; }
+
+        public string TransitionName { get; set; }
+
+        public virtual ViewStates Visibility
+        {
+            get => _visibility;
+            set => _visibility = value;
+        }
+
+        public virtual bool Enabled
+        {
+            get => _enabled;
+            set => _enabled = value;
+        }
+
+        public bool IsShown
+        {
+            get
+            {
+                for (var view = this; view != null; view = view.Parent as View)
+                {
+                    if (view.Visibility != ViewStates.Visible)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+        }
+
+        public float Alpha { get; set; } = 1f;
+        public float Rotation { get; set; }
+        public float RotationX { get; set; }
+        public float RotationY { get; set; }
+        public float ScaleX { get; set; } = 1f;
+        public float ScaleY { get; set; } = 1f;
+        public float TranslationX { get; set; }
+        public float TranslationY { get; set; }
+        public float TranslationZ { get; set; }
+        public float Elevation { get; set; }
+        public float PivotX { get; set; }
+        public float PivotY { get; set; }
+        public virtual bool Selected { get; set; }
+        public bool Activated { get; set; }
+        public bool Pressed { get; set; }
+        public bool Clickable { get; set; }
+        public bool LongClickable { get; set; }
+        public bool Focusable { get; set; }
+        public bool FocusableInTouchMode { get; set; }
+        public bool HapticFeedbackEnabled { get; set; } = true;
+        public bool SoundEffectsEnabled { get; set; } = true;
+        public StatusBarVisibility SystemUiVisibility { get; set; }
+        public int PaddingLeft { get; private set; }
+        public int PaddingTop { get; private set; }
+        public int PaddingRight { get; private set; }
+        public int PaddingBottom { get; private set; }
+        public int Left { get; private set; }
+        public int Top { get; private set; }
+        public int Right { get; private set; }
+        public int Bottom { get; private set; }
+        public int Width => Right - Left;
+        public int Height => Bottom - Top;
+        public int MeasuredWidth { get; private set; }
+        public int MeasuredHeight { get; private set; }
+        public int MinimumHeight { get; set; }
+        public int MinimumWidth { get; set; }
+        public float GetX() => Left + TranslationX;
+        public float GetY() => Top + TranslationY;
+
+        public virtual Drawable Background { get; set; }
+
+        public ColorStateList BackgroundTintList { get; set; }
+
+        // Resource id given to SetBackgroundResource (0 if none); the colour given to SetBackgroundColor.
+        public int BackgroundResource => (Background as ResourceDrawable)?.ResourceId ?? 0;
+
+        public virtual void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+
+        public virtual void SetBackgroundResource(int resid) => Background = resid == 0 ? null : new ResourceDrawable(resid);
+
+        public void SetBackgroundDrawable(Drawable background) => Background = background;
+
+        public IViewParent Parent { get; internal set; }
+
+        public View RootView
+        {
+            get
+            {
+                var view = this;
+                while (view.Parent is View parent)
+                {
+                    view = parent;
+                }
+                return view;
+            }
+        }
+
+        // The window this view's tree is shown in (null when detached).
+        public Window Window => (RootView as Window.DecorFrame)?.Window;
+
+        public IBinder WindowToken => Window?.Token;
+
+        public IBinder ApplicationWindowToken => WindowToken;
+
+        public bool IsAttachedToWindow => Window != null;
+
+        public ViewTreeObserver ViewTreeObserver => RootView == this ? _observer ??= new ViewTreeObserver() : RootView.ViewTreeObserver;
+
+        // Layout parameters: the ones set, else the type registered for this id (LayoutParamsTypes), else what the
+        // parent makes by default.
+        public virtual ViewGroup.LayoutParams LayoutParameters
+        {
+            get
+            {
+                if (_layoutParams == null)
+                {
+                    if (ViewGroup.LayoutParamsTypes.TryGetValue(Id, out var type))
+                    {
+                        _layoutParams = (ViewGroup.LayoutParams)Activator.CreateInstance(type, ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+                    }
+                    else
+                    {
+                        _layoutParams = (Parent as ViewGroup)?.MakeDefaultLayoutParams() ?? new ViewGroup.MarginLayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+                    }
+                }
+                return _layoutParams;
+            }
+            set => _layoutParams = value;
+        }
+
+        internal bool HasLayoutParameters => _layoutParams != null;
+
+        public Android.Views.Animations.Animation Animation { get; private set; }
+
+        public Bitmap DrawingCache => DrawingCacheEnabled ? Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Bitmap.Config.Argb8888) : null;
+
+        public bool DrawingCacheEnabled { get; set; }
+
+        public event EventHandler Click;
+        public event EventHandler<LongClickEventArgs> LongClick;
+        public event EventHandler<TouchEventArgs> Touch;
+        public event EventHandler<FocusChangeEventArgs> FocusChange;
+        public event EventHandler<KeyEventArgs> KeyPress;
+        public event EventHandler<LayoutChangeEventArgs> LayoutChange;
+
+        public void SetOnClickListener(IOnClickListener l)
+        {
+            _clickListener = l;
+            Clickable = true;
+        }
+
+        public void SetOnLongClickListener(IOnLongClickListener l)
+        {
+            _longClickListener = l;
+            LongClickable = true;
+        }
+
+        public void SetOnTouchListener(IOnTouchListener l) => _touchListener = l;
+
+        public void SetOnFocusChangeListener(IOnFocusChangeListener l) => _focusListener = l;
+
+        public bool HasOnClickListeners => _clickListener != null || Click != null;
+
+        // A tap: raises Click and calls the click listener; false when the view has neither.
+        public virtual bool PerformClick()
+        {
+            var handled = false;
+            if (Click != null)
+            {
+                Click(this, EventArgs.Empty);
+                handled = true;
+            }
+            if (_clickListener != null)
+            {
+                _clickListener.OnClick(this);
+                handled = true;
+            }
+            return handled;
+        }
+
+        public virtual bool PerformLongClick()
+        {
+            if (LongClick != null)
+            {
+                var args = new LongClickEventArgs(true);
+                LongClick(this, args);
+                return args.Handled;
+            }
+            return _longClickListener?.OnLongClick(this) ?? false;
+        }
+
+        // Raises Touch (or the touch listener); true when handled.
+        public virtual bool DispatchTouchEvent(MotionEvent e)
+        {
+            if (Touch != null)
+            {
+                var args = new TouchEventArgs(true, e);
+                Touch(this, args);
+                return args.Handled;
+            }
+            return _touchListener?.OnTouch(this, e) ?? OnTouchEvent(e);
+        }
+
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+
+        // A key pressed while this view has focus: raises KeyPress (Down then Up); true when a handler took it.
+        public virtual bool DispatchKeyEvent(KeyEvent e)
+        {
+            if (KeyPress != null)
+            {
+                var args = new KeyEventArgs(true, e.KeyCode, e);
+                KeyPress(this, args);
+                return args.Handled;
+            }
+            return false;
+        }
+
+        public bool PressKey(Keycode code)
+        {
+            var down = DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, code));
+            var up = DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, code));
+            return down || up;
+        }
+
+        public bool IsFocused => Window?.CurrentFocus == this || _detachedFocus;
+
+        bool _detachedFocus;
+
+        public virtual bool HasFocus => IsFocused || (this is ViewGroup group && group.Children.Any(c => c.HasFocus));
+
+        public virtual bool RequestFocus()
+        {
+            if (IsFocused)
+            {
+                return true;
+            }
+            var window = Window;
+            var previous = window?.CurrentFocus;
+            if (window != null)
+            {
+                window.CurrentFocus = this;
+            }
+            else
+            {
+                _detachedFocus = true;
+            }
+            previous?.OnFocusChanged(false);
+            OnFocusChanged(true);
+            return true;
+        }
+
+        public virtual void ClearFocus()
+        {
+            if (!IsFocused)
+            {
+                return;
+            }
+            _detachedFocus = false;
+            if (Window is Window window)
+            {
+                window.CurrentFocus = null;
+            }
+            OnFocusChanged(false);
+        }
+
+        void OnFocusChanged(bool hasFocus)
+        {
+            if (!hasFocus)
+            {
+                _detachedFocus = false;
+            }
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(true, hasFocus));
+            _focusListener?.OnFocusChange(this, hasFocus);
+        }
+
+        public void SetPadding(int left, int top, int right, int bottom)
+        {
+            PaddingLeft = left;
+            PaddingTop = top;
+            PaddingRight = right;
+            PaddingBottom = bottom;
+        }
+
+        public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
+
+        public void Measure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            MeasuredWidth = MeasureSpec.GetSize(widthMeasureSpec);
+            MeasuredHeight = MeasureSpec.GetSize(heightMeasureSpec);
+        }
+
+        public void Layout(int l, int t, int r, int b)
+        {
+            var changed = l != Left || t != Top || r != Right || b != Bottom;
+            Left = l;
+            Top = t;
+            Right = r;
+            Bottom = b;
+            if (changed)
+            {
+                LayoutChange?.Invoke(this, new LayoutChangeEventArgs(l, t, r, b));
+            }
+        }
+
+        public virtual void Draw(Canvas canvas)
+        {
+        }
+
+        public void Invalidate()
+        {
+        }
+
+        public void RequestLayout()
+        {
+        }
+
+        public void ForceLayout()
+        {
+        }
+
+        public bool Post(Action action)
+        {
+            Looper.MainLooper.Post(action);
+            return true;
+        }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            Looper.MainLooper.PostDelayed(action, delayMillis);
+            return true;
+        }
+
+        public virtual void StartAnimation(Android.Views.Animations.Animation animation)
+        {
+            Animation = animation;
+            animation?.Start();
+        }
+
+        public void ClearAnimation()
+        {
+            Animation?.Cancel();
+            Animation = null;
+        }
+
+        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
+
+        public void SetTag(int key, Java.Lang.Object tag) => (_keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
+
+        public Java.Lang.Object GetTag(int key) => _keyedTags != null && _keyedTags.TryGetValue(key, out var tag) ? tag : null;
+
+        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
+
+        public T FindViewById<T>(int id) where T : View => ViewLookup.Find<T>(this, id);
+
+        public View FindViewById(int id) => ViewLookup.Find<View>(this, id);
+
+        public View FindViewWithTag(Java.Lang.Object tag) => ViewLookup.All(this).FirstOrDefault(v => Equals(v.Tag, tag));
+
+        // Views made by lookups on a view that can't hold children.
+        internal Dictionary<int, View> Lookups => _lookups ??= new Dictionary<int, View>();
+
+        internal bool HasLookups => _lookups != null && _lookups.Count > 0;
+
+        internal virtual void CopyStateTo(View other)
+        {
+            other.Id = Id;
+            other.Visibility = Visibility;
+            other.Enabled = Enabled;
+            other.Alpha = Alpha;
+            other.Tag = Tag;
+            other.Background = Background;
+            other.Selected = Selected;
+            if (_layoutParams != null)
+            {
+                other._layoutParams = _layoutParams;
+            }
+        }
+
+        public override string ToString() => GetType().Name + "#" + Id;
+
+        public interface IOnClickListener : IJavaObject
+        {
+            void OnClick(View v);
+        }
+
+        public interface IOnLongClickListener : IJavaObject
+        {
+            bool OnLongClick(View v);
+        }
+
+        public interface IOnTouchListener : IJavaObject
+        {
+            bool OnTouch(View v, MotionEvent e);
+        }
+
+        public interface IOnFocusChangeListener : IJavaObject
+        {
+            void OnFocusChange(View v, bool hasFocus);
+        }
+
+        public class LongClickEventArgs : EventArgs
+        {
+            public LongClickEventArgs(bool handled)
+            {
+                Handled = handled;
+            }
+
+            public bool Handled { get; set; }
+        }
+
+        public class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs(bool handled, MotionEvent e)
+            {
+                Handled = handled;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+            public MotionEvent Event { get; }
+        }
+
+        public class FocusChangeEventArgs : EventArgs
+        {
+            public FocusChangeEventArgs(bool handled, bool hasFocus)
+            {
+                Handled = handled;
+                HasFocus = hasFocus;
+            }
+
+            public bool Handled { get; set; }
+            public bool HasFocus { get; }
+        }
+
+        public class KeyEventArgs : EventArgs
+        {
+            public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e)
+            {
+                Handled = handled;
+                KeyCode = keyCode;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+            public Keycode KeyCode { get; }
+            public KeyEvent Event { get; }
+        }
+
+        public class LayoutChangeEventArgs : EventArgs
+        {
+            public LayoutChangeEventArgs(int left, int top, int right, int bottom)
+            {
+                Left = left;
+                Top = top;
+                Right = right;
+                Bottom = bottom;
+            }
+
+            public int Left { get; }
+            public int Top { get; }
+            public int Right { get; }
+            public int Bottom { get; }
+        }
+
+        public static class MeasureSpec
+        {
+            public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
+
+            public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
+
+            public static MeasureSpecMode GetMode(int measureSpec) => (MeasureSpecMode)(measureSpec & unchecked((int)0xC0000000));
+        }
+    }
+
+    public enum FocusSearchDirection
+    {
+        Up = 33,
+        Down = 130,
+    }
+
+    public enum FeedbackConstants
+    {
+        LongPress = 0,
+        VirtualKey = 1,
+        KeyboardTap = 3,
+    }
+
+    public class ViewPropertyAnimator : Java.Lang.Object
+    {
+        readonly View _view;
+        readonly List<Action> _changes = new List<Action>();
+        Action _end;
+
+        internal ViewPropertyAnimator(View view)
+        {
+            _view = view;
+            Looper.MainLooper.Post(Run);
+        }
+
+        ViewPropertyAnimator Add(Action change)
+        {
+            _changes.Add(change);
+            return this;
+        }
+
+        public ViewPropertyAnimator Alpha(float value) => Add(() => _view.Alpha = value);
+        public ViewPropertyAnimator Rotation(float value) => Add(() => _view.Rotation = value);
+        public ViewPropertyAnimator ScaleX(float value) => Add(() => _view.ScaleX = value);
+        public ViewPropertyAnimator ScaleY(float value) => Add(() => _view.ScaleY = value);
+        public ViewPropertyAnimator TranslationX(float value) => Add(() => _view.TranslationX = value);
+        public ViewPropertyAnimator TranslationY(float value) => Add(() => _view.TranslationY = value);
+        public ViewPropertyAnimator SetDuration(long duration) => this;
+        public ViewPropertyAnimator SetStartDelay(long delay) => this;
+        public ViewPropertyAnimator SetInterpolator(ITimeInterpolator interpolator) => this;
+
+        public ViewPropertyAnimator WithEndAction(Action action)
+        {
+            _end = action;
+            return this;
+        }
+
+        public void Start()
+        {
+        }
+
+        public void Cancel() => _changes.Clear();
+
+        // Animations end at once: the final values are applied on the UI thread.
+        void Run()
+        {
+            foreach (var change in _changes)
+            {
+                change();
+            }
+            _end?.Invoke();
+        }
+    }
+
+    public interface ITimeInterpolator : IJavaObject
+    {
+        float GetInterpolation(float input);
+    }
+
+    public class ViewGroup : View, IViewParent, IViewManager
+    {
+        readonly List<View> _children = new List<View>();
+
+        // Layout-params class per view id, standing in for the parent layouts of the (absent) layout files:
+        // View.LayoutParameters makes one of this type when none was set.
+        public static readonly Dictionary<int, Type> LayoutParamsTypes = new Dictionary<int, Type>();
+
+        public ViewGroup(Context context) : base(context)
+        {
+        }
+
+        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public IReadOnlyList<View> Children => _children;
+
+        public int ChildCount => _children.Count;
+
+        public bool ClipChildren { get; set; } = true;
+
+        public bool ClipToPadding { get; set; } = true;
+
+        // Where views made by a lookup in this tree are added (the layout root for a window's decor).
+        internal virtual ViewGroup LookupHost => this;
+
+        public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
+
+        public int IndexOfChild(View child) => _children.IndexOf(child);
+
+        // The layout params a child of this layout gets by default (LinearLayout, RelativeLayout... make theirs).
+        protected internal virtual LayoutParams MakeDefaultLayoutParams() => new MarginLayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+
+        public virtual void AddView(View child) => AddView(child, -1);
+
+        public virtual void AddView(View child, int index)
+        {
+            if (child.Parent is ViewGroup old)
+            {
+                throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+            }
+            if (index < 0 || index > _children.Count)
+            {
+                _children.Add(child);
+            }
+            else
+            {
+                _children.Insert(index, child);
+            }
+            child.Parent = this;
+            OnViewAdded(child);
+        }
+
+        public virtual void AddView(View child, LayoutParams @params)
+        {
+            child.LayoutParameters = @params;
+            AddView(child, -1);
+        }
+
+        public virtual void AddView(View child, int index, LayoutParams @params)
+        {
+            child.LayoutParameters = @params;
+            AddView(child, index);
+        }
+
+        public void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));
+
+        public virtual void RemoveView(View view)
+        {
+            if (_children.Remove(view))
+            {
+                view.Parent = null;
+                OnViewRemoved(view);
+            }
+        }
+
+        public void RemoveViewAt(int index) => RemoveView(GetChildAt(index));
+
+        public virtual void RemoveAllViews()
+        {
+            foreach (var child in _children.ToList())
+            {
+                RemoveView(child);
+            }
+        }
+
+        public void RemoveAllViewsInLayout() => RemoveAllViews();
+
+        public virtual void OnViewAdded(View child)
+        {
+        }
+
+        public virtual void OnViewRemoved(View child)
+        {
+        }
+
+        internal void ReplaceChild(View old, View replacement)
+        {
+            var index = _children.IndexOf(old);
+            RemoveView(old);
+            AddView(replacement, index);
+        }
+
+        public class LayoutParams : Java.Lang.Object
+        {
+            public const int MatchParent = -1;
+            public const int FillParent = -1;
+            public const int WrapContent = -2;
+
+            public LayoutParams(int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            public LayoutParams(LayoutParams source) : this(source.Width, source.Height)
+            {
+            }
+
+            public LayoutParams(Context c, IAttributeSet attrs) : this(MatchParent, WrapContent)
+            {
+            }
+
+            public int Width { get; set; }
+            public int Height { get; set; }
+        }
+
+        public class MarginLayoutParams : LayoutParams
+        {
+            public MarginLayoutParams(int width, int height) : base(width, height)
+            {
+            }
+
+            public MarginLayoutParams(LayoutParams source) : base(source)
+            {
+                if (source is MarginLayoutParams margins)
+                {
+                    SetMargins(margins.LeftMargin, margins.TopMargin, margins.RightMargin, margins.BottomMargin);
+                }
+            }
+
+            public MarginLayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
+            {
+            }
+
+            public int LeftMargin { get; set; }
+            public int TopMargin { get; set; }
+            public int RightMargin { get; set; }
+            public int BottomMargin { get; set; }
+
+            public int MarginStart
+            {
+                get => LeftMargin;
+                set => LeftMargin = value;
+            }
+
+            public int MarginEnd
+            {
+                get => RightMargin;
+                set => RightMargin = value;
+            }
+
+            public void SetMargins(int left, int top, int right, int bottom)
+            {
+                LeftMargin = left;
+                TopMargin = top;
+                RightMargin = right;
+                BottomMargin = bottom;
+            }
+        }
+    }
+
+    // The view a layout resource stands for: with no layout files, a container whose children are made on lookup.
+    public class LayoutView : FrameLayout
+    {
+        public LayoutView(Context context, int layoutResId) : base(context)
+        {
+            LayoutResId = layoutResId;
+        }
+
+        public int LayoutResId { get; }
+
+        public override string ToString() => "layout#" + LayoutResId;
+    }
+
+    // FindViewById: the view with that id in the tree; on the first lookup of an id a view of the asked type is made
+    // (with its (Context) constructor, else (Context, IAttributeSet)) and added to the tree, so later lookups find
+    // the same instance. A lookup asking for a type the found view is not of replaces it with one of that type
+    // (keeping id, visibility, enabled, alpha, tag, background, layout params, and text for text views).
+    public static class ViewLookup
+    {
+        // Raised when a lookup makes a view (tree root, view made).
+        public static event Action<View, View> ViewCreated;
+
+        public static IEnumerable<View> All(View root)
+        {
+            yield return root;
+            if (root is ViewGroup group)
+            {
+                foreach (var child in group.Children.ToList())
+                {
+                    foreach (var view in All(child))
+                    {
+                        yield return view;
+                    }
+                }
+            }
+            if (root.HasLookups)
+            {
+                foreach (var view in root.Lookups.Values)
+                {
+                    yield return view;
+                }
+            }
+        }
+
+        public static View Traverse(View root, int id) => All(root).FirstOrDefault(v => v.Id == id);
+
+        public static T Find<T>(View root, int id) where T : View
+        {
+            if (id == View.NoId || id == 0)
+            {
+                return null;
+            }
+            var existing = Traverse(root, id);
+            if (existing is T found)
+            {
+                return found;
+            }
+            var made = Create<T>(root.Context);
+            made.Id = id;
+            if (existing != null)
+            {
+                existing.CopyStateTo(made);
+                if (existing.Parent is ViewGroup parent)
+                {
+                    parent.ReplaceChild(existing, made);
+                }
+                else
+                {
+                    foreach (var owner in All(root).Where(v => v.HasLookups && v.Lookups.ContainsKey(id)))
+                    {
+                        owner.Lookups[id] = made;
+                    }
+                }
+            }
+            else if (root is ViewGroup group)
+            {
+                group.LookupHost.AddView(made);
+            }
+            else
+            {
+                root.Lookups[id] = made;
+            }
+            ViewCreated?.Invoke(root, made);
+            return made;
+        }
+
+        public static T Create<T>(Context context) where T : View => (T)Create(typeof(T), context);
+
+        public static View Create(Type type, Context context)
+        {
+            if (type.IsAbstract)
+            {
+                throw new InvalidOperationException("Can't make a view of abstract type " + type.FullName);
+            }
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var ctors = type.GetConstructors(flags);
+            ConstructorInfo Ctor(params Type[] types) => ctors.FirstOrDefault(c => c.GetParameters().Select(p => p.ParameterType).SequenceEqual(types));
+            try
+            {
+                if (Ctor(typeof(Context)) is ConstructorInfo c1)
+                {
+                    return (View)c1.Invoke(new object[] { context });
+                }
+                if (Ctor(typeof(Context), typeof(IAttributeSet)) is ConstructorInfo c2)
+                {
+                    return (View)c2.Invoke(new object[] { context, null });
+                }
+                if (Ctor(typeof(Context), typeof(IAttributeSet), typeof(int)) is ConstructorInfo c3)
+                {
+                    return (View)c3.Invoke(new object[] { context, null, 0 });
+                }
+                if (Ctor() is ConstructorInfo c0)
+                {
+                    var view = (View)c0.Invoke(null);
+                    view.Context ??= context;
+                    return view;
+                }
+            }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+            throw new InvalidOperationException("No (Context) or (Context, IAttributeSet) constructor on " + type.FullName);
+        }
+    }
+
+    public class LayoutInflater : Java.Lang.Object
+    {
+        LayoutInflater(Context context)
+        {
+            Context = context;
+        }
+
+        public Context Context { get; }
+
+        public static LayoutInflater From(Context context) => new LayoutInflater(context);
+
+        // Raised for every inflated layout (the view made, the layout id).
+        public static event Action<View, int> Inflated;
+
+        public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
+
+        // A new LayoutView for the layout; attached to root when asked (then root is returned, as on Android).
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+        {
+            var view = new LayoutView(Context ?? root?.Context, resource);
+            Inflated?.Invoke(view, resource);
+            if (root != null && attachToRoot)
+            {
+                root.AddView(view);
+                return root;
+            }
+            return view;
+        }
+
+        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
+    }
+
+    public class ViewStub : View
+    {
+        public ViewStub(Context context) : base(context)
+        {
+        }
+
+        public ViewStub(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public int LayoutResource { get; set; }
+
+        public int InflatedId { get; set; } = NoId;
+
+        // Replaces the stub in its parent by the layout's view.
+        public View Inflate()
+        {
+            var view = new LayoutView(Context, LayoutResource);
+            if (InflatedId != NoId)
+            {
+                view.Id = InflatedId;
+            }
+            if (Parent is ViewGroup parent)
+            {
+                parent.ReplaceChild(this, view);
+            }
+            return view;
+        }
+    }
+
+    public class Window : Java.Lang.Object
+    {
+        readonly DecorFrame _decor;
+
+        internal Window(Context context)
+        {
+            Context = context;
+            _decor = new DecorFrame(context, this);
+            ContentParent = new FrameLayout(context) { Id = Android.Resource.Id.Content };
+            _decor.AddView(ContentParent);
+        }
+
+        public Context Context { get; }
+
+        public View DecorView => _decor;
+
+        // The FrameLayout with id android.R.id.content that holds the content view.
+        public ViewGroup ContentParent { get; }
+
+        // The view given to SetContentView (a LayoutView for a layout id), null before.
+        public View ContentView { get; private set; }
+
+        public int LayoutResId => (ContentView as LayoutView)?.LayoutResId ?? 0;
+
+        internal IBinder Token { get; } = new WindowToken();
+
+        public View CurrentFocus { get; internal set; }
+
+        public WindowManagerFlags Flags { get; private set; }
+
+        public SoftInput SoftInputMode { get; private set; }
+
+        public Color StatusBarColor { get; set; }
+
+        public Color NavigationBarColor { get; set; }
+
+        public Drawable BackgroundDrawable { get; private set; }
+
+        public (int Width, int Height) Size { get; private set; } = (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+
+        public GravityFlags Gravity { get; private set; }
+
+        public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
+
+        public void SetContentView(int layoutResID) => SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null, false));
+
+        public void SetContentView(View view)
+        {
+            ContentParent.RemoveAllViews();
+            ContentView = view;
+            ContentParent.AddView(view);
+        }
+
+        public T FindViewById<T>(int id) where T : View => _decor.FindViewById<T>(id);
+
+        public View FindViewById(int id) => _decor.FindViewById(id);
+
+        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
+
+        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+
+        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
+
+        public void SetLayout(int width, int height) => Size = (width, height);
+
+        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+
+        public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
+
+        public void SetStatusBarColor(Color color) => StatusBarColor = color;
+
+        public void SetNavigationBarColor(Color color) => NavigationBarColor = color;
+
+        public void SetBackgroundDrawable(Drawable drawable) => BackgroundDrawable = drawable;
+
+        public void SetBackgroundDrawableResource(int resId) => BackgroundDrawable = new ResourceDrawable(resId);
+
+        public bool RequestFeature(WindowFeatures featureId) => true;
+
+        public void SetWindowAnimations(int resId)
+        {
+        }
+
+        internal sealed class DecorFrame : FrameLayout
+        {
+            public DecorFrame(Context context, Window window) : base(context)
+            {
+                Window = window;
+            }
+
+            public new Window Window { get; }
+
+            internal override ViewGroup LookupHost => Window.ContentView as ViewGroup ?? Window.ContentParent;
+        }
+    }
+
+    public class WindowManagerLayoutParams : ViewGroup.LayoutParams
+    {
+        public WindowManagerLayoutParams() : base(MatchParent, MatchParent)
+        {
+        }
+
+        public float DimAmount { get; set; }
+        public GravityFlags Gravity { get; set; }
+        public WindowManagerFlags Flags { get; set; }
+        public SoftInput SoftInputMode { get; set; }
+        public int WindowAnimations { get; set; }
+    }
+}
+
+namespace Android.Views.Animations
+{
+    public interface IInterpolator : Android.Views.ITimeInterpolator
+    {
+    }
+
+    public class OvershootInterpolator : Java.Lang.Object, IInterpolator
+    {
+        readonly float _tension;
+
+        public OvershootInterpolator() : this(2f)
+        {
+        }
+
+        public OvershootInterpolator(float tension)
+        {
+            _tension = tension;
+        }
+
+        public float GetInterpolation(float t)
+        {
+            t -= 1f;
+            return t * t * ((_tension + 1) * t + _tension) + 1f;
+        }
+    }
+
+    public class LinearInterpolator : Java.Lang.Object, IInterpolator
+    {
+        public float GetInterpolation(float input) => input;
+    }
+
+    public class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator
+    {
+        public float GetInterpolation(float input) => (float)(Math.Cos((input + 1) * Math.PI) / 2.0) + 0.5f;
+    }
+
+    // An animation ends as soon as it starts (nothing is drawn); listeners hear start and end.
+    public class Animation : Java.Lang.Object
+    {
+        public Animation()
+        {
+        }
+
+        public Animation(int resourceId)
+        {
+            ResourceId = resourceId;
+        }
+
+        public int ResourceId { get; }
+        public long Duration { get; set; }
+        public bool FillAfter { get; set; }
+        public int RepeatCount { get; set; }
+        public IInterpolator Interpolator { get; set; }
+        public bool HasStarted { get; private set; }
+        public bool HasEnded { get; private set; }
+        public bool IsInitialized { get; private set; }
+
+        public event EventHandler<AnimationStartEventArgs> AnimationStart;
+        public event EventHandler<AnimationEndEventArgs> AnimationEnd;
+
+        public void Initialize(int width, int height, int parentWidth, int parentHeight) => IsInitialized = true;
+
+        internal void Start()
+        {
+            IsInitialized = true;
+            HasStarted = true;
+            HasEnded = false;
+            AnimationStart?.Invoke(this, new AnimationStartEventArgs(this));
+            Looper.MainLooper.Post(() =>
+            {
+                if (HasStarted && !HasEnded)
+                {
+                    HasEnded = true;
+                    AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
+                }
+            });
+        }
+
+        public void Cancel()
+        {
+            if (HasStarted && !HasEnded)
+            {
+                HasEnded = true;
+                AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
+            }
+        }
+
+        public void Reset()
+        {
+            HasStarted = false;
+            HasEnded = false;
+            IsInitialized = false;
+        }
+
+        public class AnimationStartEventArgs : EventArgs
+        {
+            public AnimationStartEventArgs(Animation animation)
+            {
+                Animation = animation;
+            }
+
+            public Animation Animation { get; }
+        }
+
+        public class AnimationEndEventArgs : EventArgs
+        {
+            public AnimationEndEventArgs(Animation animation)
+            {
+                Animation = animation;
+            }
+
+            public Animation Animation { get; }
+        }
+    }
+
+    public static class AnimationUtils
+    {
+        public static Animation LoadAnimation(Context context, int id) => new Animation(id);
+    }
+}
+
+namespace Android.Views.InputMethods
+{
+    [Flags]
+    public enum HideSoftInputFlags
+    {
+        None = 0,
+        ImplicitOnly = 1,
+        NotAlways = 2,
+    }
+
+    [Flags]
+    public enum ShowFlags
+    {
+        Implicit = 1,
+        Forced = 2,
+    }
+
+    public enum ImeAction
+    {
+        Unspecified = 0,
+        None = 1,
+        Go = 2,
+        Search = 3,
+        Send = 4,
+        Next = 5,
+        Done = 6,
+    }
+
+    // Tracks whether the soft keyboard is shown.
+    public class InputMethodManager : Java.Lang.Object
+    {
+        public bool IsKeyboardShown { get; private set; }
+
+        public bool IsAcceptingText => IsKeyboardShown;
+
+        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
+        {
+            var was = IsKeyboardShown;
+            IsKeyboardShown = false;
+            return was;
+        }
+
+        public bool ShowSoftInput(View view, ShowFlags flags)
+        {
+            IsKeyboardShown = true;
+            return true;
+        }
+
+        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsKeyboardShown = !IsKeyboardShown;
+    }
+}
+
+namespace Android.Animation
+{
+    public abstract class Animator : Java.Lang.Object
+    {
+        readonly List<IAnimatorListener> _listeners = new List<IAnimatorListener>();
+
+        public interface IAnimatorListener : IJavaObject
+        {
+            void OnAnimationStart(Animator animation);
+            void OnAnimationEnd(Animator animation);
+            void OnAnimationCancel(Animator animation);
+            void OnAnimationRepeat(Animator animation);
+        }
+
+        public virtual long Duration { get; set; }
+
+        public bool IsRunning { get; private set; }
+
+        public void AddListener(IAnimatorListener listener) => _listeners.Add(listener);
+
+        public void RemoveListener(IAnimatorListener listener) => _listeners.Remove(listener);
+
+        public void RemoveAllListeners() => _listeners.Clear();
+
+        public virtual Animator SetDuration(long duration)
+        {
+            Duration = duration;
+            return this;
+        }
+
+        public virtual void SetInterpolator(Android.Views.ITimeInterpolator interpolator)
+        {
+        }
+
+        // Runs to its end at once on the UI thread (there is no frame clock).
+        public virtual void Start()
+        {
+            IsRunning = true;
+            foreach (var listener in _listeners.ToList())
+            {
+                listener.OnAnimationStart(this);
+            }
+            Looper.MainLooper.Post(() =>
+            {
+                if (!IsRunning)
+                {
+                    return;
+                }
+                RunToEnd();
+                IsRunning = false;
+                foreach (var listener in _listeners.ToList())
+                {
+                    listener.OnAnimationEnd(this);
+                }
+            });
+        }
+
+        protected virtual void RunToEnd()
+        {
+        }
+
+        public virtual void Cancel()
+        {
+            if (!IsRunning)
+            {
+                return;
+            }
+            IsRunning = false;
+            foreach (var listener in _listeners.ToList())
+            {
+                listener.OnAnimationCancel(this);
+                listener.OnAnimationEnd(this);
+            }
+        }
+
+        public virtual void End()
+        {
+            if (IsRunning)
+            {
+                RunToEnd();
+                IsRunning = false;
+                foreach (var listener in _listeners.ToList())
+                {
+                    listener.OnAnimationEnd(this);
+                }
+            }
+        }
+    }
+
+    public class ValueAnimator : Animator
+    {
+        float[] _floats = new float[0];
+        int[] _ints = new int[0];
+
+        public object AnimatedValue { get; private set; }
+
+        public event EventHandler<AnimatorUpdateEventArgs> Update;
+
+        public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { _floats = values };
+
+        public static ValueAnimator OfInt(params int[] values) => new ValueAnimator { _ints = values };
+
+        public override Animator SetDuration(long duration)
+        {
+            Duration = duration;
+            return this;
+        }
+
+        protected override void RunToEnd()
+        {
+            AnimatedValue = _floats.Length > 0 ? _floats[_floats.Length - 1] : _ints.Length > 0 ? _ints[_ints.Length - 1] : (object)null;
+            Update?.Invoke(this, new AnimatorUpdateEventArgs(this));
+        }
+
+        public class AnimatorUpdateEventArgs : EventArgs
+        {
+            public AnimatorUpdateEventArgs(ValueAnimator animation)
+            {
+                Animation = animation;
+            }
+
+            public ValueAnimator Animation { get; }
+        }
+    }
+}

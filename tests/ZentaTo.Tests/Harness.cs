@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ZentaTo.Tests
+{
+    /// <summary>Runs a built program of this repository (the backend server or the device) as its own process.</summary>
+    public abstract class Program : IDisposable
+    {
+        protected readonly Process Process;
+        protected readonly List<string> Output = new List<string>();
+
+        protected Program(string project, string assembly, string arguments)
+        {
+            // tests/ZentaTo.Tests/bin/<configuration>/<framework>/ → the project's own output folder.
+            var bin = new DirectoryInfo(AppContext.BaseDirectory);
+            var root = bin.Parent.Parent.Parent.Parent.Parent.FullName;
+            var dll = Path.Combine(root, "stubs", project, "bin", bin.Parent.Parent.Name, bin.Name, assembly + ".dll");
+            Process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {arguments}")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+                StandardOutputEncoding = Encoding.UTF8
+            });
+            Process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Output) { Output.Add(e.Data); Monitor.PulseAll(Output); } };
+            Process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add("stderr: " + e.Data); };
+            Process.BeginOutputReadLine();
+            Process.BeginErrorReadLine();
+        }
+
+        /// <summary>Waits for an output line matching the pattern after line <paramref name="from"/>; returns its match.</summary>
+        public Match WaitFor(string pattern, int from = 0, int seconds = 60)
+        {
+            var regex = new Regex(pattern);
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            lock (Output)
+            {
+                while (true)
+                {
+                    for (var i = from; i < Output.Count; i++)
+                    {
+                        var match = regex.Match(Output[i]);
+                        if (match.Success)
+                            return match;
+                    }
+                    var left = until - DateTime.UtcNow;
+                    if (left <= TimeSpan.Zero || Process.HasExited)
+                        throw new TimeoutException($"no line matching {pattern}:\n" + string.Join("\n", Output.Skip(Math.Max(0, Output.Count - 80))));
+                    Monitor.Wait(Output, left);
+                }
+            }
+        }
+
+        public int Lines
+        {
+            get { lock (Output) return Output.Count; }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!Process.HasExited)
+                    Process.Kill(true);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+    }
+
+    /// <summary>The backend stand-in on a free port of 127.0.0.1; what it "sends" by SMS, call or e-mail is read from its output.</summary>
+    public class Backend : Program
+    {
+        public readonly string Url;
+        public readonly HttpClient Http = new HttpClient();
+
+        public Backend() : base("Backend", "ZentaTo.Backend", "--port 0")
+        {
+            Url = WaitFor(@"listening on (http://127\.0\.0\.1:\d+/)").Groups[1].Value;
+            Http.BaseAddress = new Uri(Url);
+        }
+
+        /// <summary>The last code printed on a line matching the pattern, waiting for it to appear.</summary>
+        public string Code(string pattern, int from = 0) => WaitFor(pattern + @".*?\b(\d{4,6})\b", from).Groups[1].Value;
+    }
+
+    /// <summary>The device console running the app, pointed at a backend, with a fresh data folder (a first launch).</summary>
+    public class Device : Program
+    {
+        public string Screen { get; private set; }
+
+        public Device(Backend backend, string data = null, string link = null)
+            : base("Device", "ZentaTo.Device", $"--data \"{data ?? NewFolder()}\" --server {backend.Url}" + (link == null ? "" : $" --link \"{link}\""))
+        {
+            Screen = ReadScreen(0);
+        }
+
+        public static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zentato-test-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        /// <summary>Sends one command and returns the screen the device prints after it.</summary>
+        public string Do(string command)
+        {
+            var from = Lines;
+            Process.StandardInput.WriteLine(command);
+            Process.StandardInput.Flush();
+            return Screen = ReadScreen(from);
+        }
+
+        private string ReadScreen(int from)
+        {
+            WaitFor(@"^\(ready\)$", from, 120);
+            lock (Output)
+            {
+                var end = Output.FindIndex(from, l => l == "(ready)");
+                return string.Join("\n", Output.Skip(from).Take(end - from));
+            }
+        }
+    }
+}
