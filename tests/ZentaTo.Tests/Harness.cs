@@ -22,9 +22,9 @@ namespace ZentaTo.Tests
         protected Program(string project, string assembly, string arguments)
         {
             // tests/ZentaTo.Tests/bin/<configuration>/<framework>/ → the project's own output folder.
-            var bin = new DirectoryInfo(AppContext.BaseDirectory);
+            var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var root = bin.Parent.Parent.Parent.Parent.Parent.FullName;
-            var dll = Path.Combine(root, "stubs", project, "bin", bin.Parent.Parent.Name, bin.Name, assembly + ".dll");
+            var dll = Path.Combine(root, "stubs", project, "bin", bin.Parent.Name, bin.Name, assembly + ".dll");
             Process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {arguments}")
             {
                 RedirectStandardInput = true,
@@ -57,7 +57,7 @@ namespace ZentaTo.Tests
                     var left = until - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero || Process.HasExited)
                         throw new TimeoutException($"no line matching {pattern}:\n" + string.Join("\n", Output.Skip(Math.Max(0, Output.Count - 80))));
-                    Monitor.Wait(Output, left);
+                    Monitor.Wait(Output, TimeSpan.FromMilliseconds(Math.Min(500, left.TotalMilliseconds)));
                 }
             }
         }

@@ -7,7 +7,6 @@ using FFImageLoading.Cache;
 using FFImageLoading.Work;
 
 using ZentaTo.Customer.Core.Model.Navigation;
-using ZentaTo.Customer.Core.Utils;
 using Android.Widget;
 using System;
 

@@ -7,7 +7,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Java.Interop;
 using Newtonsoft.Json;
-using ZentaTo.Customer.Core.Utilities;
 using System;
 using Log = Android.Util.Log;
 

@@ -7,7 +7,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Newtonsoft.Json;
 using ZentaTo.Customer.Core.Model.Navigation;
-using ZentaTo.Customer.Core.Utilities;
 
 namespace ZentaTo.Customer.Droid.CustomControls
 {

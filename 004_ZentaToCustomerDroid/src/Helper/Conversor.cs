@@ -5,7 +5,7 @@ namespace ZentaTo.Customer.Droid.Helper
 {
     public static class Conversor
     {
-        public static int ConvertDpToPixel(int dp)
+        public static int ConvertDpToPixel(this int dp)
         {
             var metrics = Application.Context.Resources.DisplayMetrics;
             // Scales by physical horizontal dpi over 160. For example, at 320 xdpi, 10 dp gives 20

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Util;
 using Java.Lang;
-using Java.Nio;
 using Plugin.CurrentActivity;
 using ZXing.Common;
 using ZXing.Mobile;

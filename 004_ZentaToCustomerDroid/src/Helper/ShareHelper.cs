@@ -13,8 +13,6 @@ using MvvmCross;
 using Acr.UserDialogs;
 using ZentaTo.Customer.Core.Helpers;
 using AndroidX.Core.Content;
-using ZentaTo.Customer.Core.Helpers.PushNotifications;
-using Java.Security;
 using ZentaTo.Customer.Droid.CustomControls;
 using Android.Content.PM;
 using Java.Lang;

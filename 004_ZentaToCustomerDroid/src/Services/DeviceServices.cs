@@ -16,7 +16,6 @@ using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Core.Model.Navigation;
 using ZentaTo.Customer.Core.Services;
 using ZentaTo.Customer.Core.ViewModel.Referral;
-using ZentaTo.Customer.Droid.CustomControls.Referral;
 using ZentaTo.Customer.Droid.Helper;
 using Plugin.CurrentActivity;
 using static System.Environment;
@@ -38,7 +37,7 @@ namespace ZentaTo.Customer.Droid.Services
     {
         public DeviceTypeEnum CurrentPlatform()
         {
-            return DeviceTypeEnum.Android;
+            return DeviceTypeEnum.Droid;
         }
 
         public string DeviceModel()
@@ -85,9 +84,9 @@ namespace ZentaTo.Customer.Droid.Services
 
         public void ShareLink(string shortLink, SocialNetwork app)
         {
-            // MoreOptions opens the general share sheet; any other value without a case below does
+            // All opens the general share sheet; any other value without a case below does
             // nothing.
-            if(app == SocialNetwork.MoreOptions)
+            if(app == SocialNetwork.All)
             {
                 ShareHelper.Share(shortLink);
             }
@@ -101,8 +100,11 @@ namespace ZentaTo.Customer.Droid.Services
                     case SocialNetwork.Twitter:
                         ShareHelper.ShareTwitter(shortLink);
                         break;
-                    case SocialNetwork.WhatsApp:
+                    case SocialNetwork.Whatsapp:
                         ShareHelper.ShareWhatsapp(shortLink);
+                        break;
+                    case SocialNetwork.Instagram:
+                        ShareHelper.ShareInstagram(shortLink);
                         break;
                     default:
                         break;

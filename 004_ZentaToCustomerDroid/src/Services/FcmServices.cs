@@ -6,7 +6,6 @@ using Android.Gms.Tasks;
 using Firebase.Messaging;
 using Java.Lang;
 using MvvmCross;
-using ZentaTo.Customer.Core.ViewModel.HamburgerMenu;
 
 namespace ZentaTo.Customer.Droid.Services
 {

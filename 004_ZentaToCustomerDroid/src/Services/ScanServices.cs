@@ -9,7 +9,6 @@ using Android.Views;
 using Firebase.DynamicLinks;
 using Java.Lang;
 using ZentaTo.Customer.Core.Model.Messenger;
-using ZentaTo.Customer.Core.ViewModel.Dashboard;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using ZentaTo.Customer.Core.Model.Navigation;

@@ -20,7 +20,6 @@ using Microsoft.AppCenter.Analytics;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using Newtonsoft.Json;
-using Org.Json;
 using ZentaTo.Customer.Core.Services;
 using ZentaTo.Customer.Core.Helpers;
 using ZentaTo.Customer.Droid.Helper;
@@ -34,8 +33,6 @@ using System.Threading.Tasks;
 using Exception = System.Exception;
 using ZentaTo.Customer.Core.Model.Messenger;
 using Android.Widget;
-using ZentaTo.Customer.Core.ViewModel.HamburgerMenu;
-using ZentaTo.Customer.Core.Http.Response.Beneficiary;
 using ZentaTo.Customer.Core.Model.Navigation;
 using Uri = Android.Net.Uri;
 

@@ -9,7 +9,6 @@ using Android.OS;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
 using MvvmCross;
-using MvvmCross.Localization;
 using MvvmCross.Logging;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Presenters;
@@ -77,15 +76,15 @@ namespace ZentaTo.Customer.Droid.Helper.Presenter
             if (request != null && request.PresentationValues != null  && request.PresentationValues.ContainsKey("NavigationMode"))
             {
                 var navigationMethod = request.PresentationValues["NavigationMode"];
-                if (navigationMethod == NavigationModeEnum.NavigateBack.ToString())
+                if (navigationMethod == NavigationModeEnum.ClearAllNew.ToString())
                 {
-                    // NavigateBack starts a fresh task and clears the existing back stack.
+                    // ClearAllNew starts a fresh task and clears the existing back stack.
                     intent.SetFlags( ActivityFlags.NewTask | ActivityFlags.ClearTask);
                 }
 
-                if (navigationMethod == NavigationModeEnum.NavigateToMain.ToString())
+                if (navigationMethod == NavigationModeEnum.FirstTop.ToString())
                 {
-                    // SetFlags replaces any flags already on the intent, so NavigateToMain drops
+                    // SetFlags replaces any flags already on the intent, so FirstTop drops
                     // earlier flags such as NewTask.
                     intent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop | ActivityFlags.ClearTask);
                 }

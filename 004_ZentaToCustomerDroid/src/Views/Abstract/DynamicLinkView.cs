@@ -12,7 +12,6 @@ using Google.Android.Material.Dialog;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Views;
 using ZentaTo.Customer.Core.Helpers;
-using ZentaTo.Customer.Core.Model.Dto;
 using ZentaTo.Customer.Core.Models;
 using ZentaTo.Customer.Core.Services;
 using ZentaTo.Customer.Core.ViewModel.Abstract;

@@ -12,7 +12,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Plugin.Visibility;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using ZentaTo.Customer.Core.ViewModel.Account;
-using ZentaTo.Customer.Droid.Controls;
 using static Android.Views.View;
 using static Android.Widget.TextView;
 using Android.Text;

@@ -4,10 +4,8 @@ using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Binding.Views;
 using Android.App;
 using MvvmCross.Binding.BindingContext;
-using ZentaTo.Customer.Core.Response.Card;
 using FFImageLoading;
 using FFImageLoading.Cross;
-using ZentaTo.Customer.Droid.Common;
 using Android.Views;
 using Android.OS;
 using FFImageLoading.Transformations;
@@ -69,9 +67,9 @@ namespace ZentaTo.Customer.Droid.Views.Card
 
             // Number, alias and holder are all drawn in the card's colour, converted through the
             // "RGBA" value converter into a text colour.
-            set.Bind(PanTextView).For(nameof(PanTextView.TextColor)).To(vm => vm.Color).WithConversion("RGBA");
-            set.Bind(AliasTextView).For(nameof(AliasTextView.TextColor)).To(vm => vm.Color).WithConversion("RGBA");
-            set.Bind(HolderTextView).For(nameof(HolderTextView.TextColor)).To(vm => vm.Color).WithConversion("RGBA");
+            set.Bind(PanTextView).For("TextColor").To(vm => vm.Color).WithConversion("RGBA");
+            set.Bind(AliasTextView).For("TextColor").To(vm => vm.Color).WithConversion("RGBA");
+            set.Bind(HolderTextView).For("TextColor").To(vm => vm.Color).WithConversion("RGBA");
 
             // Default button bindings attach the commands to clicks.
             set.Bind(ActivateCardButton).To(vm => vm.ActivateCardCommand);

@@ -51,7 +51,7 @@ namespace ZentaTo.Customer.Droid.Views.Card
             // tells the view model which channel to use, so a new network needs a new button bound
             // here with its own value.
             set.Bind(btnShareLink).For("Click").To(viewModel => viewModel.ShareAppLinkCommand)
-                .CommandParameter(SocialNetwork.Generic);
+                .CommandParameter(SocialNetwork.All);
             set.Bind(btnFacebook).For("Click").To(viewModel => viewModel.ShareAppLinkCommand)
                 .CommandParameter(SocialNetwork.Facebook);
             set.Bind(btnInstagram).For("Click").To(viewModel => viewModel.ShareAppLinkCommand)

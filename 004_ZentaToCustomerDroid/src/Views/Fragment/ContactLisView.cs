@@ -10,7 +10,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using ZentaTo.Customer.Core;
-using ZentaTo.Customer.Core.Resources.Extension;
 using ZentaTo.Customer.Core.ViewModel.Contacts;
 using ZentaTo.Customer.Droid.Views.Abstract;
 using AndroidX.RecyclerView.Widget;

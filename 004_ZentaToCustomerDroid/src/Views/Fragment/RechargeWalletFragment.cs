@@ -16,7 +16,6 @@ using ZentaTo.Customer.Core.Model.Navigation;
 using ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu;
 using ZentaTo.Customer.Core.ViewModel.MainMenu;
 using ZentaTo.Customer.Droid.Helper;
-using ZentaTo.Customer.Droid.Views.Fragment.Abstract;
 using ZXing.Mobile;
 using static Android.Views.View;
 
@@ -67,7 +66,7 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
             set.Bind(btnAcceptTransaction).To(vm => vm.AcceptTransactionCommand);
             set.Bind(tvAcceptTransaction).To(vm => vm.AcceptText);
             set.Bind(tvStoreName).To(vm => vm.StoreName);
-            set.Bind(ivStoreImage).To(vm => vm.StoreLogo);
+            set.Bind(ivStoreImage).To(vm => vm.StoreImage);
             set.Bind(tvSelectedCurrency).To(vm => vm.Currency);
             set.Bind(_edtAmount).To(vm => vm.Amount);
             // The amount field also gets the selected currency through a custom "Symbol" binding,

@@ -15,7 +15,6 @@ using ZentaTo.Customer.Core.ViewModel.Abstract;
 using ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu;
 using ZentaTo.Customer.Core.ViewModel.MainMenu;
 using ZentaTo.Customer.Droid.Helper;
-using ZentaTo.Customer.Droid.Views.Base;
 
 namespace ZentaTo.Customer.Droid.Views.Fragment
 {

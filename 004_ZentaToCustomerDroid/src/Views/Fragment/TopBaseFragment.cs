@@ -7,15 +7,11 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.Core.Content;
-using ExpirationDatePickerDialog.Listeners;
 using FFImageLoading;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Plugin.Messenger;
-using ZentaTo.Customer.Core.Helper;
-using ZentaTo.Customer.Core.Model.Exception;
 using ZentaTo.Customer.Core.Model.Navigation;
-using ZentaTo.Customer.Core.Validator;
 using ZentaTo.Customer.Core.ViewModel.Abstract;
 using ZentaTo.Customer.Droid.Helper;
 

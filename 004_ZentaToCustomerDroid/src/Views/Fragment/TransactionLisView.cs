@@ -7,7 +7,6 @@ using Android.Widget;
 using MvvmCross.DroidX.RecyclerView;
 using ZentaTo.Customer.Core.ViewModel.Abstract;
 using ZentaTo.Customer.Core.ViewModel.Transactions;
-using ZentaTo.Customer.Droid.Activities;
 using ZentaTo.Customer.Droid.CustomControls;
 using ZentaTo.Customer.Droid.CustomControls.Expandable;
 using ZentaTo.Customer.Droid.Helper;

@@ -9,7 +9,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 using ZentaTo.Customer.Core.ViewModel;
-using ZentaTo.Customer.Core.ViewModel.Parents;
 using ZentaTo.Customer.Droid.Views.Abstract;
 
 namespace ZentaTo.Customer.Droid.Views.MainMenu

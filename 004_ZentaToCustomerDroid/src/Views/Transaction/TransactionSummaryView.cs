@@ -142,6 +142,16 @@ namespace ZentaTo.Customer.Droid.Views.Transaction
             set.Apply();
         }
 
+        /// <summary>
+        /// Marks the button of the chosen send method as selected and the other one as not, so the
+        /// buttons show which channel the input is for.
+        /// </summary>
+        private void ToggleMethodNoty(Button buttonSms, Button buttonEmail, bool isSms)
+        {
+            buttonSms.Selected = isSms;
+            buttonEmail.Selected = !isSms;
+        }
+
         protected override void OnDestroy()
         {
             // Disposing the token stops IsSms changes from calling ToggleMethodNoty on buttons of

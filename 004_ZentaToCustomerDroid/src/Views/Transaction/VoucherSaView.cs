@@ -7,9 +7,7 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using ZentaTo.Customer.Core.ViewModel;
-using ZentaTo.Customer.Core.ViewModel.Home;
 using ZentaTo.Customer.Core.ViewModel.Voucher;
-using ZentaTo.Customer.Droid.Helpers;
 using ZentaTo.Customer.Droid.Views.Abstract;
 
 namespace ZentaTo.Customer.Droid.Views.Transaction

@@ -1,9 +1,5 @@
 using Android.App;
 
-using Com.ExpirationDate.Expirationdatepickerdialog;
-
-using ZentaTo.Customer.Core.Utils;
-
 namespace ZentaTo.Customer.Droid.CustomControls.Dialogs.Builders
 {
     public partial class LoadingBuilder

@@ -1,0 +1,147 @@
+// Stand-in for the Android device: the host events and dialogs of the libraries' stand-ins (Acr.UserDialogs,
+// Play services, Firebase messaging, ZXing, Card.IO, AndroidX lists) as the device console drives and prints them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Acr.UserDialogs;
+using Android.App;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using AndroidX.RecyclerView.Widget;
+using MvvmCross.Views;
+
+namespace ZentaTo.Device
+{
+    public static class DeviceHooks
+    {
+        public static void Install(Host host)
+        {
+            // Views whose code casts their layout parameters to those of the parent layout (the layout files are absent).
+            var resource = typeof(ZentaTo.Customer.Droid.Resource.Id);
+            void Params(Type type, params string[] names)
+            {
+                foreach (var name in names)
+                    if (resource.GetField(name)?.GetValue(null) is int id)
+                        ViewGroup.LayoutParamsTypes[id] = type;
+            }
+            Params(typeof(AndroidX.ConstraintLayout.Widget.ConstraintLayout.LayoutParams), "card_view", "frameAdd", "moneyLayout", "mainLinearLayout", "fpsp_img_category", "ll_containers_amounts", "cardB", "rootMainMenu");
+            Params(typeof(LinearLayout.LayoutParams), "lyEdtAmount", "ll_edt_amount", "lyHeader");
+            Params(typeof(RelativeLayout.LayoutParams), "container");
+
+            UserDialogs.DialogOpened += dialog => { };
+        }
+
+        public static string Describe(Activity activity)
+        {
+            var text = new StringBuilder();
+            if (activity is IMvxView view && view.ViewModel != null)
+                text.Append($" ({view.ViewModel.GetType().Name})");
+            if (activity is FragmentActivity host)
+            {
+                var fragments = host.SupportFragmentManager.Fragments.Where(f => f.IsVisible || f.IsAdded).Select(f => f.GetType().Name).ToList();
+                if (fragments.Count > 0)
+                    text.Append(" fragments: " + string.Join(", ", fragments));
+            }
+            if (UserDialogs.IsLoading)
+                text.Append(" [loading]");
+            return text.ToString();
+        }
+
+        public static void RenderDialogs(StringBuilder text)
+        {
+            foreach (var dialog in UserDialogs.Open)
+            {
+                text.AppendLine($"  --- {dialog.Kind}" + (string.IsNullOrEmpty(dialog.Title) ? "" : ": " + dialog.Title));
+                if (!string.IsNullOrEmpty(dialog.Message))
+                    text.AppendLine("    " + dialog.Message);
+                for (var i = 0; i < dialog.Choices.Count; i++)
+                    text.AppendLine($"    [{i}] {dialog.Choices[i]}");
+                if (dialog.Placeholder != null || dialog.Text != null)
+                    text.AppendLine($"    input \"{dialog.Text}\" hint \"{dialog.Placeholder}\"");
+                if (dialog.SelectedDate != null)
+                    text.AppendLine($"    date {dialog.SelectedDate:yyyy-MM-dd}");
+                text.AppendLine($"    (ok) {dialog.OkText}" + (dialog.CancelText == null ? "" : $"   (cancel) {dialog.CancelText}"));
+            }
+        }
+
+        /// <summary>Answers the dialog on top: a library dialog (Acr) first, else an Android AlertDialog.</summary>
+        public static bool AnswerDialog(string how, string value)
+        {
+            var dialog = UserDialogs.Open.LastOrDefault();
+            if (dialog != null)
+            {
+                switch (how)
+                {
+                    case "ok":
+                        return dialog.Ok();
+                    case "cancel":
+                        return dialog.Cancel();
+                    case "answer":
+                        return dialog.Ok(value);
+                    case "date":
+                        return dialog.Ok(DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                    case "choose":
+                        var index = int.TryParse(value, out var n) ? n : dialog.Choices.ToList().IndexOf(value);
+                        return dialog.Choose(index);
+                }
+                return false;
+            }
+            var alert = Dialog.Showing.OfType<AlertDialog>().LastOrDefault();
+            if (alert == null)
+                return false;
+            Looper.MainLooper.PostAndWait(() =>
+            {
+                if (how == "choose")
+                    alert.ClickItem(int.TryParse(value, out var n) ? n : Array.IndexOf(alert.Items, value));
+                else
+                    alert.Click(how == "cancel" ? DialogButtonType.Negative : DialogButtonType.Positive);
+            });
+            return true;
+        }
+
+        private static readonly string[] Shown = { "Name", "LastName", "Title", "Alias", "Description", "Text", "Pan", "PhoneNumber", "Symbol", "Amount", "Balance", "Currency", "Date", "Status" };
+
+        /// <summary>Each item of a list: its texts, or, where its template shows none (no layout files), its data.</summary>
+        public static IEnumerable<string> ListItems(View view)
+        {
+            if (!(view is RecyclerView || view is AdapterView))
+                return Enumerable.Empty<string>();
+            var holders = (view as RecyclerView)?.Holders;
+            return ((ViewGroup)view).Children.Select((item, i) =>
+            {
+                var texts = ViewLookup.All(item).OfType<TextView>().Where(t => t.IsShown && !string.IsNullOrEmpty(t.Text)).Select(t => t.Text).ToList();
+                var data = holders != null && i < holders.Count ? holders[i].GetType().GetProperty("DataContext")?.GetValue(holders[i]) : null;
+                if (texts.Count == 0 && data != null)
+                    texts = Shown.Select(name => data.GetType().GetProperty(name)?.GetValue(data)).Where(v => v != null && v.ToString() != "").Select(v => v.ToString()).ToList();
+                return string.Join(" | ", texts);
+            });
+        }
+
+        public static bool Scan(string text) => ZXing.Mobile.MobileBarcodeScanner.ScanText(text);
+
+        /// <summary>"NUMBER MM/YYYY CVV [HOLDER]" as the card scanner reads it.</summary>
+        public static bool Card(string text)
+        {
+            var parts = text.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+            var expiry = parts[1].Split('/');
+            return global::Card.IO.CardIOActivity.ScanCard(new global::Card.IO.CreditCard(parts[0], int.Parse(expiry[0]), int.Parse(expiry[1]), parts.Length > 3 ? parts[3] : null, parts[2]));
+        }
+
+        public static void Sms(string text)
+        {
+            if (!Android.Gms.Auth.Api.Phone.SmsRetriever.DeliverSms(text))
+                throw new InvalidOperationException("the app is not waiting for an SMS");
+        }
+
+        public static void Push(Dictionary<string, string> data)
+        {
+            data.TryGetValue("title", out var title);
+            data.TryGetValue("body", out var body);
+            Firebase.Messaging.FirebaseMessagingService.DeliverMessage(new Firebase.Messaging.RemoteMessage(data, title, body)).Wait();
+        }
+    }
+}
