@@ -29,7 +29,7 @@ namespace ZentaTo.Device
                         ViewGroup.LayoutParamsTypes[id] = type;
             }
             Params(typeof(AndroidX.ConstraintLayout.Widget.ConstraintLayout.LayoutParams), "card_view", "frameAdd", "moneyLayout", "mainLinearLayout", "fpsp_img_category", "ll_containers_amounts", "cardB", "rootMainMenu");
-            Params(typeof(LinearLayout.LayoutParams), "lyEdtAmount", "ll_edt_amount", "lyHeader");
+            Params(typeof(LinearLayout.LayoutParams), "lyEdtAmount", "ll_edt_amount", "stubInfo");
             Params(typeof(RelativeLayout.LayoutParams), "container");
 
             UserDialogs.DialogOpened += dialog => { };

@@ -97,27 +97,27 @@ namespace Firebase.Database.Streaming
             {
                 try
                 {
-                    var url = await _query.BuildUrlAsync();
+                    var url = await _query.BuildUrlAsync().ConfigureAwait(false);
                     using (var request = new HttpRequestMessage(HttpMethod.Get, url))
                     {
                         request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("text/event-stream"));
-                        using (var response = await StreamClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, ct))
+                        using (var response = await StreamClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, ct).ConfigureAwait(false))
                         {
                             var status = (int)response.StatusCode;
                             if (status >= 400 && status < 500)
                             {
                                 // Denied or bad request: retrying will not help.
-                                observer.OnError(new FirebaseException(url, await response.Content.ReadAsStringAsync(), status));
+                                observer.OnError(new FirebaseException(url, await response.Content.ReadAsStringAsync().ConfigureAwait(false), status));
                                 return;
                             }
 
                             response.EnsureSuccessStatusCode();
-                            using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync(ct)))
+                            using (var reader = new StreamReader(await response.Content.ReadAsStreamAsync(ct).ConfigureAwait(false)))
                             {
                                 string eventName = null;
                                 var data = new StringBuilder();
                                 string line;
-                                while ((line = await reader.ReadLineAsync(ct)) != null)
+                                while ((line = await reader.ReadLineAsync(ct).ConfigureAwait(false)) != null)
                                 {
                                     if (line.StartsWith("event:"))
                                     {
@@ -158,7 +158,7 @@ namespace Firebase.Database.Streaming
 
                 try
                 {
-                    await Task.Delay(_query.Client.Options.ReconnectDelay, ct);
+                    await Task.Delay(_query.Client.Options.ReconnectDelay, ct).ConfigureAwait(false);
                 }
                 catch (OperationCanceledException)
                 {
@@ -285,7 +285,7 @@ namespace Firebase.Database.Query
             var parameters = _parameters.AsEnumerable();
             var factory = Client.Options.AuthTokenAsyncFactory;
             if (factory != null)
-                parameters = parameters.Prepend(new KeyValuePair<string, string>("auth", await factory()));
+                parameters = parameters.Prepend(new KeyValuePair<string, string>("auth", await factory().ConfigureAwait(false)));
             var query = string.Join("&", parameters.Select(p => $"{p.Key}={Uri.EscapeDataString(p.Value)}"));
             return $"{Client.BaseUrl}{Path}.json" + (query.Length > 0 ? "?" + query : "");
         }
@@ -294,10 +294,10 @@ namespace Firebase.Database.Query
 
         private async Task<JToken> GetAsync()
         {
-            var url = await BuildUrlAsync();
-            using (var response = await Http.GetAsync(url))
+            var url = await BuildUrlAsync().ConfigureAwait(false);
+            using (var response = await Http.GetAsync(url).ConfigureAwait(false))
             {
-                var body = await response.Content.ReadAsStringAsync();
+                var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode)
                     throw new FirebaseException(url, body, (int)response.StatusCode);
                 using (var reader = new JsonTextReader(new StringReader(body)) { DateParseHandling = DateParseHandling.None })
@@ -307,13 +307,13 @@ namespace Firebase.Database.Query
 
         public async Task<T> OnceSingleAsync<T>()
         {
-            var token = await GetAsync();
+            var token = await GetAsync().ConfigureAwait(false);
             return token.Type == JTokenType.Null ? default : Convert<T>(token);
         }
 
         public async Task<IReadOnlyCollection<FirebaseObject<T>>> OnceAsync<T>()
         {
-            var token = await GetAsync();
+            var token = await GetAsync().ConfigureAwait(false);
             IEnumerable<KeyValuePair<string, JToken>> children = token is JObject obj
                 ? obj.Properties().Select(p => new KeyValuePair<string, JToken>(p.Name, p.Value))
                 : token is JArray array

@@ -128,4 +128,40 @@ namespace ZentaTo.Tests
             }
         }
     }
+
+    /// <summary>Steps a person takes on the device that many jobs start from.</summary>
+    public static class Steps
+    {
+        /// <summary>J1–J3 on a first launch: Ecuador phone 593 + <paramref name="phone"/>, code by SMS, the form, no fingerprint;
+        /// the app opens "add card" over the main menu, and back leaves it on the main menu.</summary>
+        public static void Register(Backend backend, Device device, string phone, string password = "Clave1234")
+        {
+            device.Do("allow");
+            device.Do("allow");
+            device.Do("allow");
+            device.Do("type edt_phone_number " + phone);
+            device.Do("tap edt_country");
+            device.Do("item recyclerView 1");
+            var from = backend.Lines;
+            device.Do("tap btn_verify_customer");
+            device.Do("ok");
+            device.Do("sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
+            device.Do("type edtName Ana");
+            device.Do("type edtLastName Pérez");
+            device.Do("type edtIdentification 1712345678");
+            device.Do("type edtEmail ana" + phone + "@example.com");
+            device.Do("type edtPassword " + password);
+            device.Do("type edtRepeatPassword " + password);
+            device.Do("tap edtProvince");
+            device.Do("item recyclerView 2");
+            device.Do("tap edtCity");
+            device.Do("item recyclerView 1");
+            device.Do("tap edtBirthday");
+            device.Do("date 1990-05-20");
+            device.Do("tap buttonRegister");
+            device.Do("finger cancel");
+            Assert.Contains("RegisterCardView", device.Do("cancel"));
+            Assert.Contains("MainMenuView", device.Do("back"));
+        }
+    }
 }
