@@ -1472,6 +1472,8 @@ namespace ZentaTo.Customer.Droid {
       
       public const int detail_voucher = 2131558423;
       
+      public const int detail_voucher_multiple = 2131558468;
+      
       public const int DetailGiftView = 2131558400;
       
       public const int fragment_bottom_sheet = 2131558424;

@@ -1240,6 +1240,9 @@ namespace Android.Views
 
         public static View Traverse(View root, int id) => All(root).FirstOrDefault(v => v.Id == id);
 
+        // The view class the absent layout gives an id, where the code looks it up as a base class but casts it to that class.
+        public static readonly Dictionary<int, Type> ViewTypes = new Dictionary<int, Type>();
+
         public static T Find<T>(View root, int id) where T : View
         {
             if (id == View.NoId || id == 0)
@@ -1251,7 +1254,7 @@ namespace Android.Views
             {
                 return found;
             }
-            var made = Create<T>(root.Context);
+            var made = ViewTypes.TryGetValue(id, out var type) && typeof(T).IsAssignableFrom(type) ? (T)Create(type, root.Context) : Create<T>(root.Context);
             made.Id = id;
             if (existing != null)
             {

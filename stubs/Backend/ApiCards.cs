@@ -42,6 +42,8 @@ namespace ZentaTo.Backend
                 if (!card.Prepaid && Decrypt(c.Customer, p.Password, p.EncCvv) != card.Cvv)
                     Fail(c, card, 3050, "El código de seguridad no es correcto");
                 card.Attempts = 0;
+                if (card.StatusId == 5)
+                    card.StatusId = 3;
                 return true;
             });
             Program.Map("POST", "api/cards/edit", "access", c =>

@@ -347,7 +347,8 @@ namespace ZentaTo.Backend
                 if (string.IsNullOrWhiteSpace(p.AccountNumber) || string.IsNullOrWhiteSpace(p.OwnerName) || string.IsNullOrWhiteSpace(p.DocumentId))
                     throw new ApiException(3040, "Completa los datos de la cuenta");
                 var bank = c.S.Seed.Banks.FirstOrDefault(x => x.Id == p.BankId) ?? throw new ApiException(3041, "Banco no válido");
-                var currency = c.S.Currency(p.CurrencyId) ?? throw new ApiException(3021, "Moneda no válida");
+                // The client sends CurrencyId only when the country has more than one currency (0 = its default).
+                var currency = c.S.Currency(p.CurrencyId) ?? c.S.Currency(c.S.Country(bank.RegionId)?.Currencies.FirstOrDefault() ?? 0) ?? throw new ApiException(3021, "Moneda no válida");
                 var region = c.S.AllRegions().FirstOrDefault(x => x.Region.Id == p.RegionId);
                 var account = c.S.BankAccounts.FirstOrDefault(x => c.S.BankAccountOwners[x.Id] == c.Customer.Id && x.AccountNumber == p.AccountNumber && x.BankId == p.BankId);
                 if (account == null)

@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using ZentaTo.Customer.Vm;
 
 namespace ZentaTo.Backend
 {
@@ -91,6 +92,15 @@ window.onload = function () {{ if (window.interface) interface.onPageLoad(token)
                 var tx = c.S.AddCharge(p);
                 return new JObject { ["Id"] = tx.Id, ["Status"] = tx.Status };
             });
+            Program.Map("POST", "/_admin/charges/{id:long}/cancel", null, c =>
+            {
+                // The store withdraws a charge the customer has not answered yet.
+                var tx = c.S.Transactions.FirstOrDefault(x => x.Id == c.RouteLong("id") && x.Status == 1 && (x.Type == 1 || x.Type == 6))
+                    ?? throw new ApiException(2060, "La transacción no existe");
+                tx.Status = 2;
+                Program.Print($"[CHARGE] {tx.Id} withdrawn by the store");
+                return true;
+            });
             Program.Map("POST", "/_admin/paymentlinks", null, c =>
             {
                 var p = c.Body<SeedPaymentLink>();
@@ -99,6 +109,52 @@ window.onload = function () {{ if (window.interface) interface.onPageLoad(token)
                 p.Token = string.IsNullOrEmpty(p.Token) ? Convert.ToHexString(RandomNumberGenerator.GetBytes(12)).ToLowerInvariant() : p.Token;
                 c.S.PaymentLinks.Add(p);
                 return new JObject { ["Token"] = p.Token, ["Link"] = c.S.Seed.LinkBase + "?token=" + p.Token };
+            });
+            // The bank enrols a card of one of its customers: status 4 = its number and CVV are still to be completed
+            // by the customer (no CVV known), 5 = its CVV is still to be confirmed.
+            Program.Map("POST", "/_admin/cards", null, c =>
+            {
+                var p = c.Body<JObject>();
+                var customer = c.S.Customers.FirstOrDefault(x => x.Phone == (string)p["Phone"] && x.Status == 3) ?? throw new ApiException(2024, "El cliente no existe");
+                var number = (string)p["Number"];
+                var card = new Card
+                {
+                    Id = c.S.NewCardId(),
+                    CustomerId = customer.Id,
+                    Number = number,
+                    Cvv = (int)p["StatusId"] == 4 ? null : (string)p["Cvv"],
+                    ExpirationMonth = (int)p["ExpirationMonth"],
+                    ExpirationYear = (int)p["ExpirationYear"],
+                    Holder = (string)p["Holder"],
+                    Alias = (string)p["Alias"],
+                    StatusId = (int)p["StatusId"],
+                    Bin = c.S.Seed.Bins.Where(x => number.StartsWith(x.Bin)).OrderByDescending(x => x.Bin.Length).FirstOrDefault()
+                };
+                card.CardTypeId = card.Bin?.CardTypeId ?? 1;
+                card.Color = card.Bin?.Color ?? "#3C3C3C";
+                card.Image = card.Bin?.Image ?? "card-generic.png";
+                c.S.Cards.Add(card);
+                Program.Print($"[CARD] {card.Id} {card.Pan} enrolled by the bank for +{customer.Phone}, status {card.StatusId}");
+                return new JObject { ["Id"] = card.Id };
+            });
+            // A bank account registered for a customer outside the app (e.g. by the back office) without its address:
+            // MissingData, so the app asks the customer to complete it before a payout.
+            Program.Map("POST", "/_admin/bankaccounts", null, c =>
+            {
+                var p = c.Body<JObject>();
+                var customer = c.S.Customers.FirstOrDefault(x => x.Phone == (string)p["Phone"] && x.Status == 3) ?? throw new ApiException(2024, "El cliente no existe");
+                var bank = c.S.Seed.Banks.FirstOrDefault(x => x.Id == (int)p["BankId"]) ?? throw new ApiException(3041, "Banco no válido");
+                var currency = c.S.Currency(c.S.Country(bank.RegionId).Currencies.First());
+                var account = new BankAccountResponseModel
+                {
+                    Id = c.S.NewAccountId(), AccountNumber = (string)p["AccountNumber"], OwnerName = (string)p["OwnerName"], AccountTypeId = (int)p["AccountTypeId"],
+                    AccountType = c.S.Seed.AccountTypes.FirstOrDefault(x => x.Id == (int)p["AccountTypeId"])?.Name, BankId = bank.Id, BankName = bank.Name, BIC = bank.Bic,
+                    RegionId = bank.RegionId, RegionName = c.S.Country(bank.RegionId).Name, CurrencyId = currency.Id, Currency = currency.IsoCodeA, MissingData = true
+                };
+                c.S.BankAccounts.Add(account);
+                c.S.BankAccountOwners[account.Id] = customer.Id;
+                Program.Print($"[BANK] account {account.Id} {account.BankName} {account.AccountNumber} registered for +{customer.Phone} without its address");
+                return new JObject { ["Id"] = account.Id };
             });
             Program.Map("GET", "/_admin/state", null, c => new JObject
             {

@@ -31,6 +31,14 @@ namespace ZentaTo.Device
             Params(typeof(AndroidX.ConstraintLayout.Widget.ConstraintLayout.LayoutParams), "card_view", "frameAdd", "moneyLayout", "mainLinearLayout", "fpsp_img_category", "ll_containers_amounts", "cardB", "rootMainMenu");
             Params(typeof(LinearLayout.LayoutParams), "lyEdtAmount", "ll_edt_amount", "stubInfo");
             Params(typeof(RelativeLayout.LayoutParams), "container");
+            // Fields the code looks up as TextView but casts to EditText.
+            foreach (var name in new[] { "edtSearch" })
+                if (resource.GetField(name)?.GetValue(null) is int id)
+                    ViewLookup.ViewTypes[id] = typeof(EditText);
+            // Text views and layout roots have a background in the absent layouts (the theme's, or the screen's own);
+            // the app tints them (e.g. SendPayFragment tints the parent of each amount field).
+            ViewLookup.ViewCreated += (root, view) => { if (view is TextView && view.Background == null) view.Background = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White); };
+            LayoutInflater.Inflated += (view, layout) => { if (view.Background == null) view.Background = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White); };
 
             UserDialogs.DialogOpened += dialog => { };
         }
@@ -103,7 +111,7 @@ namespace ZentaTo.Device
             return true;
         }
 
-        private static readonly string[] Shown = { "Name", "LastName", "Title", "Alias", "Description", "Text", "Pan", "PhoneNumber", "Symbol", "Amount", "Balance", "Currency", "Date", "Status" };
+        private static readonly string[] Shown = { "Name", "LastName", "Title", "Alias", "Description", "Text", "Pan", "PhoneNumber", "Symbol", "Amount", "Balance", "Currency", "Date", "Status", "Store" };
 
         /// <summary>Each item of a list: its texts, or, where its template shows none (no layout files), its data.</summary>
         public static IEnumerable<string> ListItems(View view)
@@ -119,6 +127,34 @@ namespace ZentaTo.Device
                     texts = Shown.Select(name => data.GetType().GetProperty(name)?.GetValue(data)).Where(v => v != null && v.ToString() != "").Select(v => v.ToString()).ToList();
                 return string.Join(" | ", texts);
             });
+        }
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Android.Graphics.Bitmap, string> QrTexts = new System.Runtime.CompilerServices.ConditionalWeakTable<Android.Graphics.Bitmap, string>();
+
+        /// <summary>What an image view shows: the picture's size, where it was loaded from, and the text of a QR code drawn in it.</summary>
+        public static string Picture(ImageView view)
+        {
+            var bitmap = view.ImageBitmap;
+            if (bitmap == null)
+                return "";
+            var text = $" image {bitmap.Width}x{bitmap.Height}";
+            if (view is FFImageLoading.Views.ImageViewAsync loaded && loaded.LastRequest?.Path != null)
+                text += " from " + loaded.LastRequest.Path;
+            var qr = QrTexts.GetValue(bitmap, ReadQr);
+            return qr == null ? text : text + $" qr \"{qr}\"";
+        }
+
+        /// <summary>Reads a QR code from a bitmap drawn in code (a decoded file keeps only its encoded bytes).</summary>
+        private static string ReadQr(Android.Graphics.Bitmap bitmap)
+        {
+            if (bitmap.EncodedData != null || bitmap.Width < 21 || bitmap.Height < 21)
+                return null;
+            var pixels = new int[bitmap.Width * bitmap.Height];
+            bitmap.GetPixels(pixels, 0, bitmap.Width, 0, 0, bitmap.Width, bitmap.Height);
+            var bytes = new byte[pixels.Length * 4];
+            Buffer.BlockCopy(pixels, 0, bytes, 0, bytes.Length);
+            var reader = new ZXing.BarcodeReaderGeneric { Options = { PossibleFormats = new[] { ZXing.BarcodeFormat.QR_CODE } } };
+            return reader.Decode(new ZXing.RGBLuminanceSource(bytes, bitmap.Width, bitmap.Height, ZXing.RGBLuminanceSource.BitmapFormat.BGRA32))?.Text;
         }
 
         public static bool Scan(string text) => ZXing.Mobile.MobileBarcodeScanner.ScanText(text);

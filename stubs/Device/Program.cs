@@ -68,6 +68,10 @@ namespace ZentaTo.Device
   photo PATH          give a photo file to the camera/gallery  scan TEXT       the camera scans a QR code with TEXT
   card NUMBER MM/YYYY CVV [HOLDER]   the camera scans a card   sms TEXT        an SMS arrives
   push KEY=VALUE ...  a push message arrives                   notification N  tap notification N
+  js NAME METHOD [ARG ...]   the page shown calls METHOD of the app's javascript interface NAME
+  webpost URL         the page shown posts the data the app gave it (its last script's argument) to URL
+  enter ID            the enter key on the field ID           scroll ID N     drag list ID to show item N
+  swipe ID [DIR]      swipe the top card of the card stack ID away (the next card comes on top)
   wait [MS]           let time pass (default 2000)             quit            end";
 
         private readonly List<Ask> _asks = new List<Ask>();
@@ -169,6 +173,15 @@ namespace ZentaTo.Device
                     case "tap":
                         UI(() => Tap(parts[1]));
                         break;
+                    case "scroll":
+                        UI(() => ((AndroidX.RecyclerView.Widget.RecyclerView)Find(parts[1])).ScrollToItem(int.Parse(parts[2])));
+                        break;
+                    case "swipe":
+                        UI(() => ((Com.Zentato.Cardstacklib.Cardstack.CardStack)Find(parts[1])).Swipe(parts.Length > 2 ? int.Parse(parts[2]) : 0));
+                        break;
+                    case "enter":
+                        UI(() => { var field = Find(parts[1]); field.RequestFocus(); field.PressKey(Keycode.Enter); });
+                        break;
                     case "longtap":
                         UI(() => Find(parts[1]).PerformLongClick());
                         break;
@@ -213,6 +226,12 @@ namespace ZentaTo.Device
                     case "push":
                         DeviceHooks.Push(parts.Skip(1).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1].Replace('_', ' ') : ""));
                         break;
+                    case "js":
+                        WebPage().CallJavascriptInterface(parts[1], parts[2], parts.Skip(3).ToArray<object>());
+                        break;
+                    case "webpost":
+                        var posted = WebPost(parts[1]);
+                        return posted + "\n" + Settle();
                     case "notification":
                         UI(() => NotificationManager.Tap(NotificationManager.Posted[int.Parse(parts[1])].Id));
                         break;
@@ -222,7 +241,7 @@ namespace ZentaTo.Device
             }
             catch (Exception e)
             {
-                return "! " + e.Message + "\n" + Settle();
+                return "! " + e.Message + (System.Environment.GetEnvironmentVariable("DEVICE_TRACE") == null ? "" : "\n" + e) + "\n" + Settle();
             }
             return Settle();
         }
@@ -261,6 +280,21 @@ namespace ZentaTo.Device
                 menu.SelectItem(id);
             else
                 Find(name).PerformClick();
+        }
+
+        private static Android.Webkit.WebView WebPage() =>
+            Roots().SelectMany(ViewLookup.All).OfType<Android.Webkit.WebView>().LastOrDefault(w => w.IsShown) ?? throw new ArgumentException("no web page is shown");
+
+        /// <summary>What a page's script does with the data the app handed it (the JSON argument of the last script
+        /// the app evaluated): posts it to the URL, relative to the page, and gets the server's answer.</summary>
+        private static string WebPost(string url)
+        {
+            var page = WebPage();
+            var script = page.EvaluatedScripts.LastOrDefault() ?? "";
+            var json = script.IndexOf('(') is var open && open >= 0 && script.LastIndexOf(')') is var close && close > open ? script.Substring(open + 1, close - open - 1) : "{}";
+            using var http = new System.Net.Http.HttpClient();
+            var answer = http.PostAsync(new Uri(new Uri(page.Url), url), new System.Net.Http.StringContent(json, Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
+            return "  page got: " + answer.Content.ReadAsStringAsync().GetAwaiter().GetResult();
         }
 
         private static void TapItem(View list, int index)
@@ -369,6 +403,10 @@ namespace ZentaTo.Device
                     else if (!string.IsNullOrEmpty(textView.Hint))
                         line.Append($" hint \"{textView.Hint}\"");
                 }
+                if (view is Android.Webkit.WebView page && page.Url != null)
+                    line.Append(" " + page.Url);
+                if (view is ImageView image)
+                    line.Append(DeviceHooks.Picture(image));
                 if (!view.Enabled)
                     line.Append(" (disabled)");
                 text.AppendLine(line.ToString());

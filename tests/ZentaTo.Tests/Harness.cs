@@ -9,7 +9,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// Each test class runs in parallel with the others: the backend and the device of a test are processes of their own.
+// Tests that set up the app in this process share one collection.
 
 namespace ZentaTo.Tests
 {
@@ -162,6 +163,23 @@ namespace ZentaTo.Tests
             device.Do("finger cancel");
             Assert.Contains("RegisterCardView", device.Do("cancel"));
             Assert.Contains("MainMenuView", device.Do("back"));
+        }
+
+        /// <summary>From the main menu: "add card", the Visa 4111 1111 1111 1111 (active at once), the password; back on the main menu.</summary>
+        public static void AddActiveCard(Device device, string password = "Clave1234")
+        {
+            var screen = device.Do("tap btnAddCards");
+            if (!screen.Contains("RegisterCardView"))
+                screen = device.Do("ok"); // with no card the home screen is on the wallet and asks to add a card first
+            Assert.Contains("RegisterCardView", screen);
+            device.Do("type edtAlias Visa");
+            device.Do("type edtHolder Ana Perez");
+            device.Do("type edtCardNumber 4111111111111111");
+            device.Do("type edtCVV 123");
+            device.Do("tap edtExpiration");
+            device.Do("date 2029-05-01");
+            device.Do("tap btnSave");
+            Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", device.Do("answer " + password));
         }
     }
 }

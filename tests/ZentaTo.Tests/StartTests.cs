@@ -14,6 +14,7 @@ using ZentaTo.Customer.Droid.Helper;
 
 namespace ZentaTo.Tests
 {
+    [Collection("App in this process")]
     public class StartTests
     {
         [Fact]

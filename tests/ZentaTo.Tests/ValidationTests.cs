@@ -10,6 +10,7 @@ using ZentaTo.Customer.Core.ViewModel.Auth;
 
 namespace ZentaTo.Tests
 {
+    [Collection("App in this process")]
     public class ValidationTests
     {
         // Resource texts are looked up by key on the device; here the key stands as the text.

@@ -265,6 +265,8 @@ namespace ZentaTo.Customer.Core.ViewModel.BankAccount
             TypeAccount = result.Result.AccountType;
             _countryId = result.Result.RegionId;
             CountryName = result.Result.RegionName;
+            // The country cannot be changed here, so its provinces are loaded for the address.
+            await LoadStateAsync(_countryId);
             _bankNameResult.Id = result.Result.BankId;
             BankName = _bankNameResult.Name = result.Result.BankName;
             NameOwner = result.Result.OwnerName;

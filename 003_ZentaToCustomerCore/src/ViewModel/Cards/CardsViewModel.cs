@@ -243,7 +243,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
                 }, (y) =>
                 {
                     DeleteCommand.Execute(y);
-                });
+                }, false);
             }
             else
             {

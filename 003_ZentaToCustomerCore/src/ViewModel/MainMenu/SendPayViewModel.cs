@@ -1273,8 +1273,8 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 }
             }
 
-            await CloseHeader(respo);
-
+            // The balance is written back before closing: closing makes the home screen select its card again,
+            // which would change the card this payment used.
             if (IsWallet || _lockWallets)
             {
                 UpdateWallet(wallet, balance);
@@ -1285,6 +1285,8 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 // instead of writing one.
                 UpdateZentatoCardAmount(balance, _purchase.Type != (int)PurchaseType.PurchaseAuto && _purchase.Type == (int)PurchaseType.PurchaseAnnullment);
             }
+
+            await CloseHeader(respo);
         }
 
         private async Task CloseHeader(PurchaseBaseModel purchase = null)

@@ -568,7 +568,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 Amount = _amountDec,
                 CurrencyId = CurrencyId,
                 Lat = Convert.ToDecimal(Settings.MobileLatitude),
-                Lng = Convert.ToDecimal(Settings.MobileLatitude),
+                Lng = Convert.ToDecimal(Settings.MobileLongitude),
                 Password = authType.Item1 ? authType.Item2 : Mvx.IoCProvider.Resolve<ICryptoServices>().GetDigest(authType.Item2),
                 CreditedRegionId = _receiverRegionId,
                 Ref = Reference,

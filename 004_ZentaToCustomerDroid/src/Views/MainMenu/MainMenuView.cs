@@ -482,7 +482,7 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
 					// view that is missing or unbound throws, and the empty catch skips it so the
 					// rest of the visible cards still update.
 					var newView = _cardStack.GetViewAt(i);
-					var ider = newView.FindViewById<TextView>(Resource.Id.txtIdentificationNumber).Text;
+					var ider = newView.FindViewById<TextView>(Resource.Id.TxtCardId).Text;
 					if (ider == id.ToString())
 					{
 						var txtCapacity = newView.FindViewById<TextView>(Resource.Id.txtCapacity);
@@ -662,7 +662,7 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
 				return 0;
 			}
 
-			var ider = newView.FindViewById<TextView>(Resource.Id.txtIdentificationNumber).Text;
+			var ider = newView.FindViewById<TextView>(Resource.Id.TxtCardId).Text;
 
 			// If the id text does not parse, id stays 0. Callers treat 0 as meaning no card:
 			// TopCardTapped does not navigate, and SelectCard receives 0.

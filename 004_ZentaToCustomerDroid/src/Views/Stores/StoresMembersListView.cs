@@ -19,6 +19,7 @@ using MvvmCross.Presenters;
 using AndroidX.ConstraintLayout.Widget;
 using Android.Provider;
 using ZentaTo.Customer.Droid.Helper.Presenter;
+using MvvmCross.Binding.BindingContext;
 
 namespace ZentaTo.Customer.Droid.Views.Stores
 {
@@ -29,6 +30,23 @@ namespace ZentaTo.Customer.Droid.Views.Stores
             => Resource.Layout.stores_members_list_view;
 
         MvxRecyclerView _recycler;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            var edtSearch = FindViewById<EditText>(Resource.Id.edtSearch);
+            _recycler = FindViewById<MvxRecyclerView>(Resource.Id.recycler);
+            edtSearch.KeyPress += EdtSearch_KeyPress;
+
+            var set = this.CreateBindingSet<StoresMembersListView, StoresMembersListViewModel>();
+            set.Bind(edtSearch).To(vm => vm.Search);
+            set.Bind(edtSearch).For(v => v.Hint).To(vm => vm.SearchText);
+            set.Bind(_recycler).For(v => v.ItemsSource).To(vm => vm.Elements);
+            set.Bind(_recycler).For(v => v.ItemClick).To(vm => vm.NavigateCommand);
+            set.Apply();
+        }
+
         private void EdtSearch_KeyPress(object sender, View.KeyEventArgs e)
         {
             // Left unhandled unless it is an Enter key-down, so ordinary typing still reaches the

@@ -1,0 +1,187 @@
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ZentaTo.Tests
+{
+    /// <summary>Store charges and annulment requests waiting for the customer, a payment split over several cards, and the
+    /// home screen's cards after a payment (issue 9: J15, J8), from the device.</summary>
+    public class ChargeJobsTests
+    {
+        /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
+        private static string WaitForScreen(Device device, string text, int seconds = 30)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            var screen = device.Do("screen");
+            while (!screen.Contains(text) && DateTime.UtcNow < until)
+                screen = device.Do("wait 1000");
+            Assert.Contains(text, screen);
+            return screen;
+        }
+
+        /// <summary>What the store side does: a charge (type 1) or an annulment request (type 6, of an approved payment)
+        /// waiting for the phone's answer; returns its id.</summary>
+        private static string PostCharge(Backend backend, string json)
+        {
+            var answer = backend.Http.PostAsync("_admin/charges", new StringContent(json, Encoding.UTF8, "application/json")).Result;
+            return Regex.Match(answer.Content.ReadAsStringAsync().Result, "\"Id\":(\\d+)").Groups[1].Value;
+        }
+
+        private static void WithdrawCharge(Backend backend, string id) =>
+            Assert.True(backend.Http.PostAsync("_admin/charges/" + id + "/cancel", null).Result.IsSuccessStatusCode);
+
+        /// <summary>J1–J3 for a seeded phone that owns gift cards (and maybe a waiting charge): its home screen is on the
+        /// cards, so the app's own "add card" screen (or the charge) is what follows the registration.</summary>
+        private static string RegisterSeeded(Backend backend, Device device, string phone)
+        {
+            foreach (var step in new[] { "allow", "allow", "allow", "type edt_phone_number " + phone, "tap edt_country", "item recyclerView 1" })
+                device.Do(step);
+            var from = backend.Lines;
+            device.Do("tap btn_verify_customer");
+            device.Do("ok");
+            device.Do("sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
+            foreach (var step in new[] { "type edtName Ana", "type edtLastName Pérez", "type edtIdentification 1712345678", "type edtEmail ana@example.com",
+                "type edtPassword Clave1234", "type edtRepeatPassword Clave1234", "tap edtProvince", "item recyclerView 2", "tap edtCity", "item recyclerView 1",
+                "tap edtBirthday", "date 1990-05-20", "tap buttonRegister", "finger cancel" })
+                device.Do(step);
+            return device.Do("cancel");
+        }
+
+        /// <summary>Swipes the card stack until the pay button reads as given ("USE…" prepaid or gift card, "PAY" bank card).</summary>
+        private static void SwipeUntilTopCard(Device device, string acceptText)
+        {
+            for (var i = 0; i < 8; i++)
+            {
+                if (device.Screen.Contains("fpsp_textview_store <TextView> " + acceptText))
+                    return;
+                device.Do("swipe container");
+            }
+            Assert.Fail("the pay button never read " + acceptText);
+        }
+
+        // J15: the store withdraws its charge while it is open on the phone. Declining it shows the server's message
+        // and closes the payment; paying the next withdrawn one ends on the summary of the canceled charge.
+        [Fact]
+        public void ChargeSettledBeforeTheAnswerShowsTheServersMessage()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "997000001");
+            Steps.AddActiveCard(device);
+            var id = PostCharge(backend, "{\"Phone\":\"593997000001\",\"StoreId\":2,\"Amount\":8,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Uno\"}");
+            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 8.00\"");
+            WithdrawCharge(backend, id);
+            Assert.Contains("La transacción ya fue cancelada", device.Do("tap fpsp_cancel_button"));
+            Assert.DoesNotContain("SendPayFragment", device.Do("ok"));
+
+            id = PostCharge(backend, "{\"Phone\":\"593997000001\",\"StoreId\":2,\"Amount\":9,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Dos\"}");
+            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 9.00\"");
+            WithdrawCharge(backend, id);
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"POST /api/transactions/sc/pay -> 400 \{""Code"":2067");
+            var screen = WaitForScreen(device, "TransactionSummaryView");
+            Assert.Contains("textViewZentatoVoucher <TextView> \"Cancelada\"", screen);
+            Assert.Contains("textViewNumberTransactionText <TextView> \"" + id + "\"", screen);
+        }
+
+        // J15: a payment's annulment request is declined (the payment stands); of two more requests for it, the first is
+        // accepted (the payment is reversed) and the second then meets the server's "already annulled" (2063).
+        [Fact]
+        public void AnnulmentRequestsAreDeclinedAndAccepted()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "997000002");
+            Steps.AddActiveCard(device);
+            var payment = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Amount\":10,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Mesa 2\"}");
+            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 10.00\"");
+            device.Do("tap fpsp_send_button");
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] " + payment + " approved");
+            WaitForScreen(device, "TransactionSummaryView");
+            device.Do("tap imageViewBack");
+
+            var annulment = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
+            var screen = WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Assert.Contains("fpsp_textview_total_amount <TextView> \"USD 10.00\"", screen);
+            device.Do("tap fpsp_cancel_button");
+            backend.WaitFor(@"\[TX\] " + annulment + @" canceled by \+593997000002");
+
+            PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
+            PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
+            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            device.Do("tap fpsp_send_button");
+            Assert.Contains("TransactionAnnulmentApproved", device.Do("answer Clave1234"));
+            backend.WaitFor(@"\[TX\] annulment \d+ approved: transaction " + payment + " reversed");
+            device.Do("ok");
+            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            device.Do("tap fpsp_send_button");
+            Assert.Contains("AnnulmentRequestWasPreviouslyAcceptedOrCanceled", device.Do("answer Clave1234"));
+            Assert.DoesNotContain("SendPayFragment", device.Do("ok"));
+        }
+
+        // J15: a charge larger than the gift card on top: the card pays what it holds, the Visa the rest, and the payment
+        // ends on the split's own summary, one row per card; back home the gift card item shows its empty balance.
+        [Fact]
+        public void ChargeSplitOverTwoCardsEndsOnItsOwnSummary()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Assert.Contains("=== RegisterCardView", RegisterSeeded(backend, device, "993000008")); // seeded with gift cards and a prepaid card
+            foreach (var step in new[] { "type edtAlias Visa", "type edtHolder Ana Perez", "type edtCardNumber 4111111111111111", "type edtCVV 123",
+                "tap edtExpiration", "date 2029-05-01", "tap btnSave" })
+                device.Do(step);
+            Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", device.Do("answer Clave1234"));
+            PostCharge(backend, "{\"Phone\":\"593993000008\",\"StoreId\":2,\"Amount\":60,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Compra\"}");
+            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
+            SwipeUntilTopCard(device, "\"USE");
+            Assert.Contains("SelectACardToComplete", device.Do("tap fpsp_send_button"));
+            device.Do("ok");
+            SwipeUntilTopCard(device, "\"PAY\"");
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] \d+ approved: \+593993000008 paid Supermercado La Favorita USD 60\.00");
+            var screen = WaitForScreen(device, "TransactionSummaryMultipleView");
+            Assert.Contains("textviewTitleStatus <TextView> \"MULTIPAYMENTDETAIL USD 60.00\"", screen);
+            Assert.Contains("textViewTransactionTypeText <TextView> \"Compra\"", screen);
+            var rows = Regex.Match(screen, @"\[0\] USD (\d+)\.00\n\s+\[1\] USD (\d+)\.00");
+            Assert.True(rows.Success, screen);
+            Assert.Equal(60, int.Parse(rows.Groups[1].Value) + int.Parse(rows.Groups[2].Value));
+            screen = device.Do("tap imageViewBack");
+            Assert.Contains("=== MainMenuView", screen);
+            Assert.Contains("TxtCardPan <TextView> \"USD 0.00\"", screen);
+        }
+
+        // J8: the store charge waiting for the seeded customer opens right after registering and is paid with the card on
+        // top; back home the new balance shows on that card's item and no other. The home screen switches to the wallets
+        // and back to the cards.
+        [Fact]
+        public void NewBalanceShowsOnTheCardThatPaid()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            RegisterSeeded(backend, device, "991234567");
+            var screen = WaitForScreen(device, "SendPayFragment");
+            Assert.Matches(@"TxtCardPan <TextView> ""USD 40\.00""\s+TxtCardName <TextView> ""Regalo La Favorita""", screen);
+            device.Do("tap fpsp_send_button");
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] 100001 approved");
+            WaitForScreen(device, "TransactionSummaryView");
+            Assert.Contains("\"Balance\":26.0", backend.Http.GetStringAsync("_admin/state").Result);
+            screen = device.Do("tap imageViewBack");
+            Assert.Matches(@"TxtCardPan <TextView> ""USD 26\.00""\s+TxtCardName <TextView> ""Regalo La Favorita""", screen);
+            Assert.Matches(@"TxtCardPan <TextView> ""USD 50\.00""\s+TxtCardName <TextView> ""Tarjeta ZentaTo""", screen);
+
+            screen = device.Do("tap swCards");
+            Assert.Contains("swCards <SwitchCompat> [x]", screen);
+            Assert.Contains("btnAddCards <Button> \"RECHARGE\"", screen);
+            Assert.Contains("txtCapacityDigit <TextView> \"USD\"", screen);
+            screen = device.Do("tap swCards");
+            Assert.Contains("swCards <SwitchCompat> [ ]", screen);
+            Assert.Contains("btnAddCards <Button> \"ADDCARD\"", screen);
+        }
+    }
+}

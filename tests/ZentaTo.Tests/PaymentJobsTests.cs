@@ -1,0 +1,296 @@
+using System;
+using Xunit;
+
+namespace ZentaTo.Tests
+{
+    /// <summary>Home screen, paying a store, store charges and payment requests (issue 9), from the device.</summary>
+    public class PaymentJobsTests
+    {
+        /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
+        private static string WaitForScreen(Device device, string text, int seconds = 30)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            var screen = device.Do("screen");
+            while (!screen.Contains(text) && DateTime.UtcNow < until)
+                screen = device.Do("wait 1000");
+            Assert.Contains(text, screen);
+            return screen;
+        }
+
+        /// <summary>J1–J3 for a customer with a payment waiting (the seeded 593 991234567's store charge, or a link at launch):
+        /// the add-card screen may or may not come before the payment opens; it is left with back if it shows.</summary>
+        private static void RegisterUntilPayment(Backend backend, Device device, string phone)
+        {
+            foreach (var step in new[] { "allow", "allow", "allow", "type edt_phone_number " + phone, "tap edt_country", "item recyclerView 1" })
+                device.Do(step);
+            var from = backend.Lines;
+            device.Do("tap btn_verify_customer");
+            device.Do("ok");
+            device.Do("sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
+            foreach (var step in new[] { "type edtName Ana", "type edtLastName Pérez", "type edtIdentification 1712345678", "type edtEmail ana@example.com",
+                "type edtPassword Clave1234", "type edtRepeatPassword Clave1234", "tap edtProvince", "item recyclerView 2", "tap edtCity", "item recyclerView 1",
+                "tap edtBirthday", "date 1990-05-20", "tap buttonRegister", "finger cancel", "cancel" })
+                device.Do(step);
+            var until = DateTime.UtcNow.AddSeconds(30);
+            var screen = device.Do("wait 1000");
+            while (!screen.Contains("=== RegisterCardView") && !screen.Contains("SendPayFragment") && DateTime.UtcNow < until)
+                screen = device.Do("wait 1000");
+            if (screen.Contains("=== RegisterCardView"))
+                device.Do("back");
+        }
+
+        // J8 + J15: the store charge waiting on the server opens by itself on the home screen and is paid with
+        // the card on top (the prepaid card); the summary shows the server's approval.
+        [Fact]
+        public void WaitingStoreChargeOpensByItselfAndIsAccepted()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            RegisterUntilPayment(backend, device, "991234567");
+            var screen = WaitForScreen(device, "SendPayFragment");
+            Assert.Contains("fpsp_textview_store_name <TextView> \"Café del Centro\"", screen);
+            Assert.Contains("\"USD 14.00\"", screen);
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] 100001 approved: \+593991234567 paid Café del Centro USD 14\.00");
+            screen = WaitForScreen(device, "TransactionSummaryView");
+            Assert.Contains("\"Transacción aprobada\"", screen);
+            Assert.Contains("textViewNumberTransactionText <TextView> \"100001\"", screen);
+
+            // J15 annulment: the store asks twice to annul that payment; the first request is accepted and the
+            // payment reversed; answering the second, already settled on the server, shows the server's message.
+            // The card used (the one on top) shows the balance the server left on it.
+            var home = device.Do("back");
+            var used = System.Text.RegularExpressions.Regex.Match(backend.Http.GetStringAsync("_admin/state").Result,
+                "\"Id\":(\\d+),\"CustomerId\":\\d+,\"Pan\":\"[^\"]*\",\"StatusId\":3,\"CardTypeId\":3,\"Gift\":(true|false),\"Balance\":(11|26|36)\\.0");
+            Assert.True(used.Success);
+            Assert.Matches("TxtCardId <TextView> \"" + used.Groups[1].Value + "\"\\n\\s+TxtCardPan <TextView> \"USD " + used.Groups[3].Value + ".00\"", home);
+            for (var i = 0; i < 2; i++)
+                backend.Http.PostAsync("_admin/charges", new System.Net.Http.StringContent(
+                    "{\"Phone\":\"593991234567\",\"StoreId\":1,\"Amount\":14,\"Tax\":0,\"Currency\":1,\"Type\":6,\"ParentId\":100001}",
+                    System.Text.Encoding.UTF8, "application/json")).Wait();
+            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            device.Do("tap fpsp_send_button");
+            Assert.Contains("TransactionAnnulmentApproved", device.Do("answer Clave1234"));
+            backend.WaitFor(@"\[TX\] annulment \d+ approved: transaction 100001 reversed");
+            device.Do("ok");
+            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            device.Do("tap fpsp_send_button");
+            Assert.Contains("La transacción ya fue anulada o no puede anularse", device.Do("answer Clave1234"));
+        }
+
+        // J15: declining the waiting charge cancels it on the server and closes the payment screen. A new charge of
+        // 60.00 is larger than the prepaid card on top: the rest is paid with the Visa, and the payment split over
+        // the two cards ends on its own summary screen.
+        [Fact]
+        public void WaitingStoreChargeIsDeclinedAndTheNextIsSplitOverTwoCards()
+        {
+            using var backend = new Backend();
+            var data = Device.NewFolder();
+            using (var first = new Device(backend, data))
+            {
+                RegisterUntilPayment(backend, first, "991234567");
+                WaitForScreen(first, "SendPayFragment");
+                Assert.Contains("\"DECLINE\"", first.Screen);
+                first.Do("tap fpsp_cancel_button");
+                backend.WaitFor(@"\[TX\] 100001 canceled by \+593991234567");
+                Assert.DoesNotContain("SendPayFragment", first.Do("wait 1000"));
+                Steps.AddActiveCard(first);
+            }
+
+            // The app opened again (in the same run the split never takes the Visa: see jobs-9.md).
+            using var device = new Device(backend, data);
+            WaitForScreen(device, "=== MainMenuView");
+            backend.Http.PostAsync("_admin/charges", new System.Net.Http.StringContent(
+                "{\"Phone\":\"593991234567\",\"StoreId\":2,\"Amount\":60,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Compra\"}",
+                System.Text.Encoding.UTF8, "application/json")).Wait();
+            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
+            SwipeUntilTopCard(device, "\"USE");
+            Assert.Contains("SelectACardToComplete", device.Do("tap fpsp_send_button"));
+            device.Do("ok");
+            SwipeUntilTopCard(device, "\"PAY\"");
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] \d+ approved: \+593991234567 paid Supermercado La Favorita USD 60\.00");
+            var screen = WaitForScreen(device, "TransactionSummaryMultipleView");
+            Assert.Contains("textviewTitleStatus <TextView> \"MULTIPAYMENTDETAIL USD 60.00\"", screen);
+            Assert.Matches(@"\[0\] USD \d+\.00\n\s+\[1\] USD \d+\.00", screen);
+        }
+
+        /// <summary>Swipes the card stack until the pay button's text (which follows the card on top) starts as given:
+        /// "USE…" for a prepaid or gift card, "PAY" for a bank card.</summary>
+        private static void SwipeUntilTopCard(Device device, string acceptText)
+        {
+            for (var i = 0; i < 8; i++)
+            {
+                if (device.Screen.Contains("fpsp_textview_store <TextView> " + acceptText))
+                    return;
+                device.Do("swipe container");
+            }
+            Assert.Fail("the pay button never read " + acceptText);
+        }
+
+        // J14: the store's QR scanned on the device opens the payment; an amount below the minimum is refused by the
+        // validator; 5.00 with the Visa card is processed by the server and the polled status ends on the summary.
+        [Fact]
+        public void StoreFoundByItsQrIsPaid()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "994000011");
+            Steps.AddActiveCard(device);
+            var home = device.Do("tap swCards"); // J8: the home screen switches between the cards and the wallets
+            Assert.Contains("swCards <SwitchCompat> [x]", home);
+            Assert.Contains("txtCapacityDigit <TextView> \"USD\"", home);
+            Assert.Contains("swCards <SwitchCompat> [ ]", device.Do("tap swCards"));
+            device.Do("tap btn_p2p");
+            device.Do("allow");
+            device.Do("scan https://links.example/?data=" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"StoreId\":1}")));
+            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            device.Do("type fpsp_total_amount 0.05");
+            device.Do("type fpsp_total_amount 0.05");
+            Assert.Contains("MinimumAmountLimit", device.Do("tap fpsp_send_button"));
+            device.Do("ok");
+            device.Do("type fpsp_total_amount 5.00");
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] \d+ approved: \+593994000011 paid Café del Centro USD 5\.00");
+            var screen = WaitForScreen(device, "TransactionSummaryView");
+            Assert.Contains("\"Transacción aprobada\"", screen);
+            Assert.Contains("\"CAFÉ DEL CENTRO\"", screen);
+        }
+
+        // J8: a payment link given at launch opens the store payment with the link's amount once the customer is in.
+        [Fact]
+        public void PaymentLinkGivenAtLaunchOpensItsPayment()
+        {
+            using var backend = new Backend();
+            var answer = backend.Http.PostAsync("_admin/paymentlinks", new System.Net.Http.StringContent(
+                "{\"StoreId\":2,\"Amount\":1250,\"Tax\":0,\"Currency\":\"USD\",\"Reference\":\"Pedido 7\"}", System.Text.Encoding.UTF8, "application/json")).Result;
+            var link = System.Text.RegularExpressions.Regex.Match(answer.Content.ReadAsStringAsync().Result, "\"Link\":\"([^\"]+)\"").Groups[1].Value;
+            using var device = new Device(backend, link: link);
+            RegisterUntilPayment(backend, device, "994000013");
+            var screen = WaitForScreen(device, "SendPayFragment");
+            Assert.Contains("\"Supermercado La Favorita\"", screen);
+            Assert.Contains("12.50", screen);
+        }
+
+        // J22 + J17: A requests 3.00 "Cena": the server gives a payment link, shared through the share sheet; B scans
+        // that link (a person, no store), pays it by card, and A's wallet grows on the server.
+        [Fact]
+        public void PaymentRequestLinkIsSharedAndPaidByAnotherCustomer()
+        {
+            using var backend = new Backend();
+            using var a = new Device(backend);
+            Steps.Register(backend, a, "994000014");
+            Assert.Contains("SendTransferView", a.Do("tap navigation_sentTransfer"));
+            a.Do("type edt_amount 3.00");
+            a.Do("type edt_reference Cena");
+            var screen = a.Do("tap button_continue");
+            backend.WaitFor(@"POST /api/customers/links -> 200");
+            Assert.Contains("TransferLinkQrView", screen);
+            Assert.Contains("tvAmount <TextView> \"3.00\"", screen);
+            var link = System.Text.RegularExpressions.Regex.Match(screen, "txtLink <TextView> \"(https://links\\.example/\\?data=[^\"]+)\"").Groups[1].Value;
+            Assert.NotEmpty(link);
+            Assert.Contains("opened outside the app: Intent { act=android.intent.action.CHOOSER", a.Do("tap btnQr"));
+
+            using var b = new Device(backend);
+            Steps.Register(backend, b, "994000015");
+            Steps.AddActiveCard(b);
+            b.Do("tap btn_p2p");
+            b.Do("allow");
+            b.Do("scan " + link);
+            screen = WaitForScreen(b, "TransferFragment");
+            Assert.Contains("edtAmountP2p <EditText> \"3.00\" (disabled)", screen);
+            Assert.Contains("txtTransactionReference <TextView> \"Cena\"", screen);
+            Assert.Contains("InsertZentaToPassword", b.Do("tap btnAccept"));
+            b.Do("answer Clave1234");
+            backend.WaitFor(@"\[WALLET\] transfer \d+: \+593994000015 -> \+593994000014 USD 3\.00");
+            Assert.Contains("\"Transacción aprobada\"", WaitForScreen(b, "TransactionSummaryView"));
+            var state = backend.Http.GetStringAsync("_admin/state").Result;
+            Assert.Matches("\"CustomerId\":1,\"Currency\":\"USD\",\"Balance\":300", state);
+
+            // J17 again, by phone: the recent-transfers list shows A; A's number found by search opens the transfer,
+            // where an amount below the currency's minimum is refused by the validator.
+            b.Do("back");
+            WaitForScreen(b, "=== MainMenuView");
+            screen = b.Do("tap btn_save_medio_pago");
+            Assert.Contains("StoresMembersListView", screen);
+            Assert.Contains("[0] Ana | +593 99 400 0014", screen);
+            b.Do("type edtSearch 0994000014");
+            b.Do("enter edtSearch");
+            WaitForScreen(b, "TransferFragment");
+            b.Do("type edtAmountP2p 0.50");
+            b.Do("type edtAmountP2p 0.50");
+            Assert.Contains("MinimumAmountLimit", b.Do("tap btnAccept"));
+        }
+
+        // J14 by search: the store found by name is paid with a deferred plan of the Visa card.
+        [Fact]
+        public void StoreFoundBySearchIsPaidWithADeferredPlan()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "994000018");
+            Steps.AddActiveCard(device);
+            Assert.Contains("StoresMembersListView", device.Do("tap btn_autopay"));
+            device.Do("allow");
+            device.Do("type edtSearch Caf");
+            Assert.Contains("[0] Café del Centro", device.Do("enter edtSearch"));
+            device.Do("item recycler 0");
+            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            device.Do("type fpsp_total_amount 20.00");
+            device.Do("type fpsp_total_amount 20.00");
+            Assert.Contains("SelectDeferredBottomSheetFragment", device.Do("tap diferedPayment"));
+            device.Do("item SelectMenuRadioGroup 1");
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] \d+ approved: \+593994000018 paid Café del Centro USD 20\.00 \(3 meses sin intereses\)");
+            var screen = WaitForScreen(device, "TransactionSummaryView");
+            Assert.Contains("textViewPaymentDeferredText <TextView> \"3 meses sin intereses\"", screen);
+        }
+
+        // J16 (+ J8): B scans A's personal QR and sends 2.00 by P2P; the request opens by itself on A's home
+        // screen and A accepts it to a card.
+        [Fact]
+        public void P2pSentByQrIsAcceptedByTheReceiver()
+        {
+            using var backend = new Backend();
+            using var a = new Device(backend);
+            Steps.Register(backend, a, "994000016");
+            Steps.AddActiveCard(a);
+            using var b = new Device(backend);
+            Steps.Register(backend, b, "994000017");
+            Steps.AddActiveCard(b);
+            b.Do("tap btn_p2p");
+            b.Do("allow");
+            b.Do("scan " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("593994000016;1")));
+            WaitForScreen(b, "SendP2pFragment");
+            b.Do("type edt_currency_amount 2.00");
+            Assert.Contains("InsertZentaToPassword", b.Do("tap btn_confirmpay"));
+            b.Do("answer Clave1234");
+            backend.WaitFor(@"\[P2P\] (\d+): \+593994000017 sends 2\.00 to \+593994000016 \(waiting for acceptance\)");
+
+            var screen = WaitForScreen(a, "SendP2pFragment");
+            Assert.Contains("edt_currency_amount <EditText> \"2.00\" (disabled)", screen);
+            Assert.Contains("txt_check_review <TextView> \"ACCEPT\"", screen);
+            Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
+            a.Do("answer Clave1234");
+            backend.WaitFor(@"\[P2P\] \d+ accepted by \+593994000016 to card 411111XXXXXX1111");
+            Assert.Contains("TransactionP2PApproved", WaitForScreen(a, "TransactionP2PApproved"));
+            a.Do("ok");
+
+            // A second request, declined by A, is canceled on the server.
+            b.Do("tap btn_p2p");
+            b.Do("scan " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("593994000016;1")));
+            WaitForScreen(b, "SendP2pFragment");
+            b.Do("type edt_currency_amount 1.50");
+            b.Do("tap btn_confirmpay");
+            b.Do("answer Clave1234");
+            var id = backend.WaitFor(@"\[P2P\] (\d+): \+593994000017 sends 1\.50 to \+593994000016").Groups[1].Value;
+            Assert.Contains("txt_reject <TextView> \"DECLINE\"", WaitForScreen(a, "edt_currency_amount <EditText> \"1.50\""));
+            a.Do("tap btn_cancelpay");
+            backend.WaitFor(@"\[P2P\] " + id + @" canceled by \+593994000016");
+        }
+    }
+}
