@@ -10,17 +10,6 @@ namespace ZentaTo.Tests
     /// home screen's cards after a payment (issue 9: J15, J8), from the device.</summary>
     public class ChargeJobsTests
     {
-        /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
-        private static string WaitForScreen(Device device, string text, int seconds = 30)
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            var screen = device.Do("screen");
-            while (!screen.Contains(text) && DateTime.UtcNow < until)
-                screen = device.Do("wait 1000");
-            Assert.Contains(text, screen);
-            return screen;
-        }
-
         /// <summary>What the store side does: a charge (type 1) or an annulment request (type 6, of an approved payment)
         /// waiting for the phone's answer; returns its id.</summary>
         private static string PostCharge(Backend backend, string json)
@@ -49,18 +38,6 @@ namespace ZentaTo.Tests
             return device.Do("cancel");
         }
 
-        /// <summary>Swipes the card stack until the pay button reads as given ("USE…" prepaid or gift card, "PAY" bank card).</summary>
-        private static void SwipeUntilTopCard(Device device, string acceptText)
-        {
-            for (var i = 0; i < 8; i++)
-            {
-                if (device.Screen.Contains("fpsp_textview_store <TextView> " + acceptText))
-                    return;
-                device.Do("swipe container");
-            }
-            Assert.Fail("the pay button never read " + acceptText);
-        }
-
         // J15: the store withdraws its charge while it is open on the phone. Declining it shows the server's message
         // and closes the payment; paying the next withdrawn one ends on the summary of the canceled charge.
         [Fact]
@@ -71,18 +48,18 @@ namespace ZentaTo.Tests
             Steps.Register(backend, device, "997000001");
             Steps.AddActiveCard(device);
             var id = PostCharge(backend, "{\"Phone\":\"593997000001\",\"StoreId\":2,\"Amount\":8,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Uno\"}");
-            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 8.00\"");
+            Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 8.00\"");
             WithdrawCharge(backend, id);
             Assert.Contains("La transacción ya fue cancelada", device.Do("tap fpsp_cancel_button"));
             Assert.DoesNotContain("SendPayFragment", device.Do("ok"));
 
             id = PostCharge(backend, "{\"Phone\":\"593997000001\",\"StoreId\":2,\"Amount\":9,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Dos\"}");
-            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 9.00\"");
+            Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 9.00\"");
             WithdrawCharge(backend, id);
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"POST /api/transactions/sc/pay -> 400 \{""Code"":2067");
-            var screen = WaitForScreen(device, "TransactionSummaryView");
+            var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
             Assert.Contains("textViewZentatoVoucher <TextView> \"Cancelada\"", screen);
             Assert.Contains("textViewNumberTransactionText <TextView> \"" + id + "\"", screen);
         }
@@ -97,27 +74,27 @@ namespace ZentaTo.Tests
             Steps.Register(backend, device, "997000002");
             Steps.AddActiveCard(device);
             var payment = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Amount\":10,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Mesa 2\"}");
-            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 10.00\"");
+            Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 10.00\"");
             device.Do("tap fpsp_send_button");
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] " + payment + " approved");
-            WaitForScreen(device, "TransactionSummaryView");
+            Steps.WaitForScreen(device, "TransactionSummaryView");
             device.Do("tap imageViewBack");
 
             var annulment = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
-            var screen = WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            var screen = Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
             Assert.Contains("fpsp_textview_total_amount <TextView> \"USD 10.00\"", screen);
             device.Do("tap fpsp_cancel_button");
             backend.WaitFor(@"\[TX\] " + annulment + @" canceled by \+593997000002");
 
             PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
             PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
-            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
             device.Do("tap fpsp_send_button");
             Assert.Contains("TransactionAnnulmentApproved", device.Do("answer Clave1234"));
             backend.WaitFor(@"\[TX\] annulment \d+ approved: transaction " + payment + " reversed");
             device.Do("ok");
-            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
             device.Do("tap fpsp_send_button");
             Assert.Contains("AnnulmentRequestWasPreviouslyAcceptedOrCanceled", device.Do("answer Clave1234"));
             Assert.DoesNotContain("SendPayFragment", device.Do("ok"));
@@ -136,15 +113,15 @@ namespace ZentaTo.Tests
                 device.Do(step);
             Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", device.Do("answer Clave1234"));
             PostCharge(backend, "{\"Phone\":\"593993000008\",\"StoreId\":2,\"Amount\":60,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Compra\"}");
-            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
-            SwipeUntilTopCard(device, "\"USE");
+            Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
+            Steps.SwipeUntilTopCard(device, "\"USE");
             Assert.Contains("SelectACardToComplete", device.Do("tap fpsp_send_button"));
             device.Do("ok");
-            SwipeUntilTopCard(device, "\"PAY\"");
+            Steps.SwipeUntilTopCard(device, "\"PAY\"");
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593993000008 paid Supermercado La Favorita USD 60\.00");
-            var screen = WaitForScreen(device, "TransactionSummaryMultipleView");
+            var screen = Steps.WaitForScreen(device, "TransactionSummaryMultipleView");
             Assert.Contains("textviewTitleStatus <TextView> \"MULTIPAYMENTDETAIL USD 60.00\"", screen);
             Assert.Contains("textViewTransactionTypeText <TextView> \"Compra\"", screen);
             var rows = Regex.Match(screen, @"\[0\] USD (\d+)\.00\n\s+\[1\] USD (\d+)\.00");
@@ -164,12 +141,12 @@ namespace ZentaTo.Tests
             using var backend = new Backend();
             using var device = new Device(backend);
             RegisterSeeded(backend, device, "991234567");
-            var screen = WaitForScreen(device, "SendPayFragment");
+            var screen = Steps.WaitForScreen(device, "SendPayFragment");
             Assert.Matches(@"TxtCardPan <TextView> ""USD 40\.00""\s+TxtCardName <TextView> ""Regalo La Favorita""", screen);
             device.Do("tap fpsp_send_button");
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] 100001 approved");
-            WaitForScreen(device, "TransactionSummaryView");
+            Steps.WaitForScreen(device, "TransactionSummaryView");
             Assert.Contains("\"Balance\":26.0", backend.Http.GetStringAsync("_admin/state").Result);
             screen = device.Do("tap imageViewBack");
             Assert.Matches(@"TxtCardPan <TextView> ""USD 26\.00""\s+TxtCardName <TextView> ""Regalo La Favorita""", screen);

@@ -181,5 +181,29 @@ namespace ZentaTo.Tests
             device.Do("tap btnSave");
             Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", device.Do("answer " + password));
         }
+
+        /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
+        public static string WaitForScreen(Device device, string text, int seconds = 30)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            var screen = device.Do("screen");
+            while (!screen.Contains(text) && DateTime.UtcNow < until)
+                screen = device.Do("wait 1000");
+            Assert.Contains(text, screen);
+            return screen;
+        }
+
+        /// <summary>Swipes the card stack until the pay button's text (which follows the card on top) starts as given:
+        /// "USE…" for a prepaid or gift card, "PAY" for a bank card.</summary>
+        public static void SwipeUntilTopCard(Device device, string acceptText)
+        {
+            for (var i = 0; i < 8; i++)
+            {
+                if (device.Screen.Contains("fpsp_textview_store <TextView> " + acceptText))
+                    return;
+                device.Do("swipe container");
+            }
+            Assert.Fail("the pay button never read " + acceptText);
+        }
     }
 }

@@ -6,17 +6,6 @@ namespace ZentaTo.Tests
     /// <summary>Home screen, paying a store, store charges and payment requests (issue 9), from the device.</summary>
     public class PaymentJobsTests
     {
-        /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
-        private static string WaitForScreen(Device device, string text, int seconds = 30)
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            var screen = device.Do("screen");
-            while (!screen.Contains(text) && DateTime.UtcNow < until)
-                screen = device.Do("wait 1000");
-            Assert.Contains(text, screen);
-            return screen;
-        }
-
         /// <summary>J1–J3 for a customer with a payment waiting (the seeded 593 991234567's store charge, or a link at launch):
         /// the add-card screen may or may not come before the payment opens; it is left with back if it shows.</summary>
         private static void RegisterUntilPayment(Backend backend, Device device, string phone)
@@ -47,13 +36,13 @@ namespace ZentaTo.Tests
             using var backend = new Backend();
             using var device = new Device(backend);
             RegisterUntilPayment(backend, device, "991234567");
-            var screen = WaitForScreen(device, "SendPayFragment");
+            var screen = Steps.WaitForScreen(device, "SendPayFragment");
             Assert.Contains("fpsp_textview_store_name <TextView> \"Café del Centro\"", screen);
             Assert.Contains("\"USD 14.00\"", screen);
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] 100001 approved: \+593991234567 paid Café del Centro USD 14\.00");
-            screen = WaitForScreen(device, "TransactionSummaryView");
+            screen = Steps.WaitForScreen(device, "TransactionSummaryView");
             Assert.Contains("\"Transacción aprobada\"", screen);
             Assert.Contains("textViewNumberTransactionText <TextView> \"100001\"", screen);
 
@@ -69,12 +58,12 @@ namespace ZentaTo.Tests
                 backend.Http.PostAsync("_admin/charges", new System.Net.Http.StringContent(
                     "{\"Phone\":\"593991234567\",\"StoreId\":1,\"Amount\":14,\"Tax\":0,\"Currency\":1,\"Type\":6,\"ParentId\":100001}",
                     System.Text.Encoding.UTF8, "application/json")).Wait();
-            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
             device.Do("tap fpsp_send_button");
             Assert.Contains("TransactionAnnulmentApproved", device.Do("answer Clave1234"));
             backend.WaitFor(@"\[TX\] annulment \d+ approved: transaction 100001 reversed");
             device.Do("ok");
-            WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
             device.Do("tap fpsp_send_button");
             Assert.Contains("La transacción ya fue anulada o no puede anularse", device.Do("answer Clave1234"));
         }
@@ -90,7 +79,7 @@ namespace ZentaTo.Tests
             using (var first = new Device(backend, data))
             {
                 RegisterUntilPayment(backend, first, "991234567");
-                WaitForScreen(first, "SendPayFragment");
+                Steps.WaitForScreen(first, "SendPayFragment");
                 Assert.Contains("\"DECLINE\"", first.Screen);
                 first.Do("tap fpsp_cancel_button");
                 backend.WaitFor(@"\[TX\] 100001 canceled by \+593991234567");
@@ -100,34 +89,21 @@ namespace ZentaTo.Tests
 
             // The app opened again (in the same run the split never takes the Visa: see jobs-9.md).
             using var device = new Device(backend, data);
-            WaitForScreen(device, "=== MainMenuView");
+            Steps.WaitForScreen(device, "=== MainMenuView");
             backend.Http.PostAsync("_admin/charges", new System.Net.Http.StringContent(
                 "{\"Phone\":\"593991234567\",\"StoreId\":2,\"Amount\":60,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Compra\"}",
                 System.Text.Encoding.UTF8, "application/json")).Wait();
-            WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
-            SwipeUntilTopCard(device, "\"USE");
+            Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
+            Steps.SwipeUntilTopCard(device, "\"USE");
             Assert.Contains("SelectACardToComplete", device.Do("tap fpsp_send_button"));
             device.Do("ok");
-            SwipeUntilTopCard(device, "\"PAY\"");
+            Steps.SwipeUntilTopCard(device, "\"PAY\"");
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593991234567 paid Supermercado La Favorita USD 60\.00");
-            var screen = WaitForScreen(device, "TransactionSummaryMultipleView");
+            var screen = Steps.WaitForScreen(device, "TransactionSummaryMultipleView");
             Assert.Contains("textviewTitleStatus <TextView> \"MULTIPAYMENTDETAIL USD 60.00\"", screen);
             Assert.Matches(@"\[0\] USD \d+\.00\n\s+\[1\] USD \d+\.00", screen);
-        }
-
-        /// <summary>Swipes the card stack until the pay button's text (which follows the card on top) starts as given:
-        /// "USE…" for a prepaid or gift card, "PAY" for a bank card.</summary>
-        private static void SwipeUntilTopCard(Device device, string acceptText)
-        {
-            for (var i = 0; i < 8; i++)
-            {
-                if (device.Screen.Contains("fpsp_textview_store <TextView> " + acceptText))
-                    return;
-                device.Do("swipe container");
-            }
-            Assert.Fail("the pay button never read " + acceptText);
         }
 
         // J14: the store's QR scanned on the device opens the payment; an amount below the minimum is refused by the
@@ -146,7 +122,7 @@ namespace ZentaTo.Tests
             device.Do("tap btn_p2p");
             device.Do("allow");
             device.Do("scan https://links.example/?data=" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"StoreId\":1}")));
-            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 0.05");
             device.Do("type fpsp_total_amount 0.05");
             Assert.Contains("MinimumAmountLimit", device.Do("tap fpsp_send_button"));
@@ -155,7 +131,7 @@ namespace ZentaTo.Tests
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593994000011 paid Café del Centro USD 5\.00");
-            var screen = WaitForScreen(device, "TransactionSummaryView");
+            var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
             Assert.Contains("\"Transacción aprobada\"", screen);
             Assert.Contains("\"CAFÉ DEL CENTRO\"", screen);
         }
@@ -170,7 +146,7 @@ namespace ZentaTo.Tests
             var link = System.Text.RegularExpressions.Regex.Match(answer.Content.ReadAsStringAsync().Result, "\"Link\":\"([^\"]+)\"").Groups[1].Value;
             using var device = new Device(backend, link: link);
             RegisterUntilPayment(backend, device, "994000013");
-            var screen = WaitForScreen(device, "SendPayFragment");
+            var screen = Steps.WaitForScreen(device, "SendPayFragment");
             Assert.Contains("\"Supermercado La Favorita\"", screen);
             Assert.Contains("12.50", screen);
         }
@@ -200,26 +176,26 @@ namespace ZentaTo.Tests
             b.Do("tap btn_p2p");
             b.Do("allow");
             b.Do("scan " + link);
-            screen = WaitForScreen(b, "TransferFragment");
+            screen = Steps.WaitForScreen(b, "TransferFragment");
             Assert.Contains("edtAmountP2p <EditText> \"3.00\" (disabled)", screen);
             Assert.Contains("txtTransactionReference <TextView> \"Cena\"", screen);
             Assert.Contains("InsertZentaToPassword", b.Do("tap btnAccept"));
             b.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593994000015 -> \+593994000014 USD 3\.00");
-            Assert.Contains("\"Transacción aprobada\"", WaitForScreen(b, "TransactionSummaryView"));
+            Assert.Contains("\"Transacción aprobada\"", Steps.WaitForScreen(b, "TransactionSummaryView"));
             var state = backend.Http.GetStringAsync("_admin/state").Result;
             Assert.Matches("\"CustomerId\":1,\"Currency\":\"USD\",\"Balance\":300", state);
 
             // J17 again, by phone: the recent-transfers list shows A; A's number found by search opens the transfer,
             // where an amount below the currency's minimum is refused by the validator.
             b.Do("back");
-            WaitForScreen(b, "=== MainMenuView");
+            Steps.WaitForScreen(b, "=== MainMenuView");
             screen = b.Do("tap btn_save_medio_pago");
             Assert.Contains("StoresMembersListView", screen);
             Assert.Contains("[0] Ana | +593 99 400 0014", screen);
             b.Do("type edtSearch 0994000014");
             b.Do("enter edtSearch");
-            WaitForScreen(b, "TransferFragment");
+            Steps.WaitForScreen(b, "TransferFragment");
             b.Do("type edtAmountP2p 0.50");
             b.Do("type edtAmountP2p 0.50");
             Assert.Contains("MinimumAmountLimit", b.Do("tap btnAccept"));
@@ -238,7 +214,7 @@ namespace ZentaTo.Tests
             device.Do("type edtSearch Caf");
             Assert.Contains("[0] Café del Centro", device.Do("enter edtSearch"));
             device.Do("item recycler 0");
-            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 20.00");
             device.Do("type fpsp_total_amount 20.00");
             Assert.Contains("SelectDeferredBottomSheetFragment", device.Do("tap diferedPayment"));
@@ -246,7 +222,7 @@ namespace ZentaTo.Tests
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593994000018 paid Café del Centro USD 20\.00 \(3 meses sin intereses\)");
-            var screen = WaitForScreen(device, "TransactionSummaryView");
+            var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
             Assert.Contains("textViewPaymentDeferredText <TextView> \"3 meses sin intereses\"", screen);
         }
 
@@ -265,30 +241,30 @@ namespace ZentaTo.Tests
             b.Do("tap btn_p2p");
             b.Do("allow");
             b.Do("scan " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("593994000016;1")));
-            WaitForScreen(b, "SendP2pFragment");
+            Steps.WaitForScreen(b, "SendP2pFragment");
             b.Do("type edt_currency_amount 2.00");
             Assert.Contains("InsertZentaToPassword", b.Do("tap btn_confirmpay"));
             b.Do("answer Clave1234");
             backend.WaitFor(@"\[P2P\] (\d+): \+593994000017 sends 2\.00 to \+593994000016 \(waiting for acceptance\)");
 
-            var screen = WaitForScreen(a, "SendP2pFragment");
+            var screen = Steps.WaitForScreen(a, "SendP2pFragment");
             Assert.Contains("edt_currency_amount <EditText> \"2.00\" (disabled)", screen);
             Assert.Contains("txt_check_review <TextView> \"ACCEPT\"", screen);
             Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
             a.Do("answer Clave1234");
             backend.WaitFor(@"\[P2P\] \d+ accepted by \+593994000016 to card 411111XXXXXX1111");
-            Assert.Contains("TransactionP2PApproved", WaitForScreen(a, "TransactionP2PApproved"));
+            Assert.Contains("TransactionP2PApproved", Steps.WaitForScreen(a, "TransactionP2PApproved"));
             a.Do("ok");
 
             // A second request, declined by A, is canceled on the server.
             b.Do("tap btn_p2p");
             b.Do("scan " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("593994000016;1")));
-            WaitForScreen(b, "SendP2pFragment");
+            Steps.WaitForScreen(b, "SendP2pFragment");
             b.Do("type edt_currency_amount 1.50");
             b.Do("tap btn_confirmpay");
             b.Do("answer Clave1234");
             var id = backend.WaitFor(@"\[P2P\] (\d+): \+593994000017 sends 1\.50 to \+593994000016").Groups[1].Value;
-            Assert.Contains("txt_reject <TextView> \"DECLINE\"", WaitForScreen(a, "edt_currency_amount <EditText> \"1.50\""));
+            Assert.Contains("txt_reject <TextView> \"DECLINE\"", Steps.WaitForScreen(a, "edt_currency_amount <EditText> \"1.50\""));
             a.Do("tap btn_cancelpay");
             backend.WaitFor(@"\[P2P\] " + id + @" canceled by \+593994000016");
         }

@@ -7,24 +7,13 @@ namespace ZentaTo.Tests
     /// <summary>P2P money and wallet transfers between two customers on the same backend (issue 9, J16 and J17), from the device.</summary>
     public class TransferJobsTests
     {
-        /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
-        private static string WaitForScreen(Device device, string text, int seconds = 30)
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            var screen = device.Do("screen");
-            while (!screen.Contains(text) && DateTime.UtcNow < until)
-                screen = device.Do("wait 1000");
-            Assert.Contains(text, screen);
-            return screen;
-        }
-
         /// <summary>From the main menu: "send to a person", the number typed in the search box and Enter; the transfer screen opens.</summary>
         private static void OpenTransferTo(Device device, string number)
         {
             Assert.Contains("StoresMembersListView", device.Do("tap btn_save_medio_pago"));
             device.Do("type edtSearch " + number);
             device.Do("enter edtSearch");
-            WaitForScreen(device, "TransferFragment");
+            Steps.WaitForScreen(device, "TransferFragment");
         }
 
         private static string State(Backend backend) => backend.Http.GetStringAsync("_admin/state").Result;
@@ -50,7 +39,7 @@ namespace ZentaTo.Tests
             Assert.Contains("InsertZentaToPassword", b.Do("tap btnAccept"));
             b.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593996000002 -> \+593996000001 USD 4\.00$");
-            var screen = WaitForScreen(b, "TransactionSummaryView");
+            var screen = Steps.WaitForScreen(b, "TransactionSummaryView");
             Assert.Contains("\"Transacción aprobada\"", screen);
             Assert.Contains("textViewTransactionTypeText <TextView> \"Almuerzo\"", screen);
             Assert.Contains("{\"Id\":1,\"CustomerId\":1,\"Currency\":\"USD\",\"Balance\":400}", State(backend));
@@ -58,7 +47,7 @@ namespace ZentaTo.Tests
             // The server's push for money received (wallet to wallet) updates A's home screen; the balance tab agrees.
             var home = a.Do("push NotificationType=17 WalletId=1 Amount=400 Receiver=true title=ZentaTo body=Recibiste_USD_4.00");
             Assert.Contains("[notification 0] ZentaTo: Recibiste USD 4.00", home);
-            WaitForScreen(a, "txtSuperior <TextView> \"4\"");
+            Steps.WaitForScreen(a, "txtSuperior <TextView> \"4\"");
             Assert.Contains("[0] MyBalance | $ | $ 4.00 | USD", a.Do("tap navigation_myaccount"));
             a.Do("back");
             OpenTransferTo(a, "0996000002");
@@ -67,16 +56,16 @@ namespace ZentaTo.Tests
             Assert.Contains("InsertZentaToPassword", a.Do("tap btnAccept"));
             a.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593996000001 -> \+593996000002 USD 1\.50$");
-            WaitForScreen(a, "TransactionSummaryView");
+            Steps.WaitForScreen(a, "TransactionSummaryView");
             var state = State(backend);
             Assert.Contains("{\"Id\":1,\"CustomerId\":1,\"Currency\":\"USD\",\"Balance\":250}", state);
             Assert.Contains("{\"Id\":2,\"CustomerId\":2,\"Currency\":\"USD\",\"Balance\":150}", state);
 
             a.Do("back");
-            WaitForScreen(a, "=== MainMenuView");
+            Steps.WaitForScreen(a, "=== MainMenuView");
             Assert.Contains("[0] Ana | +593 99 600 0002", a.Do("tap btn_save_medio_pago"));
             a.Do("item recycler 0");
-            WaitForScreen(a, "TransferFragment");
+            Steps.WaitForScreen(a, "TransferFragment");
         }
 
         // J17 error paths: the customer's own number is refused with the server's message; an unregistered number is
@@ -91,13 +80,13 @@ namespace ZentaTo.Tests
             device.Do("tap btn_save_medio_pago");
             device.Do("type edtSearch 0996000003");
             device.Do("enter edtSearch");
-            Assert.Contains("No puedes transferirte a ti mismo", WaitForScreen(device, "--- Alert"));
+            Assert.Contains("No puedes transferirte a ti mismo", Steps.WaitForScreen(device, "--- Alert"));
             device.Do("ok");
             device.Do("type edtSearch 0996000099");
             device.Do("enter edtSearch");
-            Assert.Contains("UserNotRegisteredTransfer", WaitForScreen(device, "--- Confirm: +593 99 600 0099"));
+            Assert.Contains("UserNotRegisteredTransfer", Steps.WaitForScreen(device, "--- Confirm: +593 99 600 0099"));
             device.Do("ok");
-            Assert.Contains("txtSenderIdentification <TextView> \"+593 99 600 0099\"", WaitForScreen(device, "TransferFragment"));
+            Assert.Contains("txtSenderIdentification <TextView> \"+593 99 600 0099\"", Steps.WaitForScreen(device, "TransferFragment"));
             device.Do("type edtAmountP2p 1.00");
             device.Do("type edtAmountP2p 1.00");
             Assert.Contains("InsufficientWalletAmount", device.Do("tap btnAccept"));
@@ -108,15 +97,15 @@ namespace ZentaTo.Tests
             device.Do("tap btn_save_medio_pago");
             device.Do("type edtSearch 0996000099");
             device.Do("enter edtSearch");
-            WaitForScreen(device, "--- Confirm: +593 99 600 0099");
+            Steps.WaitForScreen(device, "--- Confirm: +593 99 600 0099");
             device.Do("ok");
-            WaitForScreen(device, "TransferFragment");
+            Steps.WaitForScreen(device, "TransferFragment");
             device.Do("type edtAmountP2p 1.00");
             device.Do("type edtAmountP2p 1.00");
             Assert.Contains("InsertZentaToPassword", device.Do("tap btnAccept"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593996000003 -> \+593996000099 USD 1\.00 \(held until the number registers\)");
-            Assert.Contains("\"Transacción aprobada\"", WaitForScreen(device, "TransactionSummaryView"));
+            Assert.Contains("\"Transacción aprobada\"", Steps.WaitForScreen(device, "TransactionSummaryView"));
         }
 
         // J16 (+ J29): B sends 2.50 by P2P to A (A's personal QR); A, on the account screen, gets the push, and its
@@ -137,7 +126,7 @@ namespace ZentaTo.Tests
             b.Do("tap btn_p2p");
             b.Do("allow");
             b.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("593996000011;1")));
-            WaitForScreen(b, "SendP2pFragment");
+            Steps.WaitForScreen(b, "SendP2pFragment");
             b.Do("type edt_currency_amount 2.50");
             Assert.Contains("InsertZentaToPassword", b.Do("tap btn_confirmpay"));
             b.Do("answer Clave1234");
@@ -146,7 +135,7 @@ namespace ZentaTo.Tests
             var screen = a.Do($"push NotificationType=14 TransactionId={id} Name=Ana_Pérez Amount=250 Id=2 TransactionType=8 Currency=USD Symbol=$");
             Assert.Contains("[notification 0] Ana Pérez: TransactionP2PRequest", screen);
             Assert.Contains("=== MainMenuView", a.Do("notification 0"));
-            screen = WaitForScreen(a, "edt_currency_amount <EditText> \"2.50\" (disabled)");
+            screen = Steps.WaitForScreen(a, "edt_currency_amount <EditText> \"2.50\" (disabled)");
             Assert.Contains("txt_check_review <TextView> \"ACCEPT\"", screen);
             Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
             Assert.Contains("Contraseña incorrecta", a.Do("answer Mala9999"));
@@ -154,7 +143,7 @@ namespace ZentaTo.Tests
             Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
             a.Do("answer Clave1234");
             backend.WaitFor(@"\[P2P\] " + id + @" accepted by \+593996000011 to card 411111XXXXXX1111");
-            WaitForScreen(a, "TransactionP2PApproved");
+            Steps.WaitForScreen(a, "TransactionP2PApproved");
         }
 
         // J16 error paths: a scanned code that is not a customer's QR is refused; a customer with no card to receive P2P
@@ -171,11 +160,11 @@ namespace ZentaTo.Tests
             b.Do("tap btn_p2p");
             b.Do("allow");
             b.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("hola")));
-            Assert.Contains("InvalidQr", WaitForScreen(b, "--- Alert"));
+            Assert.Contains("InvalidQr", Steps.WaitForScreen(b, "--- Alert"));
             b.Do("ok");
             b.Do("tap btn_p2p");
             b.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("593996000021;1")));
-            Assert.Contains("NoCommonCards", WaitForScreen(b, "--- Alert"));
+            Assert.Contains("NoCommonCards", Steps.WaitForScreen(b, "--- Alert"));
             b.Do("ok");
             Assert.DoesNotContain("SendP2pFragment", b.Do("wait 1000"));
         }

@@ -8,17 +8,6 @@ namespace ZentaTo.Tests
     /// <summary>Wallets, payouts and bank accounts, transaction history and receipts, push notifications (issue 10), from the device.</summary>
     public class WalletJobsTests
     {
-        /// <summary>Lets time pass on the device until the screen shows the text (lists load in the background).</summary>
-        private static string WaitForScreen(Device device, string text, int seconds = 30)
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            var screen = device.Do("screen");
-            while (!screen.Contains(text) && DateTime.UtcNow < until)
-                screen = device.Do("wait 1000");
-            Assert.Contains(text, screen);
-            return screen;
-        }
-
         private static string Post(Backend backend, string path, string json) =>
             backend.Http.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
 
@@ -34,17 +23,17 @@ namespace ZentaTo.Tests
             device.Do("scan https://links.example/?data=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"StoreId\":" + storeId + "}")));
             if (pickUsd)
             {
-                WaitForScreen(device, "\"SelectCurrency\"");
+                Steps.WaitForScreen(device, "\"SelectCurrency\"");
                 device.Do("item recyclerView 1");
             }
-            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"" + name + "\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"" + name + "\"");
             device.Do("type fpsp_total_amount 2.00");
             Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+" + phone + " paid " + name + " USD 2\\.00");
-            WaitForScreen(device, "=== TransactionSummaryView");
+            Steps.WaitForScreen(device, "=== TransactionSummaryView");
             device.Do("back");
-            WaitForScreen(device, "=== MainMenuView", 10);
+            Steps.WaitForScreen(device, "=== MainMenuView", 10);
         }
 
         /// <summary>A new customer with the Visa card, on the wallets tab of "my account".</summary>
@@ -207,7 +196,7 @@ namespace ZentaTo.Tests
                 Charge(backend, "593995000021", 2, "1." + i, "P" + i);
             Charge(backend, "593995000021", 6, "4.50", "Mesa 4");
             device.Do("tap navigation_transactions");
-            var screen = WaitForScreen(device, "[9] USD 1.10 | USD");
+            var screen = Steps.WaitForScreen(device, "[9] USD 1.10 | USD");
             Assert.Contains("[0] USD 4.50 | USD", screen);
             Assert.DoesNotContain("[10]", screen);
             backend.WaitFor(@"GET /api/v3/customers/transactions/10\?offset=0 -> 200");
@@ -235,7 +224,7 @@ namespace ZentaTo.Tests
             PayStore(backend, device, "593995000022", 6, "Restaurante Casco Viejo");
             PayStore(backend, device, "593995000022", 7, "Pulpería La Esquina", true);
             device.Do("tap navigation_transactions");
-            WaitForScreen(device, "[4] USD 2.00 | USD");
+            Steps.WaitForScreen(device, "[4] USD 2.00 | USD");
             var expected = new[] { "VoucherHnView", "VoucherPaView", "VoucherSaView", "VoucherNiView", "VoucherEcView" };
             for (var i = 0; i < expected.Length; i++)
             {
@@ -256,12 +245,12 @@ namespace ZentaTo.Tests
             if (device.Do("tap btn_p2p").Contains("? permission"))
                 device.Do("allow");
             device.Do("scan https://links.example/?data=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"StoreId\":1}")));
-            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 3.00");
             device.Do("tap fpsp_send_button");
             device.Do("answer Clave1234");
             var id = backend.WaitFor(@"\[TX\] (\d+) approved: \+593995000023 paid Café del Centro USD 3\.00").Groups[1].Value;
-            WaitForScreen(device, "textViewZentatoVoucher <TextView> \"Transacción aprobada\"");
+            Steps.WaitForScreen(device, "textViewZentatoVoucher <TextView> \"Transacción aprobada\"");
             device.Do("tap buttonSendEmail");
             device.Do("type editTextSend ana@@example");
             Assert.Contains("no es una dirección de correo electrónico válida", device.Do("tap buttonSendEmail"));
@@ -292,11 +281,11 @@ namespace ZentaTo.Tests
             var screen = device.Do($"push NotificationType=1 TransactionId={id} Name=Restaurante_Casco_Viejo Amount=450 Id=6 TransactionType=1 Currency=USD Symbol=$");
             Assert.Contains("[notification 0] Restaurante Casco Viejo: TransactionRequest", screen);
             Assert.Contains("=== MainMenuView", device.Do("notification 0"));
-            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Restaurante Casco Viejo\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Restaurante Casco Viejo\"");
             device.Do("tap fpsp_send_button");
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] " + id + " approved");
-            WaitForScreen(device, "=== TransactionSummaryView");
+            Steps.WaitForScreen(device, "=== TransactionSummaryView");
             device.Do("back");
             screen = device.Do($"push NotificationType=2 TransactionId={id} Name=Restaurante_Casco_Viejo Amount=450 TransactionType=1 StatusId=3 Currency=USD Symbol=$");
             Assert.Contains("[notification 0] Restaurante Casco Viejo: TransactionWithUserApproved", screen);
