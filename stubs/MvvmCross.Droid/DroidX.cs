@@ -358,9 +358,7 @@ namespace MvvmCross.DroidX.Material
         }
 
         public void LoadViewModelFrom(MvxViewModelRequest request, IMvxBundle savedState = null) =>
-            ViewModel = request is MvxViewModelInstanceRequest instance && instance.ViewModelInstance != null
-                ? instance.ViewModelInstance
-                : Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, savedState);
+            MvxFragmentViewHelper.LoadViewModelFrom(this, request, savedState);
 
         public override void OnCreate(Bundle savedInstanceState)
         {
