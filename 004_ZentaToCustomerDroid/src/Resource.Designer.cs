@@ -203,6 +203,8 @@ namespace ZentaTo.Customer.Droid {
       
       public const int btnClose = 2131361866;
       
+      public const int btnContacts = 2131362450;
+      
       public const int btnContinue = 2131361867;
       
       public const int btnD = 2131361868;

@@ -173,6 +173,14 @@ namespace ZentaTo.Device
                 throw new InvalidOperationException("the app is not waiting for an SMS");
         }
 
+        public static void Contact(string number, string name)
+        {
+            var row = new Android.Content.ContentValues();
+            row.Put(Android.Provider.ContactsContract.CommonDataKinds.Phone.InterfaceConsts.DisplayName, name);
+            row.Put(Android.Provider.ContactsContract.CommonDataKinds.Phone.NormalizedNumber, number);
+            Android.Content.ContentResolver.AddRow(Android.Provider.ContactsContract.CommonDataKinds.Phone.ContentUri, row);
+        }
+
         public static void Push(Dictionary<string, string> data)
         {
             data.TryGetValue("title", out var title);

@@ -68,6 +68,7 @@ namespace ZentaTo.Device
   photo PATH          give a photo file to the camera/gallery  scan TEXT       the camera scans a QR code with TEXT
   card NUMBER MM/YYYY CVV [HOLDER]   the camera scans a card   sms TEXT        an SMS arrives
   push KEY=VALUE ...  a push message arrives                   notification N  tap notification N
+  contact NUMBER NAME the phone's address book gets a contact
   js NAME METHOD [ARG ...]   the page shown calls METHOD of the app's javascript interface NAME
   webpost URL         the page shown posts the data the app gave it (its last script's argument) to URL
   enter ID            the enter key on the field ID           scroll ID N     drag list ID to show item N
@@ -222,6 +223,9 @@ namespace ZentaTo.Device
                         break;
                     case "sms":
                         DeviceHooks.Sms(rest);
+                        break;
+                    case "contact":
+                        DeviceHooks.Contact(parts[1], Rest(2));
                         break;
                     case "push":
                         DeviceHooks.Push(parts.Skip(1).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1].Replace('_', ' ') : ""));

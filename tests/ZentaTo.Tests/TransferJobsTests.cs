@@ -1,4 +1,5 @@
 using System;
+using System.Net.Http;
 using System.Text;
 using Xunit;
 
@@ -66,6 +67,36 @@ namespace ZentaTo.Tests
             Assert.Contains("[0] Ana | +593 99 600 0002", a.Do("tap btn_save_medio_pago"));
             a.Do("item recycler 0");
             Steps.WaitForScreen(a, "TransferFragment");
+        }
+
+        // J17 by contact: the contacts button asks for the permission and lists the phone's contacts; the number of the
+        // one chosen (E.164, as Android keeps it) is searched on the server and opens the transfer to it. By QR: once the
+        // server's configuration turns P2P off, a person's scanned QR opens the wallet transfer instead of P2P.
+        [Fact]
+        public void ContactOrScannedQrOpensTheTransferToThem()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "996000004");
+            device.Do("contact +593996000098 Luis Mora");
+            device.Do("tap btn_save_medio_pago");
+            device.Do("tap btnContacts");
+            device.Do("allow");
+            Assert.Contains("[0] Luis Mora | +593996000098", Steps.WaitForScreen(device, "ContactLisView"));
+            device.Do("item recycle_favourites 0");
+            Steps.WaitForScreen(device, "--- Confirm: +593 99 600 0098");
+            device.Do("ok");
+            Assert.Contains("txtSenderIdentification <TextView> \"+593 99 600 0098\"", Steps.WaitForScreen(device, "TransferFragment"));
+
+            device.Do("back");
+            device.Do("back");
+            Steps.WaitForScreen(device, "=== MainMenuView");
+            backend.Http.PatchAsync("config/c593/supplier.json", new StringContent("{\"P2Pv3\":0}")).Wait();
+            device.Do("tap btn_p2p");
+            device.Do("allow");
+            device.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("593996000097;1")));
+            backend.WaitFor(@"GET /api/wallets/search/customer/593996000097 -> 200");
+            Assert.Contains("txtSenderIdentification <TextView> \"+593 99 600 0097\"", Steps.WaitForScreen(device, "TransferFragment"));
         }
 
         // J17 error paths: the customer's own number is refused with the server's message; an unregistered number is

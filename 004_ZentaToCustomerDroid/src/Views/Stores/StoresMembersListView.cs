@@ -38,6 +38,7 @@ namespace ZentaTo.Customer.Droid.Views.Stores
             var edtSearch = FindViewById<EditText>(Resource.Id.edtSearch);
             _recycler = FindViewById<MvxRecyclerView>(Resource.Id.recycler);
             edtSearch.KeyPress += EdtSearch_KeyPress;
+            FindViewById<View>(Resource.Id.btnContacts).Click += ContactsButton_Click;
 
             var set = this.CreateBindingSet<StoresMembersListView, StoresMembersListViewModel>();
             set.Bind(edtSearch).To(vm => vm.Search);
