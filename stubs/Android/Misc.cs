@@ -825,6 +825,10 @@ namespace Android.Webkit
             Looper.MainLooper.PostAndWait(() => WebViewClient?.OnReceivedError(this, new WebResourceRequest(url, false), new WebResourceError(error, description)));
         }
 
+        // For the device: how many dialogs are open. A bridge call that opens one waits for the person to answer it
+        // while the page's script stays blocked in the call; CallJavascriptInterface then returns null at once.
+        public static Func<int> OpenDialogs { get; set; }
+
         // For the device: the page's script calls a method of an interface added with AddJavascriptInterface (only
         // methods marked [JavascriptInterface], as on Android); runs on a bridge thread as on Android.
         public object CallJavascriptInterface(string name, string method, params object[] args)
@@ -845,9 +849,18 @@ namespace Android.Webkit
             var values = args.Select((a, i) => a == null || parameters[i].ParameterType.IsInstanceOfType(a)
                 ? a
                 : Convert.ChangeType(a, parameters[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            var dialogs = OpenDialogs?.Invoke() ?? 0;
+            var call = System.Threading.Tasks.Task.Run(() => info.Invoke(target, values));
+            while (!System.Threading.Tasks.Task.WhenAny(call).Wait(50))
+            {
+                if ((OpenDialogs?.Invoke() ?? 0) > dialogs)
+                {
+                    return null;
+                }
+            }
             try
             {
-                return System.Threading.Tasks.Task.Run(() => info.Invoke(target, values)).GetAwaiter().GetResult();
+                return call.GetAwaiter().GetResult();
             }
             catch (TargetInvocationException e) when (e.InnerException != null)
             {

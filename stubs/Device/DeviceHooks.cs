@@ -41,6 +41,8 @@ namespace ZentaTo.Device
             LayoutInflater.Inflated += (view, layout) => { if (view.Background == null) view.Background = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White); };
 
             UserDialogs.DialogOpened += dialog => { };
+            // A page's call into the app that shows a dialog (e.g. AutoPayWebView's onError alert) waits for its answer.
+            Android.Webkit.WebView.OpenDialogs = () => UserDialogs.Open.Count + Dialog.Showing.Count;
         }
 
         public static string Describe(Activity activity)

@@ -212,8 +212,12 @@ namespace ZentaTo.Tests
             Assert.Contains("StoresMembersListView", device.Do("tap btn_autopay"));
             device.Do("allow");
             device.Do("type edtSearch Caf");
-            Assert.Contains("[0] Café del Centro", device.Do("enter edtSearch"));
-            device.Do("item recycler 0");
+            var found = device.Do("enter edtSearch");
+            if (found.Contains("=== StoresMembersListView")) // a single result may open by itself (StoresMembersListViewModel)
+            {
+                Assert.Contains("[0] Café del Centro", found);
+                device.Do("item recycler 0");
+            }
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 20.00");
             device.Do("type fpsp_total_amount 20.00");
@@ -267,6 +271,92 @@ namespace ZentaTo.Tests
             Assert.Contains("txt_reject <TextView> \"DECLINE\"", Steps.WaitForScreen(a, "edt_currency_amount <EditText> \"1.50\""));
             a.Do("tap btn_cancelpay");
             backend.WaitFor(@"\[P2P\] " + id + @" canceled by \+593994000016");
+        }
+
+        // J14 by the store's web shop: the store found by search shows its ServiceUrl page; a page token the server
+        // does not know closes it, so does an error the page reports (shown); with the page's own token the chosen
+        // product sets the amount, paid by Visa.
+        [Fact]
+        public void StoreWebShopPageSetsTheAmountThatIsPaid()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "998000001");
+            Steps.AddActiveCard(device);
+            string OpenShop()
+            {
+                device.Do("tap btn_autopay");
+                device.Do("allow");
+                device.Do("type edtSearch Tienda");
+                if (device.Do("enter edtSearch").Contains("=== StoresMembersListView")) // a single result may open by itself
+                    device.Do("item recycler 0");
+                return System.Text.RegularExpressions.Regex.Match(Steps.WaitForScreen(device, "=== WebAutoPayView"), @"webView <AutoPayWebView> (\S+)").Groups[1].Value;
+            }
+            OpenShop();
+            device.Do("js interface onPageLoad 0123456789abcdef");
+            var screen = Steps.WaitForScreen(device, "=== MainMenuView");
+            Assert.DoesNotContain("SendPayFragment", screen);
+            OpenShop();
+            Assert.Contains("Tarjeta_rechazada", device.Do("js interface onError Tarjeta_rechazada")); // the page's own error
+            Assert.Contains("=== MainMenuView", device.Do("ok"));
+
+            // The page as the web view loads it: its script hands its token to the app, then the product bought.
+            var page = backend.Http.GetStringAsync(OpenShop()).Result;
+            var token = System.Text.RegularExpressions.Regex.Match(page, "var token = '([0-9a-f]+)'").Groups[1].Value;
+            Assert.Contains("=== WebAutoPayView", device.Do("js interface onPageLoad " + token));
+            device.Do("js interface onComplete P2 1250 Producto USD " + token);
+            screen = Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Tienda Online ZentaTo\"");
+            Assert.Contains("fpsp_total_amount <EditText> \"12.50\" (disabled)", screen);
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] \d+ approved: \+593998000001 paid Tienda Online ZentaTo USD 12\.50");
+            Assert.Contains("\"TIENDA ONLINE ZENTATO\"", Steps.WaitForScreen(device, "TransactionSummaryView"));
+        }
+
+        // J14 from the wallet: with the wallet empty, choosing it on the pay screen is refused by the app; recharged
+        // with 30.00 from the Visa card (the search comes back on the home screen), it pays 12.50 and shows 17.50, as
+        // on the server.
+        [Fact]
+        public void StoreIsPaidFromTheWallet()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            var qr = "scan https://links.example/?data=" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"StoreId\":1}"));
+            Steps.Register(backend, device, "998000002");
+            Steps.AddActiveCard(device);
+            device.Do("tap btn_p2p");
+            device.Do("allow");
+            device.Do(qr);
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            device.Do("type fpsp_total_amount 5.00");
+            device.Do("type fpsp_total_amount 5.00");
+            Assert.Contains("swCards <SwitchCompat> [x]", device.Do("tap swCards"));
+            Assert.Contains("InsufficientWalletAmount", device.Do("tap fpsp_send_button"));
+            device.Do("ok");
+            device.Do("tap fpsp_cancel_button");
+            Assert.Contains("RechargeWalletFragment", device.Do("tap btnAddCards"));
+            device.Do("type edtAmount 30.00");
+            device.Do("type edtAmount 30.00");
+            device.Do("tap btnAcceptTransaction");
+            Assert.Contains("SuccessfulRecharge", device.Do("answer Clave1234"));
+            device.Do("ok");
+
+            Assert.Contains("fragments: SearchAutopayP2pFragment", Steps.WaitForScreen(device, "btn_p2p"));
+            Assert.Contains("swCards <SwitchCompat> [ ]", device.Do("tap swCards"));
+            device.Do("tap btn_p2p");
+            device.Do(qr);
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            device.Do("type fpsp_total_amount 12.50");
+            device.Do("type fpsp_total_amount 12.50");
+            var screen = device.Do("tap swCards");
+            Assert.Contains("swCards <SwitchCompat> [x]", screen);
+            Assert.Contains("txtSuperior <TextView> \"30\"", screen);
+            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] \d+ approved: \+593998000002 paid Café del Centro USD 12\.50");
+            Steps.WaitForScreen(device, "TransactionSummaryView");
+            Assert.Matches("\"Currency\":\"USD\",\"Balance\":1750", backend.Http.GetStringAsync("_admin/state").Result);
+            Assert.Matches("txtSuperior <TextView> \"17\"\\n\\s+txtCenter <TextView> \".50\"", device.Do("back"));
         }
     }
 }

@@ -1535,6 +1535,11 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu
                 FinishTransaction();
             }
 
+            // On Android the recharge screen took the place of the store or person search, which is
+            // shown again once it closes (on iOS OnCloseMessage does this).
+            if (e.ViewModel.GetType() == typeof(RechargeWalletViewModel) && Mvx.IoCProvider.Resolve<IDeviceServices>().CurrentPlatform() == DeviceTypeEnum.Droid)
+                SearchStoreOrCustomerCommand.Execute();
+
             // After a transfer with no wallets loaded, wallets are fetched from the server.
             if (e.ViewModel.GetType() == typeof(TransferViewModel) && _wallets.IsNullOrEmpty())
             {
