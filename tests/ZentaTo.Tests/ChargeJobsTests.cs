@@ -21,23 +21,6 @@ namespace ZentaTo.Tests
         private static void WithdrawCharge(Backend backend, string id) =>
             Assert.True(backend.Http.PostAsync("_admin/charges/" + id + "/cancel", null).Result.IsSuccessStatusCode);
 
-        /// <summary>J1–J3 for a seeded phone that owns gift cards (and maybe a waiting charge): its home screen is on the
-        /// cards, so the app's own "add card" screen (or the charge) is what follows the registration.</summary>
-        private static string RegisterSeeded(Backend backend, Device device, string phone)
-        {
-            foreach (var step in new[] { "allow", "allow", "allow", "type edt_phone_number " + phone, "tap edt_country", "item recyclerView 1" })
-                device.Do(step);
-            var from = backend.Lines;
-            device.Do("tap btn_verify_customer");
-            device.Do("ok");
-            device.Do("sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
-            foreach (var step in new[] { "type edtName Ana", "type edtLastName Pérez", "type edtIdentification 1712345678", "type edtEmail ana@example.com",
-                "type edtPassword Clave1234", "type edtRepeatPassword Clave1234", "tap edtProvince", "item recyclerView 2", "tap edtCity", "item recyclerView 1",
-                "tap edtBirthday", "date 1990-05-20", "tap buttonRegister", "finger cancel" })
-                device.Do(step);
-            return device.Do("cancel");
-        }
-
         // J15: the store withdraws its charge while it is open on the phone. Declining it shows the server's message
         // and closes the payment; paying the next withdrawn one ends on the summary of the canceled charge.
         [Fact]
@@ -107,7 +90,7 @@ namespace ZentaTo.Tests
         {
             using var backend = new Backend();
             using var device = new Device(backend);
-            Assert.Contains("=== RegisterCardView", RegisterSeeded(backend, device, "993000008")); // seeded with gift cards and a prepaid card
+            Assert.Contains("=== RegisterCardView", Steps.FillRegistration(backend, device, "993000008")); // seeded with gift cards and a prepaid card
             foreach (var step in new[] { "type edtAlias Visa", "type edtHolder Ana Perez", "type edtCardNumber 4111111111111111", "type edtCVV 123",
                 "tap edtExpiration", "date 2029-05-01", "tap btnSave" })
                 device.Do(step);
@@ -140,7 +123,7 @@ namespace ZentaTo.Tests
         {
             using var backend = new Backend();
             using var device = new Device(backend);
-            RegisterSeeded(backend, device, "991234567");
+            Steps.FillRegistration(backend, device, "991234567");
             var screen = Steps.WaitForScreen(device, "SendPayFragment");
             Assert.Matches(@"TxtCardPan <TextView> ""USD 40\.00""\s+TxtCardName <TextView> ""Regalo La Favorita""", screen);
             device.Do("tap fpsp_send_button");

@@ -137,6 +137,13 @@ namespace ZentaTo.Tests
         /// the app opens "add card" over the main menu, and back leaves it on the main menu.</summary>
         public static void Register(Backend backend, Device device, string phone, string password = "Clave1234")
         {
+            Assert.Contains("RegisterCardView", FillRegistration(backend, device, phone, password));
+            Assert.Contains("MainMenuView", device.Do("back"));
+        }
+
+        /// <summary>J1–J3 up to the fingerprint offer, declined; returns the screen that follows the registration.</summary>
+        public static string FillRegistration(Backend backend, Device device, string phone, string password = "Clave1234")
+        {
             device.Do("allow");
             device.Do("allow");
             device.Do("allow");
@@ -161,8 +168,7 @@ namespace ZentaTo.Tests
             device.Do("date 1990-05-20");
             device.Do("tap buttonRegister");
             device.Do("finger cancel");
-            Assert.Contains("RegisterCardView", device.Do("cancel"));
-            Assert.Contains("MainMenuView", device.Do("back"));
+            return device.Do("cancel");
         }
 
         /// <summary>From the main menu: "add card", the Visa 4111 1111 1111 1111 (active at once), the password; back on the main menu.</summary>

@@ -10,16 +10,7 @@ namespace ZentaTo.Tests
         /// the add-card screen may or may not come before the payment opens; it is left with back if it shows.</summary>
         private static void RegisterUntilPayment(Backend backend, Device device, string phone)
         {
-            foreach (var step in new[] { "allow", "allow", "allow", "type edt_phone_number " + phone, "tap edt_country", "item recyclerView 1" })
-                device.Do(step);
-            var from = backend.Lines;
-            device.Do("tap btn_verify_customer");
-            device.Do("ok");
-            device.Do("sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
-            foreach (var step in new[] { "type edtName Ana", "type edtLastName Pérez", "type edtIdentification 1712345678", "type edtEmail ana@example.com",
-                "type edtPassword Clave1234", "type edtRepeatPassword Clave1234", "tap edtProvince", "item recyclerView 2", "tap edtCity", "item recyclerView 1",
-                "tap edtBirthday", "date 1990-05-20", "tap buttonRegister", "finger cancel", "cancel" })
-                device.Do(step);
+            Steps.FillRegistration(backend, device, phone);
             var until = DateTime.UtcNow.AddSeconds(30);
             var screen = device.Do("wait 1000");
             while (!screen.Contains("=== RegisterCardView") && !screen.Contains("SendPayFragment") && DateTime.UtcNow < until)
