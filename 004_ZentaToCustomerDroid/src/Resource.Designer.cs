@@ -1466,6 +1466,7 @@ namespace ZentaTo.Customer.Droid {
       
       public const int cell_p2p_send = 2131558419;
       
+      public const int CardsListFragment = 2131558520;
       public const int changePhoneNumberView = 2131558420;
       
       public const int custom_tab_view = 2131558421;
@@ -2648,6 +2649,8 @@ namespace ZentaTo.Customer.Droid {
       public const int RequestPayment = 2131755502;
       
       public const int Required = 2131755503;
+      
+      public const int RequiredVersion = 2131755844;
       
       public const int ResendEmail = 2131755504;
       

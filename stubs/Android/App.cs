@@ -2,7 +2,7 @@
 // project calls, plus what the framework does around them: ActivityStack is the activity manager (starts activities
 // on the UI thread and runs their lifecycle, honours the launch flags, delivers results, keeps the stack and raises
 // events for the device), Dialog.Showing lists the dialogs on screen, NotificationManager keeps the posted
-// notifications, Toast.Shown the toasts. See /work/notes/android-design.md.
+// notifications, Toast.Shown the toasts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,15 +75,18 @@ namespace Android.App
 
         public static int VersionCode { get; set; } = 1;
 
-        // The app's package name: set by the device, else the name of the assembly holding the launcher activity.
+        // The app's package name, from its manifest.
         public static string AppPackageName
         {
-            get => _packageName ??= ActivityStack.FindLauncher()?.Assembly.GetName().Name.ToLowerInvariant() ?? "com.standin.app";
+            get => _packageName ??= Android.Content.Res.Apk.Package;
             set => _packageName = value;
         }
 
         // Runtime permissions the user has granted (Activity.CheckSelfPermission answers from it).
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+
+        // Whether the app's manifest declares the permission (one it doesn't is denied without asking).
+        public static bool IsDeclared(string permission) => Android.Content.Res.Apk.Permissions.Contains(permission);
 
         public virtual void OnCreate()
         {
@@ -357,7 +360,7 @@ namespace Android.App
             Window.ContentParent.AddView(view);
         }
 
-        // The view registered for that id in this activity's window (created on first lookup, see design notes).
+        // The view with that id in this activity's window (null when there is none).
         public virtual T FindViewById<T>(int id) where T : View => Window.FindViewById<T>(id);
 
         public virtual View FindViewById(int id) => Window.FindViewById(id);
@@ -565,21 +568,21 @@ namespace Android.App
             }
             if (granted)
             {
-                foreach (var permission in request.Permissions)
+                foreach (var permission in request.Permissions.Where(Application.IsDeclared))
                 {
                     Application.GrantedPermissions.Add(permission);
                 }
             }
-            var results = request.Permissions.Select(_ => granted ? Permission.Granted : Permission.Denied).ToArray();
+            var results = request.Permissions.Select(p => Application.GrantedPermissions.Contains(p) ? Permission.Granted : Permission.Denied).ToArray();
             Looper.MainLooper.PostAndWait(() => request.Activity.OnRequestPermissionsResult(request.RequestCode, request.Permissions, results));
         }
 
         internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
             var request = new PermissionRequest(activity, permissions, requestCode);
-            if (permissions.All(Application.GrantedPermissions.Contains))
+            if (permissions.All(p => Application.GrantedPermissions.Contains(p) || !Application.IsDeclared(p)))
             {
-                Looper.MainLooper.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
+                Looper.MainLooper.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Application.GrantedPermissions.Contains(p) ? Permission.Granted : Permission.Denied).ToArray()));
                 return;
             }
             lock (_permissionRequests)

@@ -851,7 +851,7 @@ namespace Android.Content.PM
 namespace Android.Content.Res
 {
     // Resource ids come from the app's Resource designer class (found by reflection in the loaded assemblies);
-    // there are no resource files, so a string resource reads as its name.
+    // string texts from the app's packaged values (Apk).
     public class Resources : Java.Lang.Object
     {
         internal static readonly Resources AppResources = new Resources();
@@ -973,10 +973,14 @@ namespace Android.Content.Res
 
         public string GetResourceName(int resid) => Application.AppPackageName + ":" + GetResourceTypeName(resid).ToLowerInvariant() + "/" + GetResourceEntryName(resid);
 
-        // No string texts exist in this project: the resource's name stands as its text.
-        public string GetString(int id) => GetResourceEntryName(id);
+        // The text of the string resource in the app's values (Apk); an id without one is not found, as on Android.
+        public string GetString(int id) =>
+            GetResourceTypeName(id) == "String" && Apk.Strings.TryGetValue(GetResourceEntryName(id), out var text)
+                ? text
+                : throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 
-        public string GetString(int id, params Java.Lang.Object[] formatArgs) => GetString(id) + (formatArgs?.Length > 0 ? " " + string.Join(" ", formatArgs.Select(a => a?.ToString())) : string.Empty);
+        // The text formatted with the arguments, as Java's String.format does.
+        public string GetString(int id, params Java.Lang.Object[] formatArgs) => Apk.JavaFormat(GetString(id), formatArgs);
 
         public string GetText(int id) => GetString(id);
 

@@ -190,8 +190,18 @@ namespace Android.Text.Method
 
 namespace Android.Util
 {
+    // The attributes of a layout file's element.
     public interface IAttributeSet : IJavaObject
     {
+        int AttributeCount { get; }
+
+        string GetAttributeName(int index);
+
+        string GetAttributeValue(int index);
+
+        string GetAttributeValue(string namespaceUri, string name);
+
+        int GetAttributeResourceValue(string namespaceUri, string attribute, int defaultValue);
     }
 
     public enum ComplexUnitType

@@ -1,11 +1,12 @@
 // Stand-in for Mono.Android (not served by any registry; no Android runtime here): Android.Views (+ Animations,
 // InputMethods), Android.Animation and Android.Resource — the members the project calls. Views keep what is set on
-// them and raise their events; there are no layout files, so FindViewById gives the view registered under that id in
-// the tree and makes it on first lookup (see ViewLookup and /work/notes/android-design.md).
+// them and raise their events; LayoutInflater builds view trees from the app's layout files (Apk), and
+// FindViewById finds a view in the tree (null when absent).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -360,7 +361,6 @@ namespace Android.Views
         IOnLongClickListener _longClickListener;
         IOnTouchListener _touchListener;
         IOnFocusChangeListener _focusListener;
-        Dictionary<int, View> _lookups;
         Dictionary<int, Java.Lang.Object> _keyedTags;
 
         public View(Context context)
@@ -499,25 +499,11 @@ namespace Android.Views
 
         public ViewTreeObserver ViewTreeObserver => RootView == this ? _observer ??= new ViewTreeObserver() : RootView.ViewTreeObserver;
 
-        // Layout parameters: the ones set, else the type registered for this id (LayoutParamsTypes), else what the
-        // parent makes by default.
+        // Layout parameters: the ones set (by the inflater, from the layout file), else what the parent makes by
+        // default; null for a view that has neither.
         public virtual ViewGroup.LayoutParams LayoutParameters
         {
-            get
-            {
-                if (_layoutParams == null)
-                {
-                    if (ViewGroup.LayoutParamsTypes.TryGetValue(Id, out var type))
-                    {
-                        _layoutParams = (ViewGroup.LayoutParams)Activator.CreateInstance(type, ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-                    }
-                    else
-                    {
-                        _layoutParams = (Parent as ViewGroup)?.MakeDefaultLayoutParams() ?? new ViewGroup.MarginLayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-                    }
-                }
-                return _layoutParams;
-            }
+            get => _layoutParams ??= (Parent as ViewGroup)?.MakeDefaultLayoutParams();
             set => _layoutParams = value;
         }
 
@@ -749,25 +735,12 @@ namespace Android.Views
 
         public View FindViewWithTag(Java.Lang.Object tag) => ViewLookup.All(this).FirstOrDefault(v => Equals(v.Tag, tag));
 
-        // Views made by lookups on a view that can't hold children.
-        internal Dictionary<int, View> Lookups => _lookups ??= new Dictionary<int, View>();
-
-        internal bool HasLookups => _lookups != null && _lookups.Count > 0;
-
-        internal virtual void CopyStateTo(View other)
+        // Called by the inflater once the view and its children have been inflated.
+        protected virtual void OnFinishInflate()
         {
-            other.Id = Id;
-            other.Visibility = Visibility;
-            other.Enabled = Enabled;
-            other.Alpha = Alpha;
-            other.Tag = Tag;
-            other.Background = Background;
-            other.Selected = Selected;
-            if (_layoutParams != null)
-            {
-                other._layoutParams = _layoutParams;
-            }
         }
+
+        internal void FinishInflate() => OnFinishInflate();
 
         public override string ToString() => GetType().Name + "#" + Id;
 
@@ -938,10 +911,6 @@ namespace Android.Views
     {
         readonly List<View> _children = new List<View>();
 
-        // Layout-params class per view id, standing in for the parent layouts of the (absent) layout files:
-        // View.LayoutParameters makes one of this type when none was set.
-        public static readonly Dictionary<int, Type> LayoutParamsTypes = new Dictionary<int, Type>();
-
         public ViewGroup(Context context) : base(context)
         {
         }
@@ -970,15 +939,21 @@ namespace Android.Views
 
         public bool ClipToPadding { get; set; } = true;
 
-        // Where views made by a lookup in this tree are added (the layout root for a window's decor).
-        internal virtual ViewGroup LookupHost => this;
-
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 
         public int IndexOfChild(View child) => _children.IndexOf(child);
 
         // The layout params a child of this layout gets by default (LinearLayout, RelativeLayout... make theirs).
         protected internal virtual LayoutParams MakeDefaultLayoutParams() => new MarginLayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+
+        // The layout params of this layout's class for a child inflated with these attributes (layout_width/height).
+        public virtual LayoutParams GenerateLayoutParams(IAttributeSet attrs)
+        {
+            var made = MakeDefaultLayoutParams();
+            made.Width = LayoutInflater.Dimension(attrs?.GetAttributeValue(Android.Content.Res.Apk.AndroidNamespace, "layout_width"), made.Width);
+            made.Height = LayoutInflater.Dimension(attrs?.GetAttributeValue(Android.Content.Res.Apk.AndroidNamespace, "layout_height"), made.Height);
+            return made;
+        }
 
         public virtual void AddView(View child) => AddView(child, -1);
 
@@ -1119,28 +1094,10 @@ namespace Android.Views
         }
     }
 
-    // The view a layout resource stands for: with no layout files, a container whose children are made on lookup.
-    public class LayoutView : FrameLayout
-    {
-        public LayoutView(Context context, int layoutResId) : base(context)
-        {
-            LayoutResId = layoutResId;
-        }
-
-        public int LayoutResId { get; }
-
-        public override string ToString() => "layout#" + LayoutResId;
-    }
-
-    // FindViewById: the view with that id in the tree; on the first lookup of an id a view of the asked type is made
-    // (with its (Context) constructor, else (Context, IAttributeSet)) and added to the tree, so later lookups find
-    // the same instance. A lookup asking for a type the found view is not of replaces it with one of that type
-    // (keeping id, visibility, enabled, alpha, tag, background, layout params, and text for text views).
+    // FindViewById: the first view with that id in the tree, depth first (the view, then its children in order); null
+    // when there is none, and an InvalidCastException when it is not of the type asked (as JavaCast does).
     public static class ViewLookup
     {
-        // Raised when a lookup makes a view (tree root, view made).
-        public static event Action<View, View> ViewCreated;
-
         public static IEnumerable<View> All(View root)
         {
             yield return root;
@@ -1154,19 +1111,9 @@ namespace Android.Views
                     }
                 }
             }
-            if (root.HasLookups)
-            {
-                foreach (var view in root.Lookups.Values)
-                {
-                    yield return view;
-                }
-            }
         }
 
         public static View Traverse(View root, int id) => All(root).FirstOrDefault(v => v.Id == id);
-
-        // The view class the absent layout gives an id, where the code looks it up as a base class but casts it to that class.
-        public static readonly Dictionary<int, Type> ViewTypes = new Dictionary<int, Type>();
 
         public static T Find<T>(View root, int id) where T : View
         {
@@ -1174,82 +1121,54 @@ namespace Android.Views
             {
                 return null;
             }
-            var existing = Traverse(root, id);
-            if (existing is T found)
-            {
-                return found;
-            }
-            var made = ViewTypes.TryGetValue(id, out var type) && typeof(T).IsAssignableFrom(type) ? (T)Create(type, root.Context) : Create<T>(root.Context);
-            made.Id = id;
-            if (existing != null)
-            {
-                existing.CopyStateTo(made);
-                if (existing.Parent is ViewGroup parent)
-                {
-                    parent.ReplaceChild(existing, made);
-                }
-                else
-                {
-                    foreach (var owner in All(root).Where(v => v.HasLookups && v.Lookups.ContainsKey(id)))
-                    {
-                        owner.Lookups[id] = made;
-                    }
-                }
-            }
-            else if (root is ViewGroup group)
-            {
-                group.LookupHost.AddView(made);
-            }
-            else
-            {
-                root.Lookups[id] = made;
-            }
-            ViewCreated?.Invoke(root, made);
-            return made;
-        }
-
-        public static T Create<T>(Context context) where T : View => (T)Create(typeof(T), context);
-
-        public static View Create(Type type, Context context)
-        {
-            if (type.IsAbstract)
-            {
-                throw new InvalidOperationException("Can't make a view of abstract type " + type.FullName);
-            }
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            var ctors = type.GetConstructors(flags);
-            ConstructorInfo Ctor(params Type[] types) => ctors.FirstOrDefault(c => c.GetParameters().Select(p => p.ParameterType).SequenceEqual(types));
-            try
-            {
-                if (Ctor(typeof(Context)) is ConstructorInfo c1)
-                {
-                    return (View)c1.Invoke(new object[] { context });
-                }
-                if (Ctor(typeof(Context), typeof(IAttributeSet)) is ConstructorInfo c2)
-                {
-                    return (View)c2.Invoke(new object[] { context, null });
-                }
-                if (Ctor(typeof(Context), typeof(IAttributeSet), typeof(int)) is ConstructorInfo c3)
-                {
-                    return (View)c3.Invoke(new object[] { context, null, 0 });
-                }
-                if (Ctor() is ConstructorInfo c0)
-                {
-                    var view = (View)c0.Invoke(null);
-                    view.Context ??= context;
-                    return view;
-                }
-            }
-            catch (TargetInvocationException e) when (e.InnerException != null)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-            }
-            throw new InvalidOperationException("No (Context) or (Context, IAttributeSet) constructor on " + type.FullName);
+            var found = Traverse(root, id);
+            return found == null ? null : found as T ?? throw new InvalidCastException($"Unable to convert instance of type '{found.GetType().FullName}' to type '{typeof(T).FullName}'.");
         }
     }
 
+    // The attributes of a layout file's element, as the view's constructor and the inflater read them.
+    internal sealed class XmlAttributeSet : Java.Lang.Object, IAttributeSet
+    {
+        readonly List<XAttribute> _attributes;
+
+        public XmlAttributeSet(XElement element)
+        {
+            _attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToList();
+        }
+
+        public int AttributeCount => _attributes.Count;
+
+        public string GetAttributeName(int index) => _attributes[index].Name.LocalName;
+
+        public string GetAttributeValue(int index) => _attributes[index].Value;
+
+        public string GetAttributeValue(string namespaceUri, string name) =>
+            _attributes.FirstOrDefault(a => a.Name.LocalName == name && a.Name.NamespaceName == (namespaceUri ?? string.Empty))?.Value;
+
+        // The id of a "@type/name" value ("@+id/name" too), else the default.
+        public int GetAttributeResourceValue(string namespaceUri, string attribute, int defaultValue) =>
+            LayoutInflater.ResourceId(GetAttributeValue(namespaceUri, attribute)) is int id && id != 0 ? id : defaultValue;
+    }
+
+    public class InflateException : Java.Lang.RuntimeException
+    {
+        public InflateException(string message) : base(message)
+        {
+        }
+    }
+
+    // Builds a layout file's views (Apk.Layout) as Android's inflater does: each element's class by its name (a short
+    // name is an android.widget/android.view/android.webkit class, else the full class name), made with its
+    // (Context, IAttributeSet) constructor, given its id, visibility, text, orientation and background, and its
+    // layout params from the parent's class; <include> and <merge> are followed.
     public class LayoutInflater : Java.Lang.Object
     {
+        // android.widget, android.view and android.webkit, as their C# namespaces.
+        static readonly string[] FrameworkPackages = { "Android.Widget.", "Android.Views.", "Android.Webkit." };
+        static readonly object _gate = new object();
+        static Dictionary<string, Type> _classes;
+        static int _scannedAssemblies;
+
         LayoutInflater(Context context)
         {
             Context = context;
@@ -1259,25 +1178,252 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        // Raised for every inflated layout (the view made, the layout id).
-        public static event Action<View, int> Inflated;
+        // Raised for each view this inflater makes, once its attributes are applied (before its children): the
+        // binding inflater of MvvmCross binds the view here.
+        public event Action<View, IAttributeSet> ViewInflated;
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
-        // A new LayoutView for the layout; attached to root when asked (then root is returned, as on Android).
+        // The layout's root view; attached to root when asked (then root is returned, as on Android).
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = new LayoutView(Context ?? root?.Context, resource);
-            Inflated?.Invoke(view, resource);
+            var context = Context ?? root?.Context;
+            var xml = Layout(context, resource);
+            if (xml.Name.LocalName == "merge")
+            {
+                if (root == null || !attachToRoot)
+                {
+                    throw new InflateException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
+                }
+                InflateChildren(xml, root);
+                return root;
+            }
+            var attrs = new XmlAttributeSet(xml);
+            var view = CreateView(xml, context, attrs);
+            var layoutParams = root?.GenerateLayoutParams(attrs);
+            if (root != null && !attachToRoot)
+            {
+                view.LayoutParameters = layoutParams;
+            }
+            InflateChildren(xml, view);
+            view.FinishInflate();
             if (root != null && attachToRoot)
             {
-                root.AddView(view);
+                root.AddView(view, layoutParams);
                 return root;
             }
             return view;
         }
 
-        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
+        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext) { ViewInflated = ViewInflated };
+
+        static XElement Layout(Context context, int resource)
+        {
+            var resources = (context ?? Android.App.Application.Context).Resources;
+            return (resources.GetResourceTypeName(resource) == "Layout" ? Apk.Layout(resources.GetResourceEntryName(resource)) : null)
+                ?? throw new Resources.NotFoundException("Resource ID #0x" + resource.ToString("x") + " is not a layout");
+        }
+
+        void InflateChildren(XElement xml, View parent)
+        {
+            foreach (var child in xml.Elements())
+            {
+                if (child.Name.LocalName == "requestFocus")
+                {
+                    continue;
+                }
+                var group = parent as ViewGroup ?? throw new InflateException($"<{child.Name.LocalName}> inside <{xml.Name.LocalName}>, which is not a ViewGroup");
+                if (child.Name.LocalName == "include")
+                {
+                    Include(child, group);
+                    continue;
+                }
+                var attrs = new XmlAttributeSet(child);
+                var view = CreateView(child, group.Context, attrs);
+                var layoutParams = group.GenerateLayoutParams(attrs);
+                InflateChildren(child, view);
+                view.FinishInflate();
+                group.AddView(view, layoutParams);
+            }
+        }
+
+        // <include layout="@layout/x">: the layout's views in the parent; the include's id, visibility and
+        // layout_width/height replace the included root's.
+        void Include(XElement include, ViewGroup parent)
+        {
+            var includeAttrs = new XmlAttributeSet(include);
+            var xml = Layout(parent.Context, ResourceId(include.Attribute("layout")?.Value));
+            if (xml.Name.LocalName == "merge")
+            {
+                InflateChildren(xml, parent);
+                return;
+            }
+            var attrs = new XmlAttributeSet(xml);
+            var view = CreateView(xml, parent.Context, attrs);
+            var sized = includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "layout_width") != null && includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "layout_height") != null;
+            var layoutParams = parent.GenerateLayoutParams(sized ? includeAttrs : attrs);
+            InflateChildren(xml, view);
+            view.FinishInflate();
+            if (ResourceId(includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "id")) is var id && id != 0)
+            {
+                view.Id = id;
+            }
+            if (includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "visibility") is string visibility)
+            {
+                view.Visibility = Visibility(visibility);
+            }
+            parent.AddView(view, layoutParams);
+        }
+
+        View CreateView(XElement xml, Context context, XmlAttributeSet attrs)
+        {
+            var type = ClassFor(xml.Name.LocalName) ?? throw new InflateException("Binary XML file: Error inflating class " + xml.Name.LocalName);
+            var view = Construct(type, context, attrs);
+            Apply(view, attrs);
+            ViewInflated?.Invoke(view, attrs);
+            return view;
+        }
+
+        // The framework attributes the project's layouts use, as the views' constructors read them on Android.
+        static void Apply(View view, IAttributeSet attrs)
+        {
+            string Value(string name) => attrs.GetAttributeValue(Apk.AndroidNamespace, name);
+            var resources = view.Context.Resources;
+            if (ResourceId(Value("id")) is var id && id != 0)
+            {
+                view.Id = id;
+            }
+            if (Value("visibility") is string visibility)
+            {
+                view.Visibility = Visibility(visibility);
+            }
+            if (Value("enabled") == "false")
+            {
+                view.Enabled = false;
+            }
+            if (Value("background") is string background)
+            {
+                view.Background = background.StartsWith("#") ? new ColorDrawable(Color.ParseColor(background))
+                    : background == "@android:color/white" ? new ColorDrawable(Color.White)
+                    : background == "@android:color/transparent" ? new ColorDrawable(Color.Transparent)
+                    : new ResourceDrawable(ResourceId(background));
+            }
+            if (view is TextView text)
+            {
+                if (Value("text") is string value)
+                {
+                    text.Text = value.StartsWith("@string/") ? resources.GetString(ResourceId(value)) : value;
+                }
+                if (Value("hint") is string hint)
+                {
+                    text.Hint = hint.StartsWith("@string/") ? resources.GetString(ResourceId(hint)) : hint;
+                }
+            }
+            if (view is CompoundButton button && Value("checked") == "true")
+            {
+                button.Checked = true;
+            }
+            if (view is LinearLayout linear)
+            {
+                linear.Orientation = Value("orientation") == "vertical" ? Orientation.Vertical : Orientation.Horizontal;
+            }
+            if (view is ViewStub stub)
+            {
+                stub.LayoutResource = ResourceId(Value("layout"));
+                if (ResourceId(Value("inflatedId")) is var inflatedId && inflatedId != 0)
+                {
+                    stub.InflatedId = inflatedId;
+                }
+            }
+        }
+
+        static ViewStates Visibility(string value) => value == "gone" ? ViewStates.Gone : value == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
+
+        // The app's resource id of "@type/name" or "@+id/name" (0 for anything else).
+        internal static int ResourceId(string value)
+        {
+            if (value == null || !value.StartsWith("@") || !value.Contains('/'))
+            {
+                return 0;
+            }
+            var slash = value.IndexOf('/');
+            var type = value.Substring(1, slash - 1).TrimStart('+');
+            var context = Android.App.Application.Context;
+            return context.Resources.GetIdentifier(value.Substring(slash + 1), type, context.PackageName);
+        }
+
+        // A layout_width/height value in pixels (match_parent -1, wrap_content -2, dp and sp by the screen density).
+        internal static int Dimension(string value, int fallback)
+        {
+            switch (value)
+            {
+                case null:
+                    return fallback;
+                case "match_parent":
+                case "fill_parent":
+                    return ViewGroup.LayoutParams.MatchParent;
+                case "wrap_content":
+                    return ViewGroup.LayoutParams.WrapContent;
+            }
+            var number = new string(value.TakeWhile(c => char.IsDigit(c) || c == '.' || c == '-').ToArray());
+            var size = float.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
+            return value.EndsWith("px") ? (int)size : (int)(size * Android.App.Application.Context.Resources.DisplayMetrics.Density + 0.5f);
+        }
+
+        // The view class an element names.
+        static Type ClassFor(string name)
+        {
+            lock (_gate)
+            {
+                var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                if (_classes == null || assemblies.Length != _scannedAssemblies)
+                {
+                    _scannedAssemblies = assemblies.Length;
+                    _classes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+                    foreach (var assembly in assemblies.Where(a => !a.IsDynamic))
+                    {
+                        Type[] types;
+                        try
+                        {
+                            types = assembly.GetTypes();
+                        }
+                        catch (ReflectionTypeLoadException e)
+                        {
+                            types = e.Types.Where(t => t != null).ToArray();
+                        }
+                        foreach (var type in types.Where(t => typeof(View).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && t.FullName != null))
+                        {
+                            _classes.TryAdd(type.FullName, type);
+                        }
+                    }
+                }
+                var names = name.Contains('.') ? new[] { name, name.StartsWith("com.") ? name.Substring(4) : null } : FrameworkPackages.Select(p => p + name);
+                return names.Where(n => n != null).Select(n => _classes.TryGetValue(n, out var type) ? type : null).FirstOrDefault(t => t != null);
+            }
+        }
+
+        static View Construct(Type type, Context context, IAttributeSet attrs)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var ctors = type.GetConstructors(flags);
+            ConstructorInfo Ctor(params Type[] types) => ctors.FirstOrDefault(c => c.GetParameters().Select(p => p.ParameterType).SequenceEqual(types));
+            try
+            {
+                if (Ctor(typeof(Context), typeof(IAttributeSet)) is ConstructorInfo c2)
+                {
+                    return (View)c2.Invoke(new object[] { context, attrs });
+                }
+                if (Ctor(typeof(Context)) is ConstructorInfo c1)
+                {
+                    return (View)c1.Invoke(new object[] { context });
+                }
+            }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+            throw new InflateException("No (Context, IAttributeSet) constructor on " + type.FullName);
+        }
     }
 
     public class ViewStub : View
@@ -1294,18 +1440,22 @@ namespace Android.Views
 
         public int InflatedId { get; set; } = NoId;
 
-        // Replaces the stub in its parent by the layout's view.
+        // Replaces the stub in its parent by the layout's root view, which takes the stub's layout params.
         public View Inflate()
         {
-            var view = new LayoutView(Context, LayoutResource);
+            var parent = Parent as ViewGroup ?? throw new Java.Lang.IllegalStateException("ViewStub must have a non-null ViewGroup viewParent");
+            if (LayoutResource == 0)
+            {
+                throw new Java.Lang.IllegalArgumentException("ViewStub must have a valid layoutResource");
+            }
+            var view = LayoutInflater.From(Context).Inflate(LayoutResource, parent, false);
             if (InflatedId != NoId)
             {
                 view.Id = InflatedId;
             }
-            if (Parent is ViewGroup parent)
-            {
-                parent.ReplaceChild(this, view);
-            }
+            var index = parent.IndexOfChild(this);
+            parent.RemoveView(this);
+            parent.AddView(view, index, LayoutParameters);
             return view;
         }
     }
@@ -1329,10 +1479,8 @@ namespace Android.Views
         // The FrameLayout with id android.R.id.content that holds the content view.
         public ViewGroup ContentParent { get; }
 
-        // The view given to SetContentView (a LayoutView for a layout id), null before.
+        // The view given to SetContentView (the layout's root for a layout id), null before.
         public View ContentView { get; private set; }
-
-        public int LayoutResId => (ContentView as LayoutView)?.LayoutResId ?? 0;
 
         internal IBinder Token { get; } = new WindowToken();
 
@@ -1354,7 +1502,13 @@ namespace Android.Views
 
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
 
-        public void SetContentView(int layoutResID) => SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null, false));
+        // The layout inflated into the content frame, as Android's window does.
+        public void SetContentView(int layoutResID)
+        {
+            ContentParent.RemoveAllViews();
+            LayoutInflater.From(Context).Inflate(layoutResID, ContentParent, true);
+            ContentView = ContentParent.GetChildAt(0);
+        }
 
         public void SetContentView(View view)
         {
@@ -1401,8 +1555,6 @@ namespace Android.Views
             }
 
             public new Window Window { get; }
-
-            internal override ViewGroup LookupHost => Window.ContentView as ViewGroup ?? Window.ContentParent;
         }
     }
 

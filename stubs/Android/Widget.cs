@@ -425,17 +425,6 @@ namespace Android.Widget
             return args.Handled;
         }
 
-        internal override void CopyStateTo(View other)
-        {
-            base.CopyStateTo(other);
-            if (other is TextView text)
-            {
-                text._text = _text;
-                text.Hint = Hint;
-                text.InputType = InputType;
-            }
-        }
-
         public override string ToString() => base.ToString() + " \"" + _text + "\"";
 
         public enum BufferType
@@ -885,15 +874,6 @@ namespace Android.Widget
         public void ClearColorFilter() => ColorFilter = null;
 
         public void SetScaleType(ImageViewScaleType scaleType) => ScaleType = scaleType;
-
-        internal override void CopyStateTo(View other)
-        {
-            base.CopyStateTo(other);
-            if (other is ImageView image)
-            {
-                image.Drawable = Drawable;
-            }
-        }
     }
 
     public class ImageButton : ImageView

@@ -374,7 +374,7 @@ namespace AndroidX.Fragment.App
             {
                 return null;
             }
-            return ViewLookup.Traverse(root, id) as ViewGroup ?? root.FindViewById<FrameLayout>(id);
+            return root.FindViewById<ViewGroup>(id) ?? throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + id.ToString("x") + " for a fragment");
         }
 
         internal void MoveTo(Fragment f, Fragment.Stage target)

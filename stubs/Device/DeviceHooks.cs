@@ -20,26 +20,6 @@ namespace ZentaTo.Device
     {
         public static void Install(Host host)
         {
-            // Views whose code casts their layout parameters to those of the parent layout (the layout files are absent).
-            var resource = typeof(ZentaTo.Customer.Droid.Resource.Id);
-            void Params(Type type, params string[] names)
-            {
-                foreach (var name in names)
-                    if (resource.GetField(name)?.GetValue(null) is int id)
-                        ViewGroup.LayoutParamsTypes[id] = type;
-            }
-            Params(typeof(AndroidX.ConstraintLayout.Widget.ConstraintLayout.LayoutParams), "card_view", "frameAdd", "moneyLayout", "mainLinearLayout", "fpsp_img_category", "ll_containers_amounts", "cardB", "rootMainMenu");
-            Params(typeof(LinearLayout.LayoutParams), "lyEdtAmount", "ll_edt_amount", "stubInfo");
-            Params(typeof(RelativeLayout.LayoutParams), "container");
-            // Fields the code looks up as TextView but casts to EditText.
-            foreach (var name in new[] { "edtSearch" })
-                if (resource.GetField(name)?.GetValue(null) is int id)
-                    ViewLookup.ViewTypes[id] = typeof(EditText);
-            // Text views and layout roots have a background in the absent layouts (the theme's, or the screen's own);
-            // the app tints them (e.g. SendPayFragment tints the parent of each amount field).
-            ViewLookup.ViewCreated += (root, view) => { if (view is TextView && view.Background == null) view.Background = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White); };
-            LayoutInflater.Inflated += (view, layout) => { if (view.Background == null) view.Background = new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White); };
-
             UserDialogs.DialogOpened += dialog => { };
             // A page's call into the app that shows a dialog (e.g. AutoPayWebView's onError alert) waits for its answer.
             Android.Webkit.WebView.OpenDialogs = () => UserDialogs.Open.Count + Dialog.Showing.Count;
@@ -113,22 +93,13 @@ namespace ZentaTo.Device
             return true;
         }
 
-        private static readonly string[] Shown = { "Name", "LastName", "Title", "Alias", "Description", "Text", "Pan", "PhoneNumber", "Symbol", "Amount", "Balance", "Currency", "Date", "Status", "Store" };
-
-        /// <summary>Each item of a list: its texts, or, where its template shows none (no layout files), its data.</summary>
+        /// <summary>Each item of a list: the texts its views show.</summary>
         public static IEnumerable<string> ListItems(View view)
         {
             if (!(view is RecyclerView || view is AdapterView))
                 return Enumerable.Empty<string>();
-            var holders = (view as RecyclerView)?.Holders;
-            return ((ViewGroup)view).Children.Select((item, i) =>
-            {
-                var texts = ViewLookup.All(item).OfType<TextView>().Where(t => t.IsShown && !string.IsNullOrEmpty(t.Text)).Select(t => t.Text).ToList();
-                var data = holders != null && i < holders.Count ? holders[i].GetType().GetProperty("DataContext")?.GetValue(holders[i]) : null;
-                if (texts.Count == 0 && data != null)
-                    texts = Shown.Select(name => data.GetType().GetProperty(name)?.GetValue(data)).Where(v => v != null && v.ToString() != "").Select(v => v.ToString()).ToList();
-                return string.Join(" | ", texts);
-            });
+            return ((ViewGroup)view).Children.Select(item =>
+                string.Join(" | ", ViewLookup.All(item).OfType<TextView>().Where(t => t.IsShown && !string.IsNullOrEmpty(t.Text)).Select(t => t.Text)));
         }
 
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Android.Graphics.Bitmap, string> QrTexts = new System.Runtime.CompilerServices.ConditionalWeakTable<Android.Graphics.Bitmap, string>();

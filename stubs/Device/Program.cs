@@ -80,6 +80,8 @@ namespace ZentaTo.Device
 
         public Host(string dataFolder, string serverUrl)
         {
+            // The app installed on the device: its assembly carries the manifest, resources and activities.
+            System.Reflection.Assembly.Load("ZentaTo.Customer.Droid");
             Directory.CreateDirectory(dataFolder);
             Application.DataRoot = dataFolder;
             Plugin.Settings.CrossSettings.FilePath = Path.Combine(dataFolder, "settings.json");

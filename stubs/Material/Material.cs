@@ -2,7 +2,7 @@
 // the app uses. BottomNavigationView's menu has no menu resource to read, so an item is made on its first lookup
 // (as views are); the device taps one with SelectItem(itemId), which asks the listener and checks it (one checked
 // item at a time). TabLayout.SetupWithViewPager makes one tab per page, each shown as a child view (a tap selects
-// it and moves the pager). TextInputLayout.EditText is its first EditText child (made when it has none).
+// it and moves the pager). TextInputLayout.EditText is its first EditText child.
 // Bottom sheets are dialogs (they show in Dialog.Showing); Snackbar.Shown keeps the snackbars shown.
 using System;
 using System.Collections.Generic;
@@ -487,19 +487,7 @@ namespace Google.Android.Material.TextField
 
         public string Hint { get; set; }
 
-        public EditText EditText
-        {
-            get
-            {
-                var edit = ViewLookup.All(this).OfType<EditText>().FirstOrDefault();
-                if (edit == null)
-                {
-                    edit = new TextInputEditText(Context);
-                    AddView(edit);
-                }
-                return edit;
-            }
-        }
+        public EditText EditText => ViewLookup.All(this).OfType<EditText>().FirstOrDefault();
     }
 
     public class TextInputEditText : EditText

@@ -1,9 +1,10 @@
 // Stand-in for MvvmCross's Android binding (not served by any registry): MvvmCross.Platforms.Android.Binding -
-// binding contexts that inflate layouts through the Android stand-in's LayoutInflater, the framework's target
-// bindings for views (Visibility, Click, colours, drawable id, Checked), the radio group bound to a list, and the
-// Visibility / Color plugin converters.
+// binding contexts that inflate layouts through the Android stand-in's LayoutInflater and bind their views' MvxBind
+// attributes, the framework's target bindings for views (Visibility, Click, colours, drawable id, Checked), the radio
+// group bound to a list, and the Visibility / Color plugin converters.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
@@ -15,9 +16,11 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding;
+using MvvmCross.Binding.Binders;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Converters;
+using MvvmCross.Exceptions;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace MvvmCross.Platforms.Android.Binding.BindingContext
@@ -34,7 +37,8 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot);
     }
 
-    /// <summary>A binding context that inflates layouts with its holder's inflater (the layout's views are made on lookup).</summary>
+    /// <summary>A binding context that inflates layouts with its holder's inflater, binding each view's MvxBind
+    /// attribute to its data context (and to a later one).</summary>
     public class MvxAndroidBindingContext : MvxBindingContext, IMvxAndroidBindingContext
     {
         public MvxAndroidBindingContext(Context droidContext, IMvxLayoutInflaterHolder layoutInflaterHolder, object source = null) : base(source)
@@ -51,9 +55,104 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
-            var inflater = LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(DroidContext ?? viewGroup?.Context ?? global::Android.App.Application.Context);
+            var context = DroidContext ?? viewGroup?.Context ?? global::Android.App.Application.Context;
+            var inflater = (LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(context)).CloneInContext(context);
+            inflater.ViewInflated += (view, attrs) => MvxBindingAttribute.Bind(this, view, attrs.GetAttributeValue(MvxBindingAttribute.ResAuto, "MvxBind"));
             return inflater.Inflate(resourceId, viewGroup, attachToRoot);
         }
+    }
+
+    /// <summary>
+    /// The MvxBind attribute of a layout's view: "Target Source[, Converter=Name][, ConverterParameter=Value]
+    /// [, Mode=TwoWay][, FallbackValue=Value]; …", each bound through IMvxBinder and registered in the context.
+    /// </summary>
+    public static class MvxBindingAttribute
+    {
+        public const string ResAuto = "http://schemas.android.com/apk/res-auto";
+
+        public static void Bind(IMvxBindingContext context, object target, string text)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+                return;
+            var binder = Mvx.IoCProvider.TryResolve(out IMvxBinder registered) ? registered : new MvxBinder();
+            foreach (var description in Parse(text))
+            {
+                var binding = binder.Bind(context.DataContext, target, description);
+                if (binding != null)
+                    context.RegisterBinding(target, binding);
+            }
+        }
+
+        public static IEnumerable<MvxBindingDescription> Parse(string text)
+        {
+            foreach (var part in Split(text, ';').Select(p => p.Trim()).Where(p => p.Length > 0))
+            {
+                var space = part.IndexOfAny(new[] { ' ', '\t', ',' });
+                var description = new MvxBindingDescription { TargetName = space < 0 ? part : part.Substring(0, space) };
+                var clauses = space < 0 ? new List<string>() : Split(part.Substring(space), ',').Select(c => c.Trim()).ToList();
+                if (clauses.Count > 0 && !clauses[0].Contains('='))
+                {
+                    description.SourcePath = clauses[0];
+                    clauses.RemoveAt(0);
+                }
+                foreach (var clause in clauses.Where(c => c.Length > 0))
+                {
+                    var equals = clause.IndexOf('=');
+                    var key = clause.Substring(0, equals).Trim();
+                    var value = Unquote(clause.Substring(equals + 1).Trim());
+                    switch (key)
+                    {
+                        case "Converter":
+                            description.ConverterName = value;
+                            break;
+                        case "ConverterParameter":
+                            description.ConverterParameter = value;
+                            break;
+                        case "FallbackValue":
+                            description.FallbackValue = value;
+                            break;
+                        case "Mode":
+                            description.Mode = (MvxBindingMode)Enum.Parse(typeof(MvxBindingMode), value);
+                            break;
+                        default:
+                            throw new MvxException($"Unknown binding clause {key} in \"{text}\"");
+                    }
+                }
+                yield return description;
+            }
+        }
+
+        private static string Unquote(string value) =>
+            value.Length >= 2 && (value[0] == '\'' || value[0] == '"') && value[value.Length - 1] == value[0] ? value.Substring(1, value.Length - 2) : value;
+
+        // Splits at the separator outside quotes.
+        private static List<string> Split(string text, char separator)
+        {
+            var parts = new List<string>();
+            var start = 0;
+            char quote = '\0';
+            for (var i = 0; i < text.Length; i++)
+            {
+                if (quote != '\0')
+                {
+                    if (text[i] == quote)
+                        quote = '\0';
+                }
+                else if (text[i] == '\'' || text[i] == '"')
+                    quote = text[i];
+                else if (text[i] == separator)
+                {
+                    parts.Add(text.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+            parts.Add(text.Substring(start));
+            return parts;
+        }
+
+        /// <summary>The layout id of a list's MvxItemTemplate attribute ("@layout/name"), 0 when it has none.</summary>
+        public static int ReadItemTemplateId(Context context, IAttributeSet attrs) =>
+            attrs?.GetAttributeResourceValue(ResAuto, "MvxItemTemplate", 0) ?? 0;
     }
 
     public static class MvxBindingContextOwnerExtensions
@@ -291,6 +390,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public MvxRadioGroup(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+            ItemTemplateId = MvxBindingAttribute.ReadItemTemplateId(context, attrs);
         }
 
         public int ItemTemplateId { get; set; }

@@ -265,6 +265,17 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             SetLayoutManager(new MvxGuardedLinearLayoutManager(context));
             Adapter = new MvxRecyclerAdapter(new MvxAndroidBindingContext(context, new MvxSimpleLayoutInflaterHolder(LayoutInflater.From(context))));
+            var templateId = MvxBindingAttribute.ReadItemTemplateId(context, attrs);
+            // MvxTemplateSelector: the selector class ("Type, Assembly") that picks each item's layout, the
+            // item template being its default.
+            if (attrs?.GetAttributeValue(MvxBindingAttribute.ResAuto, "MvxTemplateSelector") is string selector)
+            {
+                ItemTemplateSelector = (IMvxTemplateSelector)Activator.CreateInstance(Type.GetType(selector, true));
+                if (templateId != 0)
+                    ItemTemplateSelector.ItemTemplateId = templateId;
+            }
+            else if (templateId != 0)
+                ItemTemplateId = templateId;
         }
 
         protected MvxRecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)

@@ -174,6 +174,9 @@ namespace MvvmCross.Platforms.Android.Views
         protected virtual void EnsureSetupInitialized() =>
             MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized();
 
+        /// <summary>The layout is inflated with this activity's binding context, so its MvxBind attributes bind.</summary>
+        public override void SetContentView(int layoutResId) => SetContentView(this.BindingInflate(layoutResId, null));
+
         protected virtual IMvxViewModel LoadViewModel(Bundle bundle)
         {
             Request = MvxAndroidViewModelRequestTranslator.RequestFromIntent(Intent, GetType());

@@ -1,8 +1,10 @@
 // Stand-in for Plugin.Permissions (not served for net10.0): the device's permission state. Statuses are kept per
-// permission (Unknown until asked); a request asks CrossPermissions.RequestHandler (set by the device host) and keeps
-// the answer, or grants when no handler is set.
+// permission (Unknown until asked); a request of a permission the app's manifest does not declare is denied without
+// asking, else it asks CrossPermissions.RequestHandler (set by the device host) and keeps the answer, or grants when
+// no handler is set.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
 
@@ -103,10 +105,28 @@ namespace Plugin.Permissions
             if (status == PermissionStatus.Granted)
                 return status;
             var handler = CrossPermissions.RequestHandler;
-            status = handler == null ? PermissionStatus.Granted : await handler(permission);
+            if (!ManifestNames(permission).Any(Android.App.Application.IsDeclared))
+                status = PermissionStatus.Denied;
+            else
+                status = handler == null ? PermissionStatus.Granted : await handler(permission);
             SetStatus(permission, status);
             return status;
         }
+
+        // The Android permissions a permission group stands for; one the app's manifest declares none of is denied
+        // without asking.
+        private static string[] ManifestNames(Permission permission) => permission switch
+        {
+            Permission.Camera => new[] { "android.permission.CAMERA" },
+            Permission.Contacts => new[] { "android.permission.READ_CONTACTS", "android.permission.WRITE_CONTACTS" },
+            Permission.Location or Permission.LocationAlways or Permission.LocationWhenInUse => new[] { "android.permission.ACCESS_FINE_LOCATION", "android.permission.ACCESS_COARSE_LOCATION" },
+            Permission.Phone => new[] { "android.permission.READ_PHONE_STATE", "android.permission.CALL_PHONE" },
+            Permission.Storage => new[] { "android.permission.READ_EXTERNAL_STORAGE", "android.permission.WRITE_EXTERNAL_STORAGE" },
+            Permission.Microphone => new[] { "android.permission.RECORD_AUDIO" },
+            Permission.Sms => new[] { "android.permission.RECEIVE_SMS", "android.permission.READ_SMS" },
+            Permission.Calendar => new[] { "android.permission.READ_CALENDAR", "android.permission.WRITE_CALENDAR" },
+            _ => new string[0],
+        };
 
         // Android shows a rationale after the user has denied once.
         public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission)

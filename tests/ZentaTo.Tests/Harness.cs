@@ -24,8 +24,7 @@ namespace ZentaTo.Tests
         {
             // tests/ZentaTo.Tests/bin/<configuration>/<framework>/ → the project's own output folder.
             var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var root = bin.Parent.Parent.Parent.Parent.Parent.FullName;
-            var dll = Path.Combine(root, "stubs", project, "bin", bin.Parent.Name, bin.Name, assembly + ".dll");
+            var dll = Path.Combine(Root, "stubs", project, "bin", bin.Parent.Name, bin.Name, assembly + ".dll");
             Process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" {arguments}")
             {
                 RedirectStandardInput = true,
@@ -39,6 +38,9 @@ namespace ZentaTo.Tests
             Process.BeginOutputReadLine();
             Process.BeginErrorReadLine();
         }
+
+        /// <summary>The repository (tests/ZentaTo.Tests/bin/&lt;configuration&gt;/&lt;framework&gt;/ is below it).</summary>
+        public static readonly string Root = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Parent.Parent.Parent.Parent.FullName;
 
         /// <summary>Waits for an output line matching the pattern after line <paramref name="from"/>; returns its match.</summary>
         public Match WaitFor(string pattern, int from = 0, int seconds = 60)
@@ -128,6 +130,15 @@ namespace ZentaTo.Tests
                 return string.Join("\n", Output.Skip(from).Take(end - from));
             }
         }
+    }
+
+    /// <summary>The app's string texts (004 Resources/values/strings.xml), formatted with the values given.</summary>
+    public static class Texts
+    {
+        private static readonly Dictionary<string, string> All = System.Xml.Linq.XDocument.Load(Path.Combine(Program.Root, "004_ZentaToCustomerDroid", "Resources", "values", "strings.xml"))
+            .Root.Elements("string").ToDictionary(e => e.Attribute("name").Value, e => e.Value.Replace("\\n", "\n"));
+
+        public static string Of(string name, params object[] values) => values.Length == 0 ? All[name] : string.Format(All[name], values);
     }
 
     /// <summary>Steps a person takes on the device that many jobs start from.</summary>
