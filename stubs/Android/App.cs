@@ -716,7 +716,11 @@ namespace Android.App
                 activity.PerformPostCreate(null);
                 activity.PerformResume();
                 ActivityResumed?.Invoke(activity);
-                Looper.MainLooper.Post(() => activity.Window.DecorView.ViewTreeObserver.DispatchOnGlobalLayout());
+                Looper.MainLooper.Post(() =>
+                {
+                    activity.Window.PerformTraversal();
+                    activity.Window.DecorView.ViewTreeObserver.DispatchOnGlobalLayout();
+                });
             }
 
             if (previous != null && !previous.IsDestroyed)
@@ -1078,6 +1082,7 @@ namespace Android.App
             {
                 _showing.Add(this);
             }
+            Window.ScheduleTraversal();
             OnStart();
             ShowEvent?.Invoke(this, EventArgs.Empty);
             DialogShown?.Invoke(this);

@@ -397,7 +397,14 @@ namespace Android.Views
         public virtual ViewStates Visibility
         {
             get => _visibility;
-            set => _visibility = value;
+            set
+            {
+                if (_visibility != value)
+                {
+                    _visibility = value;
+                    RequestLayout();
+                }
+            }
         }
 
         public virtual bool Enabled
@@ -504,7 +511,11 @@ namespace Android.Views
         public virtual ViewGroup.LayoutParams LayoutParameters
         {
             get => _layoutParams ??= (Parent as ViewGroup)?.MakeDefaultLayoutParams();
-            set => _layoutParams = value;
+            set
+            {
+                _layoutParams = value;
+                RequestLayout();
+            }
         }
 
         internal bool HasLayoutParameters => _layoutParams != null;
@@ -662,11 +673,30 @@ namespace Android.Views
 
         public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
 
-        public void Measure(int widthMeasureSpec, int heightMeasureSpec)
+        // Measuring and layout as Android's traversal does them for a shown window (Window.PerformTraversal): a view
+        // takes the size its parent's measure spec gives (exact, or at most, or what its content wants).
+        public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
+
+        protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
+            SetMeasuredDimension(ResolveSize(ContentWidth, widthMeasureSpec), ResolveSize(ContentHeight, heightMeasureSpec));
+
+        // The size the view's content wants (a picture, a text); its minimum size for a plain view.
+        internal virtual int ContentWidth => MinimumWidth;
+
+        internal virtual int ContentHeight => MinimumHeight;
+
+        protected void SetMeasuredDimension(int measuredWidth, int measuredHeight)
         {
-            MeasuredWidth = MeasureSpec.GetSize(widthMeasureSpec);
-            MeasuredHeight = MeasureSpec.GetSize(heightMeasureSpec);
+            MeasuredWidth = measuredWidth;
+            MeasuredHeight = measuredHeight;
         }
+
+        public static int ResolveSize(int size, int measureSpec) => MeasureSpec.GetMode(measureSpec) switch
+        {
+            MeasureSpecMode.Exactly => MeasureSpec.GetSize(measureSpec),
+            MeasureSpecMode.AtMost => Math.Min(size, MeasureSpec.GetSize(measureSpec)),
+            _ => size,
+        };
 
         public void Layout(int l, int t, int r, int b)
         {
@@ -675,10 +705,15 @@ namespace Android.Views
             Top = t;
             Right = r;
             Bottom = b;
+            OnLayout(changed, l, t, r, b);
             if (changed)
             {
                 LayoutChange?.Invoke(this, new LayoutChangeEventArgs(l, t, r, b));
             }
+        }
+
+        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
+        {
         }
 
         public virtual void Draw(Canvas canvas)
@@ -689,9 +724,8 @@ namespace Android.Views
         {
         }
 
-        public void RequestLayout()
-        {
-        }
+        // A new layout pass of the window the view is shown in.
+        public void RequestLayout() => Window?.ScheduleTraversal();
 
         public void ForceLayout()
         {
@@ -946,6 +980,70 @@ namespace Android.Views
         // The layout params a child of this layout gets by default (LinearLayout, RelativeLayout... make theirs).
         protected internal virtual LayoutParams MakeDefaultLayoutParams() => new MarginLayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
 
+        // How the children are placed: one after the other (a LinearLayout's orientation), else over each other.
+        internal virtual Android.Widget.Orientation? Stacking => null;
+
+        // The children measured within this layout's specs (their layout params' width and height), and this layout
+        // sized around them.
+        // Children with a weight (a LinearLayout's) share what the others leave along the stacking direction.
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            int width = 0, height = 0;
+            var shown = _children.Where(c => c.Visibility != ViewStates.Gone).ToList();
+            var weighted = shown.Where(c => Stacking != null && WeightOf(c) > 0).ToList();
+            void Add(View child)
+            {
+                width = Stacking == Android.Widget.Orientation.Horizontal ? width + child.MeasuredWidth : Math.Max(width, child.MeasuredWidth);
+                height = Stacking == Android.Widget.Orientation.Vertical ? height + child.MeasuredHeight : Math.Max(height, child.MeasuredHeight);
+            }
+            foreach (var child in shown.Except(weighted))
+            {
+                var lp = child.LayoutParameters;
+                child.Measure(GetChildMeasureSpec(widthMeasureSpec, PaddingLeft + PaddingRight, lp.Width), GetChildMeasureSpec(heightMeasureSpec, PaddingTop + PaddingBottom, lp.Height));
+                Add(child);
+            }
+            var vertical = Stacking == Android.Widget.Orientation.Vertical;
+            var left = Math.Max(0, MeasureSpec.GetSize(vertical ? heightMeasureSpec : widthMeasureSpec) - (vertical ? height + PaddingTop + PaddingBottom : width + PaddingLeft + PaddingRight));
+            var total = weighted.Sum(WeightOf);
+            foreach (var child in weighted)
+            {
+                var lp = child.LayoutParameters;
+                var share = MeasureSpec.MakeMeasureSpec((int)(left * WeightOf(child) / total), MeasureSpecMode.Exactly);
+                child.Measure(vertical ? GetChildMeasureSpec(widthMeasureSpec, PaddingLeft + PaddingRight, lp.Width) : share, vertical ? share : GetChildMeasureSpec(heightMeasureSpec, PaddingTop + PaddingBottom, lp.Height));
+                Add(child);
+            }
+            SetMeasuredDimension(ResolveSize(width + PaddingLeft + PaddingRight, widthMeasureSpec), ResolveSize(height + PaddingTop + PaddingBottom, heightMeasureSpec));
+        }
+
+        internal virtual float WeightOf(View child) => 0;
+
+        protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
+        {
+            int x = PaddingLeft, y = PaddingTop;
+            foreach (var child in _children.Where(c => c.Visibility != ViewStates.Gone))
+            {
+                child.Layout(x, y, x + child.MeasuredWidth, y + child.MeasuredHeight);
+                x += Stacking == Android.Widget.Orientation.Horizontal ? child.MeasuredWidth : 0;
+                y += Stacking == Android.Widget.Orientation.Vertical ? child.MeasuredHeight : 0;
+            }
+        }
+
+        // Android's ViewGroup.getChildMeasureSpec: a child's spec from the parent's spec and the child's size.
+        public static int GetChildMeasureSpec(int spec, int padding, int childDimension)
+        {
+            var size = Math.Max(0, MeasureSpec.GetSize(spec) - padding);
+            var mode = MeasureSpec.GetMode(spec);
+            if (childDimension >= 0)
+            {
+                return MeasureSpec.MakeMeasureSpec(childDimension, MeasureSpecMode.Exactly);
+            }
+            if (mode == MeasureSpecMode.Unspecified)
+            {
+                return MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+            }
+            return MeasureSpec.MakeMeasureSpec(size, childDimension == LayoutParams.MatchParent && mode == MeasureSpecMode.Exactly ? MeasureSpecMode.Exactly : MeasureSpecMode.AtMost);
+        }
+
         // The layout params of this layout's class for a child inflated with these attributes (layout_width/height).
         public virtual LayoutParams GenerateLayoutParams(IAttributeSet attrs)
         {
@@ -973,6 +1071,7 @@ namespace Android.Views
             }
             child.Parent = this;
             OnViewAdded(child);
+            RequestLayout();
         }
 
         public virtual void AddView(View child, LayoutParams @params)
@@ -995,6 +1094,7 @@ namespace Android.Views
             {
                 view.Parent = null;
                 OnViewRemoved(view);
+                RequestLayout();
             }
         }
 
@@ -1501,6 +1601,26 @@ namespace Android.Views
         public GravityFlags Gravity { get; private set; }
 
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
+
+        bool _traversalScheduled;
+
+        internal void ScheduleTraversal()
+        {
+            if (!_traversalScheduled)
+            {
+                _traversalScheduled = true;
+                Looper.MainLooper.Post(PerformTraversal);
+            }
+        }
+
+        // Measures the window's views to the device's screen and lays them out, as Android does when it shows them.
+        public void PerformTraversal()
+        {
+            _traversalScheduled = false;
+            var metrics = Android.App.Application.Instance.Resources.DisplayMetrics;
+            _decor.Measure(View.MeasureSpec.MakeMeasureSpec(metrics.WidthPixels, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(metrics.HeightPixels, MeasureSpecMode.Exactly));
+            _decor.Layout(0, 0, _decor.MeasuredWidth, _decor.MeasuredHeight);
+        }
 
         // The layout inflated into the content frame, as Android's window does.
         public void SetContentView(int layoutResID)

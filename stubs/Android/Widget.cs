@@ -92,6 +92,20 @@ namespace Android.Widget
 
         public Orientation Orientation { get; set; }
 
+        internal override Orientation? Stacking => Orientation;
+
+        internal override float WeightOf(View child) => (child.LayoutParameters as LayoutParams)?.Weight ?? 0;
+
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs)
+        {
+            var made = base.GenerateLayoutParams(attrs);
+            if (made is LayoutParams linear && float.TryParse(attrs?.GetAttributeValue(Android.Content.Res.Apk.AndroidNamespace, "layout_weight"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var weight))
+            {
+                linear.Weight = weight;
+            }
+            return made;
+        }
+
         public GravityFlags Gravity { get; set; }
 
         public float WeightSum { get; set; }
@@ -262,6 +276,11 @@ namespace Android.Widget
             get => _text;
             set => SetText(value, null);
         }
+
+        // The text's size at the screen's density: its longest line's characters wide, its lines high.
+        internal override int ContentWidth => Math.Max((int)((_text ?? Hint ?? "").Split('\n').Max(l => l.Length) * TextSize * 0.55f * Context.Resources.DisplayMetrics.Density), MinimumWidth);
+
+        internal override int ContentHeight => Math.Max((int)(((_text ?? "").Count(c => c == '\n') + 1) * TextSize * 1.2f * Context.Resources.DisplayMetrics.Density), MinimumHeight);
 
         public virtual Java.Lang.ICharSequence TextFormatted
         {
@@ -827,7 +846,25 @@ namespace Android.Widget
         }
 
         // What the view shows: the drawable set (a resource, a bitmap or another drawable).
-        public virtual Drawable Drawable { get; private set; }
+        Drawable _drawable;
+
+        // The picture shown; a new one lays the window out again (its size follows the picture).
+        public virtual Drawable Drawable
+        {
+            get => _drawable;
+            private set
+            {
+                _drawable = value;
+                RequestLayout();
+            }
+        }
+
+        internal override int ContentWidth => Math.Max(Drawable?.IntrinsicWidth ?? 0, MinimumWidth);
+
+        internal override int ContentHeight => Math.Max(Drawable?.IntrinsicHeight ?? 0, MinimumHeight);
+
+        // Draws the picture at the view's top left.
+        public override void Draw(Canvas canvas) => Drawable?.Draw(canvas);
 
         public int ImageResource => (Drawable as ResourceDrawable)?.ResourceId ?? 0;
 
