@@ -1507,6 +1507,8 @@ namespace ZentaTo.Customer.Droid {
       
       public const int item_transaction = 2131558435;
       
+      public const int item_transaction_summary = 2131558480;
+      
       public const int layout_register_info_not_visible = 2131558438;
       
       public const int layout_register_info_visible = 2131558439;
