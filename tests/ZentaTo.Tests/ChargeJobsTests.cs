@@ -39,7 +39,7 @@ namespace ZentaTo.Tests
             id = PostCharge(backend, "{\"Phone\":\"593997000001\",\"StoreId\":2,\"Amount\":9,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Dos\"}");
             Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 9.00\"");
             WithdrawCharge(backend, id);
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"POST /api/transactions/sc/pay -> 400 \{""Code"":2067");
             var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
@@ -65,21 +65,21 @@ namespace ZentaTo.Tests
             device.Do("tap imageViewBack");
 
             var annulment = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
-            var screen = Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            var screen = Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"" + Texts.Of("Annul").ToUpper() + "\"");
             Assert.Contains("fpsp_textview_total_amount <TextView> \"USD 10.00\"", screen);
             device.Do("tap fpsp_cancel_button");
             backend.WaitFor(@"\[TX\] " + annulment + @" canceled by \+593997000002");
 
+            var accepted = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
             PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
-            PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
-            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"" + Texts.Of("Annul").ToUpper() + "\"");
             device.Do("tap fpsp_send_button");
-            Assert.Contains("TransactionAnnulmentApproved", device.Do("answer Clave1234"));
+            Assert.Contains(Texts.Of("TransactionAnnulmentApproved", accepted, "Café del Centro"), device.Do("answer Clave1234"));
             backend.WaitFor(@"\[TX\] annulment \d+ approved: transaction " + payment + " reversed");
             device.Do("ok");
-            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"" + Texts.Of("Annul").ToUpper() + "\"");
             device.Do("tap fpsp_send_button");
-            Assert.Contains("AnnulmentRequestWasPreviouslyAcceptedOrCanceled", device.Do("answer Clave1234"));
+            Assert.Contains(Texts.Of("AnnulmentRequestWasPreviouslyAcceptedOrCanceled"), device.Do("answer Clave1234"));
             Assert.DoesNotContain("SendPayFragment", device.Do("ok"));
         }
 
@@ -97,17 +97,17 @@ namespace ZentaTo.Tests
             Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", device.Do("answer Clave1234"));
             PostCharge(backend, "{\"Phone\":\"593993000008\",\"StoreId\":2,\"Amount\":60,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Compra\"}");
             Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
-            Steps.SwipeUntilTopCard(device, "\"USE");
-            Assert.Contains("SelectACardToComplete", device.Do("tap fpsp_send_button"));
+            Steps.SwipeUntilTopCard(device, "\"" + Texts.Of("UseIt").ToUpper() + "\"");
+            Assert.Contains(Texts.Of("SelectACardToComplete"), device.Do("tap fpsp_send_button"));
             device.Do("ok");
-            Steps.SwipeUntilTopCard(device, "\"PAY\"");
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Steps.SwipeUntilTopCard(device, "\"" + Texts.Of("Pay").ToUpper() + "\"");
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593993000008 paid Supermercado La Favorita USD 60\.00");
             var screen = Steps.WaitForScreen(device, "TransactionSummaryMultipleView");
-            Assert.Contains("textviewTitleStatus <TextView> \"MULTIPAYMENTDETAIL USD 60.00\"", screen);
+            Assert.Contains("textviewTitleStatus <TextView> \"" + Texts.Of("MultiPaymentDetail").ToUpper() + " USD 60.00\"", screen);
             Assert.Contains("textViewTransactionTypeText <TextView> \"Compra\"", screen);
-            var rows = Regex.Match(screen, @"\[0\] USD (\d+)\.00\n\s+\[1\] USD (\d+)\.00");
+            var rows = Regex.Match(screen, @"\[0\] USD (\d+)\.00 \| \S+ \| \d+\n\s+\[1\] USD (\d+)\.00 \| 411111XX\.\.\. \| \d+");
             Assert.True(rows.Success, screen);
             Assert.Equal(60, int.Parse(rows.Groups[1].Value) + int.Parse(rows.Groups[2].Value));
             screen = device.Do("tap imageViewBack");
@@ -137,11 +137,11 @@ namespace ZentaTo.Tests
 
             screen = device.Do("tap swCards");
             Assert.Contains("swCards <SwitchCompat> [x]", screen);
-            Assert.Contains("btnAddCards <Button> \"RECHARGE\"", screen);
+            Assert.Contains("btnAddCards <Button> \"" + Texts.Of("Recharge").ToUpper() + "\"", screen);
             Assert.Contains("txtCapacityDigit <TextView> \"USD\"", screen);
             screen = device.Do("tap swCards");
             Assert.Contains("swCards <SwitchCompat> [ ]", screen);
-            Assert.Contains("btnAddCards <Button> \"ADDCARD\"", screen);
+            Assert.Contains("btnAddCards <Button> \"" + Texts.Of("AddCard").ToUpper() + "\"", screen);
         }
     }
 }
