@@ -20,7 +20,7 @@ namespace ZentaTo.Tests
             device.Do("type edtCVV " + cvv);
             device.Do("tap edtExpiration");
             device.Do("date " + expiry);
-            if (device.Do("tap btnSave").Contains("InsertZentaToPassword"))
+            if (device.Do("tap btnSave").Contains(Texts.Of("InsertZentaToPassword")))
                 device.Do("answer Clave1234");
             return device.Screen;
         }
@@ -44,7 +44,7 @@ namespace ZentaTo.Tests
             device.Do("back");
             screen = device.Do("tap swCards");
             Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", screen);
-            Assert.Contains("TxtCardStatus <TextView> \"ACTIVE\"", screen);
+            Assert.Contains("TxtCardStatus <TextView> \"" + Texts.Of("Active").ToUpper() + "\"", screen);
         }
 
         [Fact]
@@ -63,7 +63,7 @@ namespace ZentaTo.Tests
             Assert.Contains("MyAccountView", screen);
             backend.WaitFor(@"GET /api/cards/1001 -> 200", from);
             device.Do("back");
-            Assert.Contains("TxtCardStatus <TextView> \"ACTIVE\"", device.Do("tap swCards"));
+            Assert.Contains("TxtCardStatus <TextView> \"" + Texts.Of("Active").ToUpper() + "\"", device.Do("tap swCards"));
         }
 
         [Fact]
@@ -76,13 +76,13 @@ namespace ZentaTo.Tests
             var from = backend.Lines;
             var screen = AddCard(device, "Vencida", "4000000000000002", DateTime.Today.AddMonths(-1).ToString("yyyy-MM-dd"));
             Assert.Contains("edtExpiration <EditText> \"" + DateTime.Today.AddMonths(-1).ToString("MM/yyyy", CultureInfo.InvariantCulture) + "\"", screen);
-            Assert.Contains("ExpirationDateMustBeGreatherThanActual", screen);
+            Assert.Contains(Texts.Of("ExpirationDateMustBeGreatherThanActual"), screen);
             device.Do("ok");
             device.Do("back");
             screen = AddCard(device, "Otra", "4111111111111111");
             // The first card request after the refused date is this one, refused by the server as an existing card.
             Assert.Contains("-> 400 {\"Code\":2032", backend.WaitFor(@"POST /api/cards -> .*", from).Value);
-            Assert.Contains("ErrorCardExist", screen);
+            Assert.Contains(Texts.Of("ErrorCardExist"), screen);
             screen = device.Do("ok");
             Assert.Contains("MyAccountView", screen);
             Assert.Contains("[0] MI VISA | 411111XXXXXX1111", screen);
@@ -102,7 +102,7 @@ namespace ZentaTo.Tests
             Assert.Contains("[1] BANCO 4 | 411111XXXXXX2227", screen);
 
             // Status 4: the number (scanned) and the CVV (typed) are completed.
-            Assert.Contains("MISSINGDATA", device.Do("item recyclerview 1"));
+            Assert.Contains(Texts.Of("MissingData").ToUpper(), device.Do("item recyclerview 1"));
             device.Do("tap btnScan");
             device.Do("allow");
             Assert.Contains("\"4111 1122 2222 2227\"", device.Do("card 4111112222222227 07/2029 789"));
@@ -121,8 +121,8 @@ namespace ZentaTo.Tests
             device.Do("type edtCvv 456");
             Assert.Contains("MyAccountView", device.Do("tap btnVerificate"));
             screen = device.Do("back");
-            Assert.DoesNotContain("CVVVERIFICATION", screen);
-            Assert.DoesNotContain("MISSINGDATA", screen);
+            Assert.DoesNotContain(Texts.Of("CvvVerification").ToUpper(), screen);
+            Assert.DoesNotContain(Texts.Of("MissingData").ToUpper(), screen);
             Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX3333\"", screen);
             Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX2227\"", screen);
         }
@@ -143,7 +143,7 @@ namespace ZentaTo.Tests
             backend.WaitFor(@"\[CARD\] 1001 555555XXXXXX4444 activated");
             Assert.Contains("MyAccountView", screen);
             device.Do("back");
-            Assert.Contains("TxtCardStatus <TextView> \"ACTIVE\"", device.Do("tap swCards"));
+            Assert.Contains("TxtCardStatus <TextView> \"" + Texts.Of("Active").ToUpper() + "\"", device.Do("tap swCards"));
         }
 
         [Fact]
@@ -158,12 +158,12 @@ namespace ZentaTo.Tests
             // Left for later, the card is found again on the home screen.
             device.Do("tap BackButton");
             device.Do("back");
-            Assert.Contains("TxtCardPan <TextView> \"PENDINGACTIVATION\"", device.Do("tap swCards"));
+            Assert.Contains("TxtCardPan <TextView> \"" + Texts.Of("PendingActivation").ToUpper() + "\"", device.Do("tap swCards"));
             Assert.Contains("CheckActivationCardView", device.Do("tap container"));
             device.Do("tap ActivateButton");
             device.Do("type edit_number " + wrong);
             device.Do("type edit_number " + wrong);
-            Assert.Contains("TooManyAttempsDeleteCardForSecurity", device.Do("type edit_number " + wrong));
+            Assert.Contains(Texts.Of("TooManyAttempsDeleteCardForSecurity"), device.Do("type edit_number " + wrong));
             device.Do("ok");
             backend.WaitFor(@"\[CARD\] 1001 555555XXXXXX4444 deleted");
             var screen = device.Do("tap navigation_myaccount");
@@ -197,7 +197,7 @@ namespace ZentaTo.Tests
             Assert.Contains("edtCardHolder <EditText> \"Ana M Perez\"", screen);
             Assert.Contains("etExpirationDateEdit <EditText> \"08/2030\"", screen);
             Assert.Contains("swButtonPayDefault <Switch> [ ]", screen);
-            Assert.Contains("tvStatusEdit <TextView> \"ACTIVE\"", screen);
+            Assert.Contains("tvStatusEdit <TextView> \"" + Texts.Of("Active").ToUpper() + "\"", screen);
 
             device.Do("tap btnDelete");
             screen = device.Do("ok");
