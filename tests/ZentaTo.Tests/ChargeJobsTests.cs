@@ -70,8 +70,9 @@ namespace ZentaTo.Tests
             device.Do("tap fpsp_cancel_button");
             backend.WaitFor(@"\[TX\] " + annulment + @" canceled by \+593997000002");
 
-            var accepted = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
             PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
+            // The phone lists the newest request first: that one is accepted.
+            var accepted = PostCharge(backend, "{\"Phone\":\"593997000002\",\"StoreId\":1,\"Type\":6,\"ParentId\":" + payment + "}");
             Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"" + Texts.Of("Annul").ToUpper() + "\"");
             device.Do("tap fpsp_send_button");
             Assert.Contains(Texts.Of("TransactionAnnulmentApproved", accepted, "Café del Centro"), device.Do("answer Clave1234"));
