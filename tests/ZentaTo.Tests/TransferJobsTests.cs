@@ -37,7 +37,7 @@ namespace ZentaTo.Tests
             b.Do("type edtAmountP2p 4.00");
             b.Do("tap lyReference");
             Assert.Contains("txtTransactionReference <TextView> \"Almuerzo\"", b.Do("answer Almuerzo"));
-            Assert.Contains("InsertZentaToPassword", b.Do("tap btnAccept"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), b.Do("tap btnAccept"));
             b.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593996000002 -> \+593996000001 USD 4\.00$");
             var screen = Steps.WaitForScreen(b, "TransactionSummaryView");
@@ -49,12 +49,12 @@ namespace ZentaTo.Tests
             var home = a.Do("push NotificationType=17 WalletId=1 Amount=400 Receiver=true title=ZentaTo body=Recibiste_USD_4.00");
             Assert.Contains("[notification 0] ZentaTo: Recibiste USD 4.00", home);
             Steps.WaitForScreen(a, "txtSuperior <TextView> \"4\"");
-            Assert.Contains("[0] MyBalance | $ | $ 4.00 | USD", a.Do("tap navigation_myaccount"));
+            Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 4.00 | USD", a.Do("tap navigation_myaccount"));
             a.Do("back");
             OpenTransferTo(a, "0996000002");
             a.Do("type edtAmountP2p 1.50");
             a.Do("type edtAmountP2p 1.50");
-            Assert.Contains("InsertZentaToPassword", a.Do("tap btnAccept"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), a.Do("tap btnAccept"));
             a.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593996000001 -> \+593996000002 USD 1\.50$");
             Steps.WaitForScreen(a, "TransactionSummaryView");
@@ -115,12 +115,12 @@ namespace ZentaTo.Tests
             device.Do("ok");
             device.Do("type edtSearch 0996000099");
             device.Do("enter edtSearch");
-            Assert.Contains("UserNotRegisteredTransfer", Steps.WaitForScreen(device, "--- Confirm: +593 99 600 0099"));
+            Assert.Contains(Texts.Of("UserNotRegisteredTransfer"), Steps.WaitForScreen(device, "--- Confirm: +593 99 600 0099"));
             device.Do("ok");
             Assert.Contains("txtSenderIdentification <TextView> \"+593 99 600 0099\"", Steps.WaitForScreen(device, "TransferFragment"));
             device.Do("type edtAmountP2p 1.00");
             device.Do("type edtAmountP2p 1.00");
-            Assert.Contains("InsufficientWalletAmount", device.Do("tap btnAccept"));
+            Assert.Contains(Texts.Of("InsufficientWalletAmount"), device.Do("tap btnAccept"));
             device.Do("ok");
             device.Do("back");
 
@@ -133,7 +133,7 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(device, "TransferFragment");
             device.Do("type edtAmountP2p 1.00");
             device.Do("type edtAmountP2p 1.00");
-            Assert.Contains("InsertZentaToPassword", device.Do("tap btnAccept"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap btnAccept"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593996000003 -> \+593996000099 USD 1\.00 \(held until the number registers\)");
             Assert.Contains("\"Transacción aprobada\"", Steps.WaitForScreen(device, "TransactionSummaryView"));
@@ -159,22 +159,22 @@ namespace ZentaTo.Tests
             b.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("593996000011;1")));
             Steps.WaitForScreen(b, "SendP2pFragment");
             b.Do("type edt_currency_amount 2.50");
-            Assert.Contains("InsertZentaToPassword", b.Do("tap btn_confirmpay"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), b.Do("tap btn_confirmpay"));
             b.Do("answer Clave1234");
             var id = backend.WaitFor(@"\[P2P\] (\d+): \+593996000012 sends 2\.50 to \+593996000011 \(waiting for acceptance\)").Groups[1].Value;
 
             var screen = a.Do($"push NotificationType=14 TransactionId={id} Name=Ana_Pérez Amount=250 Id=2 TransactionType=8 Currency=USD Symbol=$");
-            Assert.Contains("[notification 0] Ana Pérez: TransactionP2PRequest", screen);
+            Assert.Contains("[notification 0] Ana Pérez: " + Texts.Of("TransactionP2PRequest", "Ana Pérez", "$ 2.50 (USD)"), screen);
             Assert.Contains("=== MainMenuView", a.Do("notification 0"));
             screen = Steps.WaitForScreen(a, "edt_currency_amount <EditText> \"2.50\" (disabled)");
-            Assert.Contains("txt_check_review <TextView> \"ACCEPT\"", screen);
-            Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
+            Assert.Contains("txt_check_review <TextView> \"" + Texts.Of("Accept").ToUpper() + "\"", screen);
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), a.Do("tap btn_confirmpay"));
             Assert.Contains("Contraseña incorrecta", a.Do("answer Mala9999"));
             Assert.Contains("SendP2pFragment", a.Do("ok"));
-            Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), a.Do("tap btn_confirmpay"));
             a.Do("answer Clave1234");
             backend.WaitFor(@"\[P2P\] " + id + @" accepted by \+593996000011 to card 411111XXXXXX1111");
-            Steps.WaitForScreen(a, "TransactionP2PApproved");
+            Steps.WaitForScreen(a, Texts.Of("TransactionP2PApproved", "A. Pérez"));
         }
 
         // J16 error paths: a scanned code that is not a customer's QR is refused; a customer with no card to receive P2P
@@ -191,11 +191,11 @@ namespace ZentaTo.Tests
             b.Do("tap btn_p2p");
             b.Do("allow");
             b.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("hola")));
-            Assert.Contains("InvalidQr", Steps.WaitForScreen(b, "--- Alert"));
+            Assert.Contains(Texts.Of("InvalidQr"), Steps.WaitForScreen(b, "--- Alert"));
             b.Do("ok");
             b.Do("tap btn_p2p");
             b.Do("scan " + Convert.ToBase64String(Encoding.UTF8.GetBytes("593996000021;1")));
-            Assert.Contains("NoCommonCards", Steps.WaitForScreen(b, "--- Alert"));
+            Assert.Contains(Texts.Of("NoCommonCards"), Steps.WaitForScreen(b, "--- Alert"));
             b.Do("ok");
             Assert.DoesNotContain("SendP2pFragment", b.Do("wait 1000"));
         }
