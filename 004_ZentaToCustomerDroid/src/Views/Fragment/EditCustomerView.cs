@@ -3,7 +3,6 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
 	using System;
 	using Core.ViewModel.Account;
 	using FFImageLoading;
-	using FFImageLoading.Cross;
 	using Google.Android.Material.TextField;
 	using global::Android.App;
 	using global::Android.Content.PM;
@@ -46,8 +45,6 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
 
 			var ibtnClose = FindViewById<ImageView>(Resource.Id.ibtn_close);
 
-			var imgPhoto = FindViewById<MvxCachedImageView>(Resource.Id.imgPhoto);
-
 			edtIdentification.KeyPress+=_edtId_KeyPress;
 
 			
@@ -72,10 +69,6 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
 			set.Bind(btnEditUser).To(vm => vm.EditUserCommand);
 			set.Bind(ibtnClose).For("Click").To(vm => vm.CloseViewCommand);
 			set.Bind(btnChangePhoneNumber).To(vm => vm.ChangePhoneCommand);
-			// The photo shows ImageUser; tapping it offers camera or gallery, and a chosen photo is
-			// uploaded at once.
-			set.Bind(imgPhoto).For(v => v.ImagePath).To(vm => vm.ImageUser);
-			set.Bind(imgPhoto).For("Click").To(vm => vm.ActionSheetCommand);
 
 			// Bindings take effect only once the set is applied.
 			set.Apply();

@@ -11,7 +11,6 @@ using Android.Database;
 using Android.Graphics.Drawables;
 using Android.Views;
 using FFImageLoading;
-using FFImageLoading.Cross;
 using FFImageLoading.Transformations;
 using ZentaTo.Customer.Core.Helpers;
 
@@ -37,12 +36,10 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
             var btnTerminos = view.FindViewById<Button>(Resource.Id.btnTerm);
             var btnLogOut = view.FindViewById<Button>(Resource.Id.btnLogOut);
             _imgCamera = view.FindViewById<ImageView>(Resource.Id.imgCamera);
-            var imgPhoto = view.FindViewById<MvxCachedImageView>(Resource.Id.imgPhoto);
 
             var set = this.CreateBindingSet<InfoAccountFragment, InfoAccountViewModel>();
             set.Bind(txtPhoneNumber).To(vm => vm.PhoneNumberWithCode);
             set.Bind(txtUserName).To(vm => vm.UserName);
-            set.Bind(imgPhoto).For(v => v.ImagePath).To(vm => vm.ImageUser);
             // The edit label is a TextView, so its Click event is bound by name instead of the
             // default command binding used for buttons.
             set.Bind(lblEdit).For("Click").To(vm => vm.EditCommand);
