@@ -25,7 +25,8 @@ namespace ZentaTo.Tests
             OpenRegistration(device, phone);
             var from = backend.Lines;
             device.Do("tap btn_verify_customer");
-            Assert.Contains("ActivateCustomerView", device.Do("ok"));
+            device.Do("ok");
+            Steps.WaitForScreen(device, "ActivateCustomerView"); // after the server's answer, which a loaded machine delays
             return backend.Code(@"\[SMS\] to \+593" + phone, from);
         }
 
@@ -71,7 +72,7 @@ namespace ZentaTo.Tests
         private static string Logout(Device device)
         {
             device.Do("tap navigation_myaccount");
-            Assert.Contains("CloseSessionV3", device.Do("tap btnLogOut"));
+            Assert.Contains(Texts.Of("CloseSessionV3"), device.Do("tap btnLogOut"));
             return device.Do("ok");
         }
 
@@ -85,7 +86,7 @@ namespace ZentaTo.Tests
             using var device = new Device(backend);
             OpenRegistration(device, "12345");
             var from = backend.Lines;
-            Assert.Contains("InvalidPhoneNumber", device.Do("tap btn_verify_customer"));
+            Assert.Contains(Texts.Of("InvalidPhoneNumber"), device.Do("tap btn_verify_customer"));
             device.Do("ok");
             Assert.Throws<TimeoutException>(() => backend.WaitFor("initialregistration", from, 1));
             // A first launch has no country terms yet: the general terms page opens in the browser.
@@ -93,7 +94,7 @@ namespace ZentaTo.Tests
 
             device.Do("type edt_phone_number 991000010");
             device.Do("tap btn_verify_customer");
-            Assert.Contains("PhoneRegistered", device.Do("ok"));
+            Assert.Contains(Texts.Of("PhoneRegistered"), device.Do("ok"));
             backend.WaitFor(@"initialregistration -> 400 .*2016", from);
             var login = device.Do("ok");
             Assert.Contains("LoginView", login);
@@ -132,12 +133,12 @@ namespace ZentaTo.Tests
             Task.WaitAll(Task.Run(() => bySms.Do("wait 60000")), Task.Run(() => byCall.Do("wait 60000")));
 
             from = backend.Lines;
-            Assert.Contains("SuccessSendSms", TapOnceCountedDown(bySms, "btnSms", "SuccessSendSms"));
+            Assert.Contains(Texts.Of("SuccessSendSms"), TapOnceCountedDown(bySms, "btnSms", Texts.Of("SuccessSendSms")));
             var sms = backend.WaitFor(@"\[SMS\] to \+593991000031: (.*)", from).Groups[1].Value;
             bySms.Do("ok");
             Assert.Contains("RegisterCustomerView", bySms.Do("sms " + sms));
 
-            Assert.Contains("SuccessCall", TapOnceCountedDown(byCall, "btnLlamada", "SuccessCall"));
+            Assert.Contains(Texts.Of("SuccessCall"), TapOnceCountedDown(byCall, "btnLlamada", Texts.Of("SuccessCall")));
             var called = backend.Code(@"\[CALL\] to \+593991000032", from);
             byCall.Do("ok");
             Assert.Contains("RegisterCustomerView", byCall.Do("type txtCode " + called));
@@ -152,7 +153,7 @@ namespace ZentaTo.Tests
 
             FillForm(device, "991000040", "Clave1234", "Clave9999");
             var from = backend.Lines;
-            Assert.Contains("PasswordsNotMatch", device.Do("tap buttonRegister"));
+            Assert.Contains(Texts.Of("PasswordsNotMatch"), device.Do("tap buttonRegister"));
             device.Do("ok");
             Assert.Throws<TimeoutException>(() => backend.WaitFor("customers/register", from, 1));
             device.Do("type edtRepeatPassword Clave1234");
@@ -198,7 +199,7 @@ namespace ZentaTo.Tests
             using (var device = new Device(backend, data))
             {
                 OpenLogin(device);
-                Assert.Contains("PhoneRegisteredWeb", Login(device, "991000050", "Clave1234"));
+                Assert.Contains(Texts.Of("PhoneRegisteredWeb"), Login(device, "991000050", "Clave1234"));
                 var form = device.Do("ok");
                 Assert.Contains("RegisterCustomerView", form);
                 Assert.DoesNotContain("edtEmail", form);
@@ -233,13 +234,13 @@ namespace ZentaTo.Tests
             device.Do("allow");
             device.Do("allow");
             OpenLogin(device);
-            Assert.Contains("PhoneNotRegistered", Login(device, "991000069", "Clave1234"));
+            Assert.Contains(Texts.Of("PhoneNotRegistered"), Login(device, "991000069", "Clave1234"));
             device.Do("cancel");
             Assert.Contains("Contraseña incorrecta", Login(device, "991000060", "Otra1234"));
             device.Do("ok");
 
             var from = backend.Lines;
-            Assert.Contains("UnlinkPhoneMessage", Login(device, "991000060", "Clave1234"));
+            Assert.Contains(Texts.Of("UnlinkPhoneMessage"), Login(device, "991000060", "Clave1234"));
             device.Do("ok");
             backend.WaitFor(@"\[CUSTOMER\] \+593991000060 now bound to device", from);
             Assert.Contains("MainMenuView", device.Do("finger ok"));
@@ -275,10 +276,10 @@ namespace ZentaTo.Tests
             Assert.Contains("ResetPasswordView", device.Do("type etLabel " + code));
             device.Do("type edtPassword Nueva5678");
             device.Do("type edtRepeatPassword Nueva567");
-            Assert.Contains("PasswordsNotMatch", device.Do("tap btn_change"));
+            Assert.Contains(Texts.Of("PasswordsNotMatch"), device.Do("tap btn_change"));
             device.Do("ok");
             device.Do("type edtRepeatPassword Nueva5678");
-            Assert.Contains("PasswordChangeSuccess", device.Do("tap btn_change"));
+            Assert.Contains(Texts.Of("PasswordChangeSuccess"), device.Do("tap btn_change"));
             Assert.Contains("LoginView", device.Do("ok"));
             backend.WaitFor(@"\[CUSTOMER\] password reset for \+593991000070", from);
 
@@ -308,7 +309,7 @@ namespace ZentaTo.Tests
                 Assert.Contains("Términos", backend.Http.GetStringAsync(url).Result);
                 Assert.Contains("MyAccountView", device.Do("back"));
 
-                Assert.Contains("CloseSessionV3", device.Do("tap btnLogOut"));
+                Assert.Contains(Texts.Of("CloseSessionV3"), device.Do("tap btnLogOut"));
                 var login = device.Do("ok");
                 Assert.Contains("LoginView", login);
                 Assert.Contains("txtPhoneNumber <EditText> \"991000080\"", login);

@@ -61,8 +61,10 @@ namespace ZentaTo.Tests
             device.Do("type edt_phone_number 991234568");
             Assert.Contains("Ecuador (593)", device.Do("tap edt_country"));
             device.Do("item recyclerView 1");
-            Assert.Contains("AcceptTerms", device.Do("tap btn_verify_customer"));
-            Assert.Contains("ActivateCustomerView", device.Do("ok"));
+            // A first launch has no country terms: the dialog links the general terms.
+            Assert.Contains(Texts.Of("AcceptTerms", "<br/>", "<br/>", "<a href='https://legal.example/terms/'>", "</a>"), device.Do("tap btn_verify_customer"));
+            device.Do("ok");
+            Steps.WaitForScreen(device, "ActivateCustomerView"); // after the server's answer, which a loaded machine delays
             Assert.NotEmpty(backend.Code(@"\[SMS\] to \+593991234568"));
         }
     }
