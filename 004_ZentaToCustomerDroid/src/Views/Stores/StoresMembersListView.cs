@@ -19,7 +19,6 @@ using MvvmCross.Presenters;
 using AndroidX.ConstraintLayout.Widget;
 using Android.Provider;
 using ZentaTo.Customer.Droid.Helper.Presenter;
-using MvvmCross.Binding.BindingContext;
 
 namespace ZentaTo.Customer.Droid.Views.Stores
 {
@@ -35,17 +34,9 @@ namespace ZentaTo.Customer.Droid.Views.Stores
         {
             base.OnCreate(savedInstanceState);
 
-            var edtSearch = FindViewById<EditText>(Resource.Id.edtSearch);
             _recycler = FindViewById<MvxRecyclerView>(Resource.Id.recycler);
-            edtSearch.KeyPress += EdtSearch_KeyPress;
+            FindViewById<EditText>(Resource.Id.edtSearch).KeyPress += EdtSearch_KeyPress;
             FindViewById<View>(Resource.Id.btnContacts).Click += ContactsButton_Click;
-
-            var set = this.CreateBindingSet<StoresMembersListView, StoresMembersListViewModel>();
-            set.Bind(edtSearch).To(vm => vm.Search);
-            set.Bind(edtSearch).For(v => v.Hint).To(vm => vm.SearchText);
-            set.Bind(_recycler).For(v => v.ItemsSource).To(vm => vm.Elements);
-            set.Bind(_recycler).For(v => v.ItemClick).To(vm => vm.NavigateCommand);
-            set.Apply();
         }
 
         private void EdtSearch_KeyPress(object sender, View.KeyEventArgs e)
