@@ -23,12 +23,12 @@ namespace ZentaTo.Tests
             device.Do("scan https://links.example/?data=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"StoreId\":" + storeId + "}")));
             if (pickUsd)
             {
-                Steps.WaitForScreen(device, "\"SelectCurrency\"");
+                Steps.WaitForScreen(device, "\"" + Texts.Of("SelectCurrency") + "\"");
                 device.Do("item recyclerView 1");
             }
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"" + name + "\"");
             device.Do("type fpsp_total_amount 2.00");
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+" + phone + " paid " + name + " USD 2\\.00");
             Steps.WaitForScreen(device, "=== TransactionSummaryView");
@@ -49,7 +49,7 @@ namespace ZentaTo.Tests
         {
             Assert.Contains("RechargeWalletFragment", device.Do("tap rechargeWalletTextView"));
             device.Do("type edtAmount " + amount);
-            Assert.Contains("InsertZentaToPassword", device.Do("tap btnAcceptTransaction"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap btnAcceptTransaction"));
             return device.Do("answer Clave1234");
         }
 
@@ -81,17 +81,17 @@ namespace ZentaTo.Tests
             using var backend = new Backend();
             using var device = new Device(backend);
             CustomerWithCard(backend, device, "995000011");
-            Assert.Contains("[0] MyBalance | $ | $ 0.00 | USD", device.Screen);
+            Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 0.00 | USD", device.Screen);
             Assert.Contains("RechargeWalletFragment", device.Do("tap rechargeWalletTextView"));
             device.Do("type edtAmount 0.05");
-            Assert.Contains("MinimumAmountLimit", device.Do("tap btnAcceptTransaction"));
+            Assert.Contains(Texts.Of("MinimumAmountLimit", "USD 0.10"), device.Do("tap btnAcceptTransaction"));
             device.Do("ok");
             device.Do("back");
             device.Do("tap navigation_myaccount");
-            Assert.Contains("SuccessfulRecharge", Recharge(device, "12.50"));
+            Assert.Contains(Texts.Of("SuccessfulRecharge"), Recharge(device, "12.50"));
             backend.WaitFor(@"\[WALLET\] \+593995000011 recharged USD 12\.50 from card 411111XXXXXX1111");
             device.Do("ok");
-            Assert.Contains("[0] MyBalance | $ | $ 12.50 | USD", device.Do("tap navigation_myaccount"));
+            Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 12.50 | USD", device.Do("tap navigation_myaccount"));
             Assert.Contains("opened outside the app: https://wallet.example/auth?token=", device.Do("tap movementTextView"));
         }
 
@@ -109,14 +109,14 @@ namespace ZentaTo.Tests
             var screen = device.Do("answer Clave9999");
             backend.WaitFor(@"POST /api/wallets/recharge -> 400", from);
             Assert.Contains("--- Alert", screen);
-            Assert.DoesNotContain("SuccessfulRecharge", screen);
+            Assert.DoesNotContain(Texts.Of("SuccessfulRecharge"), screen);
             device.Do("ok");
-            Assert.Contains("[0] MyBalance | $ | $ 0.00 | USD", device.Do("tap navigation_myaccount"));
+            Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 0.00 | USD", device.Do("tap navigation_myaccount"));
         }
 
         // J20 + J21: with no bank account the payout asks to create one (catalogs from the server; without an address the
-        // form refuses it); an amount over the balance is refused; the fee is asked to confirm and the payout wires the net
-        // amount and takes the wallet down.
+        // form refuses it); an amount over the balance is refused; the fee and the net amount are shown to confirm and the
+        // payout wires the net amount and takes the wallet down.
         [Fact]
         public void PayoutToANewBankAccount()
         {
@@ -126,28 +126,28 @@ namespace ZentaTo.Tests
             Recharge(device, "20");
             device.Do("ok");
             device.Do("tap navigation_myaccount");
-            Assert.Contains("CreateBankAccountToContinue", device.Do("tap renewWalletTextView"));
+            Assert.Contains(Texts.Of("CreateBankAccountToContinue"), device.Do("tap renewWalletTextView"));
             Assert.Contains("CreateBankAccountView", device.Do("ok"));
             Assert.Contains("editCity <TextInputEditText> \"Quito\"", FillBankAccount(device));
-            Assert.Contains("HomeAddress", device.Do("tap btnContinue"));
+            Assert.Contains("'" + Texts.Of("HomeAddress") + "'", device.Do("tap btnContinue"));
             device.Do("ok");
             device.Do("type editDirection Av Amazonas 123");
-            Assert.Contains("BankAccountRegisterSuccessful", device.Do("tap btnContinue"));
+            Assert.Contains(Texts.Of("BankAccountRegisterSuccessful"), device.Do("tap btnContinue"));
             backend.WaitFor(@"POST /api/wallets/bankaccounts -> 200");
             var screen = device.Do("ok");
             Assert.Contains("txtBankAccount <TextInputEditText> \"2200123456 - Banco Guayaquil\"", screen);
             Assert.Contains("txtMyAccount <TextInputEditText> \"USD $20.00\"", screen);
             device.Do("type txtTotal 25");
-            Assert.Contains("LessThanEqual", device.Do("tap btnTransfer"));
+            Assert.Contains(Texts.Of("LessThanEqual"), device.Do("tap btnTransfer"));
             device.Do("ok");
             device.Do("type txtTotal 10");
             device.Do("type txtReference Ahorro");
-            Assert.Contains("PayoutFeeCostConfirm", device.Do("tap btnTransfer"));
+            Assert.Contains(Texts.Of("PayoutFeeCostConfirm", "0.15", "USD", "9.85"), device.Do("tap btnTransfer"));
             backend.WaitFor(@"GET /api/payouts/fee/1/1 -> 200");
-            Assert.Contains("InsertZentaToPassword", device.Do("ok"));
-            Assert.Contains("PayoutSuccessful", device.Do("answer Clave1234"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("ok"));
+            Assert.Contains(Texts.Of("PayoutSuccessful"), device.Do("answer Clave1234"));
             backend.WaitFor(@"\[BANK\] wire \d+ of USD 9\.85 \(fee 0\.15\) to Banco Guayaquil 2200123456 \(Ana Perez\)");
-            Assert.Contains("[0] MyBalance | $ | $ 10.00 | USD", device.Do("ok"));
+            Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 10.00 | USD", device.Do("ok"));
         }
 
         // J20 + J21: an account registered outside the app without its data is completed (document, address, province
@@ -164,7 +164,7 @@ namespace ZentaTo.Tests
             device.Do("tap navigation_myaccount");
             Assert.Contains("txtBankAccount <TextInputEditText> \"9900112233 - Banco Pichincha\"", device.Do("tap renewWalletTextView"));
             device.Do("type txtTotal 10");
-            Assert.Contains("MissingBillingData", device.Do("tap btnTransfer"));
+            Assert.Contains(Texts.Of("MissingBillingData"), device.Do("tap btnTransfer"));
             var screen = device.Do("ok");
             Assert.Contains("editAccountNumber <TextInputEditText> \"9900112233\" (disabled)", screen);
             Assert.Contains("editTypeAccount <TextInputEditText> \"Corriente\" (disabled)", screen);
@@ -176,8 +176,8 @@ namespace ZentaTo.Tests
             device.Do("item recyclerView 2");
             device.Do("tap editCity");
             device.Do("item recyclerView 2");
-            Assert.Contains("BankAccountRegisterSuccessful", device.Do("tap btnContinue"));
-            Assert.Contains("PayoutFeeCostConfirm", device.Do("ok"));
+            Assert.Contains(Texts.Of("BankAccountRegisterSuccessful"), device.Do("tap btnContinue"));
+            Assert.Contains(Texts.Of("PayoutFeeCostConfirm", "0.15", "USD", "9.85"), device.Do("ok"));
             device.Do("ok");
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[BANK\] wire \d+ of USD 9\.85 \(fee 0\.15\) to Banco Pichincha 9900112233 \(Ana Perez\)");
@@ -256,19 +256,20 @@ namespace ZentaTo.Tests
             Assert.Contains("no es una dirección de correo electrónico válida", device.Do("tap buttonSendEmail"));
             device.Do("ok");
             device.Do("type editTextSend ana@example.com");
-            Assert.Contains("SuccessSendInformation", device.Do("tap buttonSendEmail"));
+            Assert.Contains(Texts.Of("SuccessSendInformation", Texts.Of("Email"), Texts.Of("Accept")), device.Do("tap buttonSendEmail"));
             backend.WaitFor(@"\[EMAIL\] to ana@example\.com: ZentaTo: transacción " + id + @" Café del Centro USD 3\.00");
             device.Do("ok");
             device.Do("tap buttonSendSms");
             device.Do("type editTextSend 0987654321");
-            Assert.Contains("SuccessSendInformation", device.Do("tap buttonSendSms"));
+            Assert.Contains(Texts.Of("SuccessSendInformation", "sms", Texts.Of("Accept")), device.Do("tap buttonSendSms"));
             backend.WaitFor(@"\[SMS\] to \+593987654321: ZentaTo: transacción " + id + @" Café del Centro USD 3\.00");
             device.Do("ok");
             Assert.Contains("opened outside the app: Intent { act=android.intent.action.CHOOSER", device.Do("tap buttonShareDetails"));
         }
 
         // J29: a store's charge, its result, a P2P request and a general message arrive as pushes; each shows its notification
-        // and its tap opens the screen PushNotificationManager chooses (main menu, summary, main menu, main menu with the message).
+        // (a request's with who asks and the amount) and its tap opens the screen PushNotificationManager chooses (main menu,
+        // summary, main menu, main menu with the message).
         [Fact]
         public void PushesShowNotificationsThatOpenTheirScreens()
         {
@@ -279,7 +280,7 @@ namespace ZentaTo.Tests
             device.Do("tap navigation_myaccount");
             var id = System.Text.RegularExpressions.Regex.Match(Charge(backend, "593995000024", 6, "4.50", "Mesa 4"), "\"Id\":(\\d+)").Groups[1].Value;
             var screen = device.Do($"push NotificationType=1 TransactionId={id} Name=Restaurante_Casco_Viejo Amount=450 Id=6 TransactionType=1 Currency=USD Symbol=$");
-            Assert.Contains("[notification 0] Restaurante Casco Viejo: TransactionRequest", screen);
+            Assert.Contains("[notification 0] Restaurante Casco Viejo: " + Texts.Of("TransactionRequest", "Restaurante Casco Viejo", "$ 4.50 (USD)"), screen);
             Assert.Contains("=== MainMenuView", device.Do("notification 0"));
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Restaurante Casco Viejo\"");
             device.Do("tap fpsp_send_button");
@@ -288,14 +289,14 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(device, "=== TransactionSummaryView");
             device.Do("back");
             screen = device.Do($"push NotificationType=2 TransactionId={id} Name=Restaurante_Casco_Viejo Amount=450 TransactionType=1 StatusId=3 Currency=USD Symbol=$");
-            Assert.Contains("[notification 0] Restaurante Casco Viejo: TransactionWithUserApproved", screen);
+            Assert.Contains("[notification 0] Restaurante Casco Viejo: " + Texts.Of("TransactionWithUserApproved", "Restaurante Casco Viejo"), screen);
             screen = device.Do("notification 0");
             Assert.Contains("=== TransactionSummaryView", screen);
             Assert.Contains("textViewNumberTransactionText <TextView> \"" + id + "\"", screen);
             device.Do("back");
             device.Do("tap navigation_myaccount");
             screen = device.Do("push NotificationType=14 TransactionId=100900 Name=Luis_Mora Amount=500 Id=7 TransactionType=8 Currency=USD Symbol=$ Cards=1001");
-            Assert.Contains("[notification 0] Luis Mora: TransactionP2PRequest", screen);
+            Assert.Contains("[notification 0] Luis Mora: " + Texts.Of("TransactionP2PRequest", "Luis Mora", "$ 5.00 (USD)"), screen);
             Assert.Contains("=== MainMenuView", device.Do("notification 0"));
             device.Do("tap navigation_myaccount");
             Assert.Contains("[notification 0] Hola: Promo de hoy", device.Do("push title=Hola body=Promo_de_hoy"));
