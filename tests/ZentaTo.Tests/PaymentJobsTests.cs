@@ -30,7 +30,7 @@ namespace ZentaTo.Tests
             var screen = Steps.WaitForScreen(device, "SendPayFragment");
             Assert.Contains("fpsp_textview_store_name <TextView> \"Café del Centro\"", screen);
             Assert.Contains("\"USD 14.00\"", screen);
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] 100001 approved: \+593991234567 paid Café del Centro USD 14\.00");
             screen = Steps.WaitForScreen(device, "TransactionSummaryView");
@@ -49,12 +49,13 @@ namespace ZentaTo.Tests
                 backend.Http.PostAsync("_admin/charges", new System.Net.Http.StringContent(
                     "{\"Phone\":\"593991234567\",\"StoreId\":1,\"Amount\":14,\"Tax\":0,\"Currency\":1,\"Type\":6,\"ParentId\":100001}",
                     System.Text.Encoding.UTF8, "application/json")).Wait();
-            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"" + Texts.Of("Annul").ToUpper() + "\"");
             device.Do("tap fpsp_send_button");
-            Assert.Contains("TransactionAnnulmentApproved", device.Do("answer Clave1234"));
-            backend.WaitFor(@"\[TX\] annulment \d+ approved: transaction 100001 reversed");
+            screen = device.Do("answer Clave1234");
+            var annulment = backend.WaitFor(@"\[TX\] annulment (\d+) approved: transaction 100001 reversed").Groups[1].Value;
+            Assert.Contains(Texts.Of("TransactionAnnulmentApproved", annulment, "Café del Centro"), screen);
             device.Do("ok");
-            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"ANNUL\"");
+            Steps.WaitForScreen(device, "fpsp_textview_store <TextView> \"" + Texts.Of("Annul").ToUpper() + "\"");
             device.Do("tap fpsp_send_button");
             Assert.Contains("La transacción ya fue anulada o no puede anularse", device.Do("answer Clave1234"));
         }
@@ -71,7 +72,7 @@ namespace ZentaTo.Tests
             {
                 RegisterUntilPayment(backend, first, "991234567");
                 Steps.WaitForScreen(first, "SendPayFragment");
-                Assert.Contains("\"DECLINE\"", first.Screen);
+                Assert.Contains("\"" + Texts.Of("Decline").ToUpper() + "\"", first.Screen);
                 first.Do("tap fpsp_cancel_button");
                 backend.WaitFor(@"\[TX\] 100001 canceled by \+593991234567");
                 Assert.DoesNotContain("SendPayFragment", first.Do("wait 1000"));
@@ -85,16 +86,16 @@ namespace ZentaTo.Tests
                 "{\"Phone\":\"593991234567\",\"StoreId\":2,\"Amount\":60,\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"Compra\"}",
                 System.Text.Encoding.UTF8, "application/json")).Wait();
             Steps.WaitForScreen(device, "fpsp_textview_total_amount <TextView> \"USD 60.00\"");
-            Steps.SwipeUntilTopCard(device, "\"USE");
-            Assert.Contains("SelectACardToComplete", device.Do("tap fpsp_send_button"));
+            Steps.SwipeUntilTopCard(device, "\"" + Texts.Of("UseIt").ToUpper() + "\"");
+            Assert.Contains(Texts.Of("SelectACardToComplete"), device.Do("tap fpsp_send_button"));
             device.Do("ok");
-            Steps.SwipeUntilTopCard(device, "\"PAY\"");
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Steps.SwipeUntilTopCard(device, "\"" + Texts.Of("Pay").ToUpper() + "\"");
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593991234567 paid Supermercado La Favorita USD 60\.00");
             var screen = Steps.WaitForScreen(device, "TransactionSummaryMultipleView");
-            Assert.Contains("textviewTitleStatus <TextView> \"MULTIPAYMENTDETAIL USD 60.00\"", screen);
-            Assert.Matches(@"\[0\] USD \d+\.00\n\s+\[1\] USD \d+\.00", screen);
+            Assert.Contains("textviewTitleStatus <TextView> \"" + Texts.Of("MultiPaymentDetail").ToUpper() + " USD 60.00\"", screen);
+            Assert.Matches(@"\[0\] USD \d+\.00 \| \S+ \| \d+\n\s+\[1\] USD \d+\.00 \| 411111XX\.\.\. \| \d+", screen);
         }
 
         // J14: the store's QR scanned on the device opens the payment; an amount below the minimum is refused by the
@@ -116,10 +117,10 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 0.05");
             device.Do("type fpsp_total_amount 0.05");
-            Assert.Contains("MinimumAmountLimit", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("MinimumAmountLimit", "USD 0.10"), device.Do("tap fpsp_send_button"));
             device.Do("ok");
             device.Do("type fpsp_total_amount 5.00");
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593994000011 paid Café del Centro USD 5\.00");
             var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
@@ -142,7 +143,7 @@ namespace ZentaTo.Tests
             Assert.Contains("12.50", screen);
         }
 
-        // J22 + J17: A requests 3.00 "Cena": the server gives a payment link, shared through the share sheet; B scans
+        // J22 + J17: A requests 3.00 "Cena": the server gives a payment link, shared in a text through the share sheet; B scans
         // that link (a person, no store), pays it by card, and A's wallet grows on the server.
         [Fact]
         public void PaymentRequestLinkIsSharedAndPaidByAnotherCustomer()
@@ -159,7 +160,9 @@ namespace ZentaTo.Tests
             Assert.Contains("tvAmount <TextView> \"3.00\"", screen);
             var link = System.Text.RegularExpressions.Regex.Match(screen, "txtLink <TextView> \"(https://links\\.example/\\?data=[^\"]+)\"").Groups[1].Value;
             Assert.NotEmpty(link);
-            Assert.Contains("opened outside the app: Intent { act=android.intent.action.CHOOSER", a.Do("tap btnQr"));
+            screen = a.Do("tap btnQr");
+            Assert.Contains("opened outside the app: Intent { act=android.intent.action.CHOOSER", screen);
+            Assert.Contains("android.intent.extra.TEXT=" + Texts.Of("ShareLinkTransferText", "Ana", link), screen);
 
             using var b = new Device(backend);
             Steps.Register(backend, b, "994000015");
@@ -170,7 +173,7 @@ namespace ZentaTo.Tests
             screen = Steps.WaitForScreen(b, "TransferFragment");
             Assert.Contains("edtAmountP2p <EditText> \"3.00\" (disabled)", screen);
             Assert.Contains("txtTransactionReference <TextView> \"Cena\"", screen);
-            Assert.Contains("InsertZentaToPassword", b.Do("tap btnAccept"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), b.Do("tap btnAccept"));
             b.Do("answer Clave1234");
             backend.WaitFor(@"\[WALLET\] transfer \d+: \+593994000015 -> \+593994000014 USD 3\.00");
             Assert.Contains("\"Transacción aprobada\"", Steps.WaitForScreen(b, "TransactionSummaryView"));
@@ -189,7 +192,7 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(b, "TransferFragment");
             b.Do("type edtAmountP2p 0.50");
             b.Do("type edtAmountP2p 0.50");
-            Assert.Contains("MinimumAmountLimit", b.Do("tap btnAccept"));
+            Assert.Contains(Texts.Of("MinimumAmountLimit", "USD 1.00"), b.Do("tap btnAccept"));
         }
 
         // J14 by search: the store found by name is paid with a deferred plan of the Visa card.
@@ -214,7 +217,7 @@ namespace ZentaTo.Tests
             device.Do("type fpsp_total_amount 20.00");
             Assert.Contains("SelectDeferredBottomSheetFragment", device.Do("tap diferedPayment"));
             device.Do("item SelectMenuRadioGroup 1");
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593994000018 paid Café del Centro USD 20\.00 \(3 meses sin intereses\)");
             var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
@@ -238,17 +241,17 @@ namespace ZentaTo.Tests
             b.Do("scan " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("593994000016;1")));
             Steps.WaitForScreen(b, "SendP2pFragment");
             b.Do("type edt_currency_amount 2.00");
-            Assert.Contains("InsertZentaToPassword", b.Do("tap btn_confirmpay"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), b.Do("tap btn_confirmpay"));
             b.Do("answer Clave1234");
             backend.WaitFor(@"\[P2P\] (\d+): \+593994000017 sends 2\.00 to \+593994000016 \(waiting for acceptance\)");
 
             var screen = Steps.WaitForScreen(a, "SendP2pFragment");
             Assert.Contains("edt_currency_amount <EditText> \"2.00\" (disabled)", screen);
-            Assert.Contains("txt_check_review <TextView> \"ACCEPT\"", screen);
-            Assert.Contains("InsertZentaToPassword", a.Do("tap btn_confirmpay"));
+            Assert.Contains("txt_check_review <TextView> \"" + Texts.Of("Accept").ToUpper() + "\"", screen);
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), a.Do("tap btn_confirmpay"));
             a.Do("answer Clave1234");
             backend.WaitFor(@"\[P2P\] \d+ accepted by \+593994000016 to card 411111XXXXXX1111");
-            Assert.Contains("TransactionP2PApproved", Steps.WaitForScreen(a, "TransactionP2PApproved"));
+            Steps.WaitForScreen(a, Texts.Of("TransactionP2PApproved", "A. Pérez"));
             a.Do("ok");
 
             // A second request, declined by A, is canceled on the server.
@@ -259,7 +262,7 @@ namespace ZentaTo.Tests
             b.Do("tap btn_confirmpay");
             b.Do("answer Clave1234");
             var id = backend.WaitFor(@"\[P2P\] (\d+): \+593994000017 sends 1\.50 to \+593994000016").Groups[1].Value;
-            Assert.Contains("txt_reject <TextView> \"DECLINE\"", Steps.WaitForScreen(a, "edt_currency_amount <EditText> \"1.50\""));
+            Assert.Contains("txt_reject <TextView> \"" + Texts.Of("Decline").ToUpper() + "\"", Steps.WaitForScreen(a, "edt_currency_amount <EditText> \"1.50\""));
             a.Do("tap btn_cancelpay");
             backend.WaitFor(@"\[P2P\] " + id + @" canceled by \+593994000016");
         }
@@ -298,7 +301,7 @@ namespace ZentaTo.Tests
             device.Do("js interface onComplete P2 1250 Producto USD " + token);
             screen = Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Tienda Online ZentaTo\"");
             Assert.Contains("fpsp_total_amount <EditText> \"12.50\" (disabled)", screen);
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593998000001 paid Tienda Online ZentaTo USD 12\.50");
             Assert.Contains("\"TIENDA ONLINE ZENTATO\"", Steps.WaitForScreen(device, "TransactionSummaryView"));
@@ -322,14 +325,14 @@ namespace ZentaTo.Tests
             device.Do("type fpsp_total_amount 5.00");
             device.Do("type fpsp_total_amount 5.00");
             Assert.Contains("swCards <SwitchCompat> [x]", device.Do("tap swCards"));
-            Assert.Contains("InsufficientWalletAmount", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsufficientWalletAmount"), device.Do("tap fpsp_send_button"));
             device.Do("ok");
             device.Do("tap fpsp_cancel_button");
             Assert.Contains("RechargeWalletFragment", device.Do("tap btnAddCards"));
             device.Do("type edtAmount 30.00");
             device.Do("type edtAmount 30.00");
             device.Do("tap btnAcceptTransaction");
-            Assert.Contains("SuccessfulRecharge", device.Do("answer Clave1234"));
+            Assert.Contains(Texts.Of("SuccessfulRecharge"), device.Do("answer Clave1234"));
             device.Do("ok");
 
             Assert.Contains("fragments: SearchAutopayP2pFragment", Steps.WaitForScreen(device, "btn_p2p"));
@@ -342,7 +345,7 @@ namespace ZentaTo.Tests
             var screen = device.Do("tap swCards");
             Assert.Contains("swCards <SwitchCompat> [x]", screen);
             Assert.Contains("txtSuperior <TextView> \"30\"", screen);
-            Assert.Contains("InsertZentaToPassword", device.Do("tap fpsp_send_button"));
+            Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[TX\] \d+ approved: \+593998000002 paid Café del Centro USD 12\.50");
             Steps.WaitForScreen(device, "TransactionSummaryView");
