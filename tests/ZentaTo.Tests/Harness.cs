@@ -211,7 +211,7 @@ namespace ZentaTo.Tests
         }
 
         /// <summary>Swipes the card stack until the pay button's text (which follows the card on top) starts as given:
-        /// "USE…" for a prepaid or gift card, "PAY" for a bank card.</summary>
+        /// the UseIt text for a prepaid or gift card, the Pay text for a bank card (upper-cased, as the app shows them).</summary>
         public static void SwipeUntilTopCard(Device device, string acceptText)
         {
             for (var i = 0; i < 8; i++)
