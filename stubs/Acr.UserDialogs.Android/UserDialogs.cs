@@ -4,7 +4,7 @@
 // until the device answers it: Ok() / Ok(text) / Ok(date) / Cancel() / Choose(index). The answer runs on the UI
 // thread: the config's OnAction callback, then the awaited task completes. Disposing the returned handle or cancelling
 // the token closes the dialog unanswered; a dialog also closes when its activity is destroyed. ShowLoading/HideLoading
-// set UserDialogs.IsLoading (and LoadingTitle); toasts go to UserDialogs.Toasts.
+// set UserDialogs.IsLoading (and LoadingTitle); toasts go to UserDialogs.Toasts (raised through UserDialogs.ToastShown).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -148,6 +148,7 @@ namespace Acr.UserDialogs
 
         public static event Action<PendingDialog> DialogOpened;
         public static event Action<PendingDialog> DialogClosed;
+        public static event Action<ToastConfig> ToastShown;
 
         public static bool IsLoading { get; internal set; }
         public static string LoadingTitle { get; internal set; }
@@ -197,6 +198,7 @@ namespace Acr.UserDialogs
             {
                 _toasts.Add(config);
             }
+            ToastShown?.Invoke(config);
         }
     }
 

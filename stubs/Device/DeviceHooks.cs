@@ -74,6 +74,9 @@ namespace ZentaTo.Device
                     text.AppendLine($"    input \"{dialog.Text}\" hint \"{dialog.Placeholder}\"");
                 if (dialog.SelectedDate != null)
                     text.AppendLine($"    date {dialog.SelectedDate:yyyy-MM-dd}");
+                // What else it shows (the terms link, a QR code's text as an image view's, flags...).
+                foreach (var extra in dialog.Extras)
+                    text.AppendLine(extra.Key == "qrLink" ? $"    qr \"{extra.Value}\"" : $"    {extra.Key} \"{extra.Value}\"");
                 text.AppendLine($"    (ok) {dialog.OkText}" + (dialog.CancelText == null ? "" : $"   (cancel) {dialog.CancelText}"));
             }
         }

@@ -108,6 +108,7 @@ namespace ZentaTo.Device
 
             ActivityStack.ExternalActivityStarted += intent => Event("opened outside the app: " + (intent.DataString ?? intent.ToString()));
             Toast.ToastShown += toast => Event("toast: " + toast.Text);
+            Acr.UserDialogs.UserDialogs.ToastShown += toast => Event("toast: " + toast.Message);
             Looper.UnhandledException += (s, e) => Event("app error: " + e.ExceptionObject);
         }
 

@@ -225,8 +225,8 @@ namespace ZentaTo.Tests
         public void LoginAnswersUnknownPhoneAndWrongPasswordThenUnlinksTheFirstDeviceAndEnablesFingerprint()
         {
             using var backend = new Backend();
-            using (var first = new Device(backend))
-                Steps.Register(backend, first, "991000060");
+            using var first = new Device(backend);
+            Steps.Register(backend, first, "991000060");
 
             using var device = new Device(backend);
             device.Do("allow");
@@ -243,6 +243,9 @@ namespace ZentaTo.Tests
             device.Do("ok");
             backend.WaitFor(@"\[CUSTOMER\] \+593991000060 now bound to device", from);
             Assert.Contains("MainMenuView", device.Do("finger ok"));
+            // The first device, unlinked, is sent to its login with the app's toast.
+            Steps.WaitForScreen(first, "toast: SessionExpired");
+            first.Dispose();
 
             // The fingerprint saved at that login signs in after a logout.
             Assert.Contains("btnFingerPrint", Logout(device));

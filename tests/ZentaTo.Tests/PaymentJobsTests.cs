@@ -160,6 +160,9 @@ namespace ZentaTo.Tests
             var link = System.Text.RegularExpressions.Regex.Match(screen, "txtLink <TextView> \"(https://links\\.example/\\?data=[^\"]+)\"").Groups[1].Value;
             Assert.NotEmpty(link);
             Assert.Contains("opened outside the app: Intent { act=android.intent.action.CHOOSER", a.Do("tap btnQr"));
+            // The request's QR code: the same request, for a camera.
+            var qr = System.Text.RegularExpressions.Regex.Match(a.Do("tap btnContinue"), "    qr \"https://links\\.example/\\?data=([^\"]+)\"").Groups[1].Value;
+            Assert.Contains("\"Ref\":\"Cena\"", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(qr)));
 
             using var b = new Device(backend);
             Steps.Register(backend, b, "994000015");
