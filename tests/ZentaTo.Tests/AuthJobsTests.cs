@@ -14,6 +14,7 @@ namespace ZentaTo.Tests
             device.Do("allow");
             device.Do("allow");
             device.Do("allow");
+            Steps.WaitForScreen(device, "=== VerifyCustomerView");
             device.Do("type edt_phone_number " + phone);
             device.Do("tap edt_country");
             device.Do("item recyclerView 1");
@@ -24,8 +25,8 @@ namespace ZentaTo.Tests
         {
             OpenRegistration(device, phone);
             var from = backend.Lines;
-            device.Do("tap btn_verify_customer");
-            Assert.Contains("ActivateCustomerView", device.Do("ok"));
+            Steps.AcceptTerms(device);
+            Steps.WaitForScreen(device, "ActivateCustomerView");
             return backend.Code(@"\[SMS\] to \+593" + phone, from);
         }
 

@@ -144,16 +144,16 @@ namespace ZentaTo.Tests
         /// <summary>J1–J3 up to the fingerprint offer, declined; returns the screen that follows the registration.</summary>
         public static string FillRegistration(Backend backend, Device device, string phone, string password = "Clave1234")
         {
-            device.Do("allow");
-            device.Do("allow");
-            device.Do("allow");
+            Answer(device, "? permission", "allow");
+            Answer(device, "? permission", "allow");
+            Answer(device, "? permission", "allow");
+            WaitForScreen(device, "=== VerifyCustomerView");
             device.Do("type edt_phone_number " + phone);
             device.Do("tap edt_country");
             device.Do("item recyclerView 1");
             var from = backend.Lines;
-            device.Do("tap btn_verify_customer");
-            device.Do("ok");
-            device.Do("sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
+            AcceptTerms(device);
+            Answer(device, "=== ActivateCustomerView", "sms " + backend.WaitFor(@"\[SMS\] to \+593" + phone + ": (.*)", from).Groups[1].Value);
             device.Do("type edtName Ana");
             device.Do("type edtLastName Pérez");
             device.Do("type edtIdentification 1712345678");
@@ -165,10 +165,35 @@ namespace ZentaTo.Tests
             device.Do("tap edtCity");
             device.Do("item recyclerView 1");
             device.Do("tap edtBirthday");
-            device.Do("date 1990-05-20");
+            Answer(device, "--- DatePrompt", "date 1990-05-20");
             device.Do("tap buttonRegister");
-            device.Do("finger cancel");
-            return device.Do("cancel");
+            Answer(device, "? finger", "finger cancel");
+            return Answer(device, "--- Confirm", "cancel");
+        }
+
+        /// <summary>J1: "verify" and the terms accepted; returns the confirmation. The app reads the chosen country's terms
+        /// in the background and takes no answer until it has them (busy, its spinner gone with the country picker): a
+        /// confirmation without the terms link is declined and asked for again.</summary>
+        public static string AcceptTerms(Device device)
+        {
+            var until = DateTime.UtcNow.AddSeconds(30);
+            var terms = device.Do("tap btn_verify_customer");
+            while (!terms.Contains("    terms \"") && DateTime.UtcNow < until)
+            {
+                Answer(device, "AcceptTerms", "cancel");
+                terms = device.Do("tap btn_verify_customer");
+            }
+            Answer(device, "    terms \"", "ok");
+            return terms;
+        }
+
+        /// <summary>Answers what the screen shows (a dialog, a permission, the fingerprint sensor, the code screen's SMS)
+        /// once it shows it: on a loaded machine the app may still be working when the step before has settled.</summary>
+        public static string Answer(Device device, string shown, string answer)
+        {
+            if (!device.Screen.Contains(shown))
+                WaitForScreen(device, shown);
+            return device.Do(answer);
         }
 
         /// <summary>From the main menu: "add card", the Visa 4111 1111 1111 1111 (active at once), the password; back on the main menu.</summary>
@@ -176,16 +201,17 @@ namespace ZentaTo.Tests
         {
             var screen = device.Do("tap btnAddCards");
             if (!screen.Contains("RegisterCardView"))
-                screen = device.Do("ok"); // with no card the home screen is on the wallet and asks to add a card first
+                screen = Answer(device, "--- Confirm", "ok"); // with no card the home screen is on the wallet and asks to add a card first
             Assert.Contains("RegisterCardView", screen);
             device.Do("type edtAlias Visa");
             device.Do("type edtHolder Ana Perez");
             device.Do("type edtCardNumber 4111111111111111");
             device.Do("type edtCVV 123");
             device.Do("tap edtExpiration");
-            device.Do("date 2029-05-01");
+            Answer(device, "--- ExpirationDatePrompt", "date 2029-05-01");
             device.Do("tap btnSave");
-            Assert.Contains("TxtCardPan <TextView> \"411111XXXXXX1111\"", device.Do("answer " + password));
+            Answer(device, "--- Password", "answer " + password);
+            WaitForScreen(device, "TxtCardPan <TextView> \"411111XXXXXX1111\"");
         }
 
         /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>

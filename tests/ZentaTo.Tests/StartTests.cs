@@ -55,14 +55,15 @@ namespace ZentaTo.Tests
             Assert.Contains("SplashView", device.Screen);
             device.Do("allow");
             device.Do("allow");
-            Assert.Contains("VerifyCustomerView", device.Do("allow"));
+            device.Do("allow");
+            Steps.WaitForScreen(device, "VerifyCustomerView");
             backend.WaitFor(@"GET /api/regions -> 200");
 
             device.Do("type edt_phone_number 991234568");
             Assert.Contains("Ecuador (593)", device.Do("tap edt_country"));
             device.Do("item recyclerView 1");
-            Assert.Contains("AcceptTerms", device.Do("tap btn_verify_customer"));
-            Assert.Contains("ActivateCustomerView", device.Do("ok"));
+            Steps.AcceptTerms(device);
+            Steps.WaitForScreen(device, "ActivateCustomerView");
             Assert.NotEmpty(backend.Code(@"\[SMS\] to \+593991234568"));
         }
     }
