@@ -54,7 +54,8 @@ namespace ZentaTo.Tests
             Assert.Contains("\"Ecuador (593)\"", device.Do("item recyclerView 1"));
         }
 
-        // Taps a resend button until the countdown has ended and the app answers (the countdown runs on timers).
+        // Taps a button until the app answers: a resend button once its countdown has ended (it runs on timers), the terms
+        // link once the country's terms are read.
         private static string TapOnceCountedDown(Device device, string button, string answer)
         {
             for (var i = 0; i < 20 && !device.Do("tap " + button).Contains(answer); i++)
@@ -89,8 +90,8 @@ namespace ZentaTo.Tests
             Assert.Contains("InvalidPhoneNumber", device.Do("tap btn_verify_customer"));
             device.Do("ok");
             Assert.Throws<TimeoutException>(() => backend.WaitFor("initialregistration", from, 1));
-            // A first launch has no country terms yet: the general terms page opens in the browser.
-            Assert.Matches(@"opened outside the app: https?://\S+/terms", device.Do("tap txt_terms2"));
+            // The country's terms page opens in the browser.
+            Assert.Contains("opened outside the app: " + backend.Url + "terms/es/ec", TapOnceCountedDown(device, "txt_terms2", "opened outside the app"));
 
             device.Do("type edt_phone_number 991000010");
             device.Do("tap btn_verify_customer");

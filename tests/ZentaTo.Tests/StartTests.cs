@@ -62,7 +62,8 @@ namespace ZentaTo.Tests
             device.Do("type edt_phone_number 991234568");
             Assert.Contains("Ecuador (593)", device.Do("tap edt_country"));
             device.Do("item recyclerView 1");
-            Steps.AcceptTerms(device);
+            // J1: the terms to accept are the country's own.
+            Assert.Contains("    terms \"" + backend.Url + "terms/es/ec\"", Steps.AcceptTerms(device));
             Steps.WaitForScreen(device, "ActivateCustomerView");
             Assert.NotEmpty(backend.Code(@"\[SMS\] to \+593991234568"));
         }
