@@ -1,4 +1,4 @@
-// Stand-in for the ZentaTo backend: web pages the app opens (3-D Secure, web shop, terms), uploaded photos, and
+// Stand-in for the ZentaTo backend: web pages the app opens (3-D Secure, web shop, terms, wallet movements), uploaded photos, and
 // /_admin hooks for local runs and tests (store charges, annulment requests, payment links, state dump).
 using System;
 using System.IO;
@@ -74,6 +74,32 @@ window.onload = function () {{ if (window.interface) interface.onPageLoad(token)
             });
 
             app.MapGet("/terms/{**rest}", ctx => Html(ctx, "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Términos</title></head><body><h3>Términos y condiciones de ZentaTo</h3><p>Servicio de prueba local.</p></body></html>"));
+            // Wallet movements: the balance screen opens auth?token= with the customer's access token; an unknown token is refused.
+            app.MapGet("/auth", ctx =>
+            {
+                var rows = new System.Text.StringBuilder();
+                lock (Program.S.Sync)
+                {
+                    Program.S.Sessions.TryGetValue(ctx.Request.Query["token"].ToString(), out var session);
+                    var customer = session?.Kind == "access" && session.Expires > DateTime.UtcNow ? Program.S.Customer(session.CustomerId) : null;
+                    if (customer == null)
+                    {
+                        ctx.Response.StatusCode = 401;
+                        return Html(ctx, "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Movimientos</title></head><body><p>Sesión no válida</p></body></html>");
+                    }
+                    var call = new Call { S = Program.S, Customer = customer };
+                    foreach (var wallet in Program.S.Wallets.Where(x => x.CustomerId == customer.Id))
+                    {
+                        var currency = Program.S.Currency(wallet.CurrencyId).IsoCodeA;
+                        foreach (var tx in Program.S.Transactions.Where(x => x.ReceiverWalletId == wallet.Id || x.Parts.Any(p => p.WalletId == wallet.Id)).OrderByDescending(x => x.Date).ThenByDescending(x => x.Id))
+                        {
+                            var amount = tx.ReceiverWalletId == wallet.Id ? tx.Amount : -tx.Parts.Where(p => p.WalletId == wallet.Id).Sum(p => p.Debited);
+                            rows.Append($"<tr><td>{tx.Date:yyyy-MM-dd HH:mm}</td><td>{WebUtility.HtmlEncode(Describe(call, tx))}</td><td>{(amount < 0 ? "-" : "+")}{currency} {State.Money(Math.Abs(amount))}</td><td>{StatusText(tx.Status)}</td></tr>\n");
+                        }
+                    }
+                }
+                return Html(ctx, $"<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Movimientos</title></head><body><h3>Movimientos de tu billetera</h3><table>\n{rows}</table></body></html>");
+            });
             app.MapGet("/images/{name}", async ctx =>
             {
                 if (!Photos.TryGetValue(ctx.GetRouteValue("name").ToString(), out var bytes))

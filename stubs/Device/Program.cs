@@ -90,6 +90,7 @@ namespace ZentaTo.Device
                 ZentaTo.Customer.Core.Helpers.Settings.ApiUrl = url;
                 ZentaTo.Customer.Core.Helpers.Settings.AuthUrl = url;
                 ZentaTo.Customer.Core.Helpers.Settings.FirebaseUrl = url;
+                ZentaTo.Customer.Core.Helpers.Settings.WalletUrl = url;
             }
 
             Plugin.Permissions.CrossPermissions.RequestHandler = async permission =>

@@ -74,7 +74,8 @@ namespace ZentaTo.Tests
         }
 
         // J18 + J19: a recharge from the card grows the wallet on the server and in the wallets list; an amount below the
-        // minimum is refused; "movements" opens the wallet site in the browser with the session token.
+        // minimum is refused; "movements" opens the wallet site in the browser with the session token, and it lists the
+        // recharge.
         [Fact]
         public void WalletIsRechargedFromACardAndListed()
         {
@@ -92,7 +93,8 @@ namespace ZentaTo.Tests
             backend.WaitFor(@"\[WALLET\] \+593995000011 recharged USD 12\.50 from card 411111XXXXXX1111");
             device.Do("ok");
             Assert.Contains("[0] MyBalance | $ | $ 12.50 | USD", device.Do("tap navigation_myaccount"));
-            Assert.Contains("opened outside the app: https://wallet.example/auth?token=", device.Do("tap movementTextView"));
+            var page = System.Text.RegularExpressions.Regex.Match(device.Do("tap movementTextView"), @"opened outside the app: (" + backend.Url + @"auth\?token=\S+)").Groups[1].Value;
+            Assert.Matches(@"Recarga de billetera</td><td>\+USD 12\.50<", backend.Http.GetStringAsync(page).Result);
         }
 
         // J18: a recharge with a wrong password is refused by the server (its message shown) and the wallet stays as it was.

@@ -32,6 +32,7 @@ namespace ZentaTo.Customer.Core.Helpers
         private static readonly string AuthUrlDefault = "https://auth.paygateway.example/";
         private static readonly string ApiUrlDefault = "https://core.paygateway.example/";
         private static readonly string FirebaseUrlDefault = "https://zentato-environment.example/";
+        private static readonly string WalletUrlDefault = "https://wallet.example/";
 
         /// <summary>
         /// Values of FingerPrintAvailable once a check has run; 0 (the default) means not checked.
@@ -72,6 +73,7 @@ namespace ZentaTo.Customer.Core.Helpers
         private const string AuthUrlKey = "auth_url";
         private const string ApiUrlKey = "api_url";
         private const string FirebaseUrlKey = "firebase_url";
+        private const string WalletUrlKey = "wallet_url";
         #endregion
 
         /// <summary>
@@ -424,6 +426,15 @@ namespace ZentaTo.Customer.Core.Helpers
         {
             get { return AppSettings.GetValueOrDefault(FirebaseUrlKey, FirebaseUrlDefault); }
             set { AppSettings.AddOrUpdateValue(FirebaseUrlKey, value); }
+        }
+
+        /// <summary>
+        /// Base address of the wallet site, whose auth?token=... page lists the wallet movements.
+        /// </summary>
+        public static string WalletUrl
+        {
+            get { return AppSettings.GetValueOrDefault(WalletUrlKey, WalletUrlDefault); }
+            set { AppSettings.AddOrUpdateValue(WalletUrlKey, value); }
         }
 
         #endregion

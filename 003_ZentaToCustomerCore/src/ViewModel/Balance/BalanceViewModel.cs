@@ -172,7 +172,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Balance
 
         private void MovementsAction()
         {
-            var url = $"{GeneralHelper.CompleteUrl("https://wallet.example/")}auth?token={Settings.AuthToken}";
+            var url = $"{GeneralHelper.CompleteUrl(Settings.WalletUrl)}auth?token={Settings.AuthToken}";
 
             try
             {
