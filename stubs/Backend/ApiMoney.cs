@@ -367,8 +367,8 @@ namespace ZentaTo.Backend
                 account.DocumentId = p.DocumentId;
                 account.DocumentTypeId = p.DocumentTypeId;
                 account.DocumentType = c.S.Seed.IdTypes.FirstOrDefault(x => x.Id == p.DocumentTypeId)?.Name;
-                account.RegionId = region.Country?.Id ?? bank.RegionId;
-                account.RegionName = region.Country?.Name ?? c.S.Country(bank.RegionId)?.Name;
+                account.RegionId = region.Region?.Id ?? bank.RegionId;
+                account.RegionName = region.Region?.Name ?? c.S.Country(bank.RegionId)?.Name;
                 account.Address = p.Address;
                 account.CurrencyId = currency.Id;
                 account.Currency = currency.IsoCodeA;

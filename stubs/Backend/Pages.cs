@@ -187,6 +187,7 @@ window.onload = function () {{ if (window.interface) interface.onPageLoad(token)
                 ["Customers"] = JArray.FromObject(c.S.Customers.Select(x => new { x.Id, x.Phone, x.Status, x.Name, x.LastName, x.DeviceToken, PendingCode = x.PendingCode?.Value })),
                 ["Cards"] = JArray.FromObject(c.S.Cards.Select(x => new { x.Id, x.CustomerId, x.Pan, x.StatusId, x.CardTypeId, x.Gift, x.Balance, x.Currency, x.Deleted, x.ActivationCode, ThreeDsUri = x.ThreeDsNonce == null ? null : $"{c.S.BaseUrl}3ds/{x.Id}?n={x.ThreeDsNonce}" })),
                 ["Wallets"] = JArray.FromObject(c.S.Wallets.Select(x => new { x.Id, x.CustomerId, Currency = c.S.Currency(x.CurrencyId).IsoCodeA, x.Balance })),
+                ["BankAccounts"] = JArray.FromObject(c.S.BankAccounts.Select(x => new { x.Id, x.BankName, x.AccountNumber, x.RegionId, x.RegionName, x.Address })),
                 ["Transactions"] = JArray.FromObject(c.S.Transactions.Select(x => new { x.Id, x.Type, x.Status, x.StoreId, x.PayerId, x.PayerPhone, x.ReceiverId, x.ReceiverPhone, x.Total, Currency = c.S.Currency(x.CurrencyId)?.IsoCodeA, x.Reversed, x.Authorization })),
                 ["Codes"] = JArray.FromObject(c.S.Sessions.Values.Where(x => x.Code != null).Select(x => new { x.Kind, x.CustomerId, x.NewPhone, Code = x.Code.Value }))
             });

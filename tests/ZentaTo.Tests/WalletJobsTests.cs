@@ -136,6 +136,7 @@ namespace ZentaTo.Tests
             device.Do("type editDirection Av Amazonas 123");
             Assert.Contains("BankAccountRegisterSuccessful", device.Do("tap btnContinue"));
             backend.WaitFor(@"POST /api/wallets/bankaccounts -> 200");
+            Assert.Contains("\"RegionName\":\"Quito\"", backend.Http.GetStringAsync("_admin/state").Result);
             var screen = device.Do("ok");
             Assert.Contains("txtBankAccount <TextInputEditText> \"2200123456 - Banco Guayaquil\"", screen);
             Assert.Contains("txtMyAccount <TextInputEditText> \"USD $20.00\"", screen);
