@@ -113,7 +113,8 @@ namespace MvvmCross.Platforms.Android.Presenters
     /// given their view model, and put with a transaction into FragmentContentId of the current activity; when the
     /// attribute names a host activity view model that isn't on top, that activity is started first and the fragment
     /// follows once it is created. Dialog fragments and bottom sheets: Show on the current activity's fragment manager.
-    /// Close: Finish the activity if it is the view model's; pop the back stack or remove the fragment; dismiss the dialog.
+    /// Close: Finish the activity if it is the view model's; pop the back stack or remove the fragment (finish the current
+    /// activity when that closes nothing); dismiss the dialog.
     /// </summary>
     public class MvxAndroidViewPresenter : MvxAttributeViewPresenter, IMvxAndroidViewPresenter
     {
@@ -289,7 +290,14 @@ namespace MvvmCross.Platforms.Android.Presenters
         protected virtual Task<bool> CloseFragment(IMvxViewModel viewModel, MvxFragmentPresentationAttribute attribute)
         {
             var fragmentManager = CurrentFragmentManager;
-            return Task.FromResult(fragmentManager != null && TryPerformCloseFragmentTransaction(fragmentManager, attribute));
+            if (fragmentManager != null && TryPerformCloseFragmentTransaction(fragmentManager, attribute))
+                return Task.FromResult(true);
+            // A fragment that can't be closed closes the current activity instead.
+            var activity = CurrentActivity;
+            if (activity.IsActivityDead())
+                return Task.FromResult(false);
+            activity.Finish();
+            return Task.FromResult(true);
         }
 
         protected virtual bool TryPerformCloseFragmentTransaction(FragmentManager fragmentManager, MvxFragmentPresentationAttribute fragmentAttribute)

@@ -68,6 +68,13 @@ namespace ZentaTo.Tests
             get { lock (Output) return Output.Count; }
         }
 
+        /// <summary>How many output lines after line <paramref name="from"/> match the pattern.</summary>
+        public int Count(string pattern, int from = 0)
+        {
+            lock (Output)
+                return Output.Skip(from).Count(l => Regex.IsMatch(l, pattern));
+        }
+
         public void Dispose()
         {
             try
@@ -196,8 +203,8 @@ namespace ZentaTo.Tests
             return device.Do(answer);
         }
 
-        /// <summary>From the main menu: "add card", the Visa 4111 1111 1111 1111 (active at once), the password; back on the main menu.</summary>
-        public static void AddActiveCard(Device device, string password = "Clave1234")
+        /// <summary>From the main menu: "add card", the Visa 4111 1111 1111 1111 or another active card, the password; back on the main menu.</summary>
+        public static void AddActiveCard(Device device, string password = "Clave1234", string number = "4111111111111111")
         {
             var screen = device.Do("tap btnAddCards");
             if (!screen.Contains("RegisterCardView"))
@@ -205,13 +212,13 @@ namespace ZentaTo.Tests
             Assert.Contains("RegisterCardView", screen);
             device.Do("type edtAlias Visa");
             device.Do("type edtHolder Ana Perez");
-            device.Do("type edtCardNumber 4111111111111111");
+            device.Do("type edtCardNumber " + number);
             device.Do("type edtCVV 123");
             device.Do("tap edtExpiration");
             Answer(device, "--- ExpirationDatePrompt", "date 2029-05-01");
             device.Do("tap btnSave");
             Answer(device, "--- Password", "answer " + password);
-            WaitForScreen(device, "TxtCardPan <TextView> \"411111XXXXXX1111\"");
+            WaitForScreen(device, $"TxtCardPan <TextView> \"{number.Substring(0, 6)}XXXXXX{number.Substring(12)}\"");
         }
 
         /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>

@@ -75,7 +75,8 @@ namespace ZentaTo.Tests
 
         // J18 + J19: a recharge from the card grows the wallet on the server and in the wallets list; an amount below the
         // minimum is refused; "movements" opens the wallet site in the browser with the session token, and it lists the
-        // recharge.
+        // recharge. A recharge from "my account" goes to the home screen below it, not to a new one each time (whose
+        // subscriptions would pile up), and charges the card swiped to the top there.
         [Fact]
         public void WalletIsRechargedFromACardAndListed()
         {
@@ -88,11 +89,15 @@ namespace ZentaTo.Tests
             Assert.Contains("MinimumAmountLimit", device.Do("tap btnAcceptTransaction"));
             device.Do("ok");
             device.Do("back");
+            Steps.AddActiveCard(device, number: "4000000000000002");
+            device.Do("swipe container");
             device.Do("tap navigation_myaccount");
+            var from = device.Lines;
             Assert.Contains("SuccessfulRecharge", Recharge(device, "12.50"));
-            backend.WaitFor(@"\[WALLET\] \+593995000011 recharged USD 12\.50 from card 411111XXXXXX1111");
+            backend.WaitFor(@"\[WALLET\] \+593995000011 recharged USD 12\.50 from card 400000XXXXXX0002");
             device.Do("ok");
             Assert.Contains("[0] MyBalance | $ | $ 12.50 | USD", device.Do("tap navigation_myaccount"));
+            Assert.Equal(1, device.Count("navigate_recharge", from));
             var page = System.Text.RegularExpressions.Regex.Match(device.Do("tap movementTextView"), @"opened outside the app: (" + backend.Url + @"auth\?token=\S+)").Groups[1].Value;
             Assert.Matches(@"Recarga de billetera</td><td>\+USD 12\.50<", backend.Http.GetStringAsync(page).Result);
         }

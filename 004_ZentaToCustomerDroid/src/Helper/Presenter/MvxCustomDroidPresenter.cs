@@ -313,7 +313,7 @@ namespace ZentaTo.Customer.Droid.Helper.Presenter
                     PopFragment(fragmentManager, fragmentAttribute, fragmentToPop);
                 }
 
-                return true;
+                return fragmentToPop != null;
             }
             catch (Exception)
             {
