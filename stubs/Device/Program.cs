@@ -92,6 +92,7 @@ namespace ZentaTo.Device
                 ZentaTo.Customer.Core.Helpers.Settings.ApiUrl = url;
                 ZentaTo.Customer.Core.Helpers.Settings.AuthUrl = url;
                 ZentaTo.Customer.Core.Helpers.Settings.FirebaseUrl = url;
+                ZentaTo.Customer.Core.Helpers.Settings.WalletUrl = url;
             }
 
             Plugin.Permissions.CrossPermissions.RequestHandler = async permission =>
@@ -110,6 +111,7 @@ namespace ZentaTo.Device
 
             ActivityStack.ExternalActivityStarted += intent => Event("opened outside the app: " + (intent.DataString ?? intent.ToString()));
             Toast.ToastShown += toast => Event("toast: " + toast.Text);
+            Acr.UserDialogs.UserDialogs.ToastShown += toast => Event("toast: " + toast.Message);
             Looper.UnhandledException += (s, e) => Event("app error: " + e.ExceptionObject);
         }
 

@@ -14,6 +14,7 @@ namespace ZentaTo.Tests
             device.Do("allow");
             device.Do("allow");
             device.Do("allow");
+            Steps.WaitForScreen(device, "=== VerifyCustomerView");
             device.Do("type edt_phone_number " + phone);
             device.Do("tap edt_country");
             device.Do("item recyclerView 1");
@@ -24,9 +25,8 @@ namespace ZentaTo.Tests
         {
             OpenRegistration(device, phone);
             var from = backend.Lines;
-            device.Do("tap btn_verify_customer");
-            device.Do("ok");
-            Steps.WaitForScreen(device, "ActivateCustomerView"); // after the server's answer, which a loaded machine delays
+            Steps.AcceptTerms(device);
+            Steps.WaitForScreen(device, "ActivateCustomerView");
             return backend.Code(@"\[SMS\] to \+593" + phone, from);
         }
 
@@ -54,7 +54,8 @@ namespace ZentaTo.Tests
             Assert.Contains("\"Ecuador (593)\"", device.Do("item recyclerView 1"));
         }
 
-        // Taps a resend button until the countdown has ended and the app answers (the countdown runs on timers).
+        // Taps a button until the app answers: a resend button once its countdown has ended (it runs on timers), the terms
+        // link once the country's terms are read.
         private static string TapOnceCountedDown(Device device, string button, string answer)
         {
             for (var i = 0; i < 20 && !device.Do("tap " + button).Contains(answer); i++)
@@ -89,8 +90,8 @@ namespace ZentaTo.Tests
             Assert.Contains(Texts.Of("InvalidPhoneNumber"), device.Do("tap btn_verify_customer"));
             device.Do("ok");
             Assert.Throws<TimeoutException>(() => backend.WaitFor("initialregistration", from, 1));
-            // A first launch has no country terms yet: the general terms page opens in the browser.
-            Assert.Matches(@"opened outside the app: https?://\S+/terms", device.Do("tap txt_terms2"));
+            // The country's terms page opens in the browser.
+            Assert.Contains("opened outside the app: " + backend.Url + "terms/es/ec", TapOnceCountedDown(device, "txt_terms2", "opened outside the app"));
 
             device.Do("type edt_phone_number 991000010");
             device.Do("tap btn_verify_customer");
@@ -226,8 +227,8 @@ namespace ZentaTo.Tests
         public void LoginAnswersUnknownPhoneAndWrongPasswordThenUnlinksTheFirstDeviceAndEnablesFingerprint()
         {
             using var backend = new Backend();
-            using (var first = new Device(backend))
-                Steps.Register(backend, first, "991000060");
+            using var first = new Device(backend);
+            Steps.Register(backend, first, "991000060");
 
             using var device = new Device(backend);
             device.Do("allow");
@@ -244,6 +245,9 @@ namespace ZentaTo.Tests
             device.Do("ok");
             backend.WaitFor(@"\[CUSTOMER\] \+593991000060 now bound to device", from);
             Assert.Contains("MainMenuView", device.Do("finger ok"));
+            // The first device, unlinked, is sent to its login with the app's toast.
+            Steps.WaitForScreen(first, "toast: " + Texts.Of("SessionExpired"));
+            first.Dispose();
 
             // The fingerprint saved at that login signs in after a logout.
             Assert.Contains("btnFingerPrint", Logout(device));

@@ -55,16 +55,18 @@ namespace ZentaTo.Tests
             Assert.Contains("SplashView", device.Screen);
             device.Do("allow");
             device.Do("allow");
-            Assert.Contains("VerifyCustomerView", device.Do("allow"));
+            device.Do("allow");
+            Steps.WaitForScreen(device, "VerifyCustomerView");
             backend.WaitFor(@"GET /api/regions -> 200");
 
             device.Do("type edt_phone_number 991234568");
             Assert.Contains("Ecuador (593)", device.Do("tap edt_country"));
             device.Do("item recyclerView 1");
-            // A first launch has no country terms: the dialog links the general terms.
-            Assert.Contains(Texts.Of("AcceptTerms", "<br/>", "<br/>", "<a href='https://legal.example/terms/'>", "</a>"), device.Do("tap btn_verify_customer"));
-            device.Do("ok");
-            Steps.WaitForScreen(device, "ActivateCustomerView"); // after the server's answer, which a loaded machine delays
+            // J1: the terms to accept are the country's own, linked in the confirmation.
+            var terms = Steps.AcceptTerms(device);
+            Assert.Contains("    terms \"" + backend.Url + "terms/es/ec\"", terms);
+            Assert.Contains(Texts.Of("AcceptTerms", "<br/>", "<br/>", "<a href='" + backend.Url + "terms/es/ec'>", "</a>"), terms);
+            Steps.WaitForScreen(device, "ActivateCustomerView");
             Assert.NotEmpty(backend.Code(@"\[SMS\] to \+593991234568"));
         }
     }
