@@ -1460,13 +1460,14 @@ namespace ZentaTo.Customer.Droid {
       
       public const int activity_voucherhn = 2131558416;
       
+      public const int CardsListFragment = 2131558520;
+      
       public const int cell_country = 2131558417;
       
       public const int cell_medio_pago = 2131558418;
       
       public const int cell_p2p_send = 2131558419;
       
-      public const int CardsListFragment = 2131558520;
       public const int changePhoneNumberView = 2131558420;
       
       public const int custom_tab_view = 2131558421;
