@@ -96,13 +96,14 @@ namespace ZentaTo.Device
             return true;
         }
 
-        /// <summary>Each item of a list: the texts its views show.</summary>
+        /// <summary>Each item of a list (a radio group's too): the texts its views show, a check as [x] or [ ].</summary>
         public static IEnumerable<string> ListItems(View view)
         {
-            if (!(view is RecyclerView || view is AdapterView))
+            if (!(view is RecyclerView || view is AdapterView || view is RadioGroup))
                 return Enumerable.Empty<string>();
             return ((ViewGroup)view).Children.Select(item =>
-                string.Join(" | ", ViewLookup.All(item).OfType<TextView>().Where(t => t.IsShown && !string.IsNullOrEmpty(t.Text)).Select(t => t.Text)));
+                string.Join(" | ", ViewLookup.All(item).OfType<TextView>().Where(t => t.IsShown && (t is CompoundButton || !string.IsNullOrEmpty(t.Text)))
+                    .Select(t => t is CompoundButton check ? (check.Checked ? "[x] " : "[ ] ") + t.Text : t.Text)));
         }
 
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Android.Graphics.Bitmap, string> QrTexts = new System.Runtime.CompilerServices.ConditionalWeakTable<Android.Graphics.Bitmap, string>();

@@ -218,7 +218,9 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 20.00");
             device.Do("type fpsp_total_amount 20.00");
-            Assert.Contains("SelectDeferredBottomSheetFragment", device.Do("tap diferedPayment"));
+            var plans = device.Do("tap diferedPayment");
+            Assert.Contains("SelectDeferredBottomSheetFragment", plans);
+            Assert.Contains("[1] [ ] 3 meses sin intereses", plans);
             device.Do("item SelectMenuRadioGroup 1");
             Assert.Contains(Texts.Of("InsertZentaToPassword"), device.Do("tap fpsp_send_button"));
             device.Do("answer Clave1234");
