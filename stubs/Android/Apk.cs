@@ -145,59 +145,29 @@ namespace Android.Content.Res
             return text.ToString().Trim(' ');
         }
 
-        static readonly Regex Specifier = new Regex(@"%(?:(\d+)\$)?([-#+ 0,(]*)(\d+)?(?:\.(\d+))?([sSdfxXcbn%])");
+        static readonly Regex Specifier = new Regex(@"%(?:(\d+)\$)?(?:\.(\d+))?([sdfn%])");
 
-        // Java's String.format for the conversions string resources use (%s %d %f %x %c %b, %n, %%, with argument
-        // indexes, width and precision).
+        // Java's String.format for the conversions a string resource takes: %s, %d, %f (with a precision), %n and %%,
+        // each value by its argument index (%1$s) or in turn.
         public static string JavaFormat(string format, object[] args)
         {
             var next = 0;
             return Specifier.Replace(format, m =>
             {
-                var conversion = m.Groups[5].Value[0];
-                if (conversion == '%')
+                var conversion = m.Groups[3].Value[0];
+                if (conversion == '%' || conversion == 'n')
                 {
-                    return "%";
-                }
-                if (conversion == 'n')
-                {
-                    return "\n";
+                    return conversion == '%' ? "%" : "\n";
                 }
                 var index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
                 if (args == null || index < 0 || index >= args.Length)
                 {
                     throw new FormatException("Missing format argument for " + m.Value);
                 }
-                var arg = args[index];
-                var value = arg?.ToString() ?? "null";
-                var precision = m.Groups[4].Success ? int.Parse(m.Groups[4].Value) : -1;
-                switch (conversion)
-                {
-                    case 'd':
-                        value = long.Parse(value, CultureInfo.InvariantCulture).ToString(m.Groups[2].Value.Contains(',') ? "#,0" : "0", CultureInfo.InvariantCulture);
-                        break;
-                    case 'f':
-                        value = double.Parse(value, CultureInfo.InvariantCulture).ToString("F" + (precision < 0 ? 6 : precision), CultureInfo.InvariantCulture);
-                        break;
-                    case 'x':
-                    case 'X':
-                        value = long.Parse(value, CultureInfo.InvariantCulture).ToString(conversion == 'x' ? "x" : "X", CultureInfo.InvariantCulture);
-                        break;
-                    case 'b':
-                        value = arg == null ? "false" : value == "false" ? "false" : "true";
-                        break;
-                    case 'S':
-                        value = value.ToUpperInvariant();
-                        break;
-                    default:
-                        if (precision >= 0 && value.Length > precision)
-                        {
-                            value = value.Substring(0, precision);
-                        }
-                        break;
-                }
-                var width = m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0;
-                return m.Groups[2].Value.Contains('-') ? value.PadRight(width) : value.PadLeft(width, m.Groups[2].Value.Contains('0') && conversion != 's' ? '0' : ' ');
+                var value = args[index]?.ToString() ?? "null";
+                return conversion == 'd' ? long.Parse(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)
+                    : conversion == 'f' ? double.Parse(value, CultureInfo.InvariantCulture).ToString("F" + (m.Groups[2].Success ? m.Groups[2].Value : "6"), CultureInfo.InvariantCulture)
+                    : value;
             });
         }
     }

@@ -573,16 +573,18 @@ namespace Android.App
                     Application.GrantedPermissions.Add(permission);
                 }
             }
-            var results = request.Permissions.Select(p => Application.GrantedPermissions.Contains(p) ? Permission.Granted : Permission.Denied).ToArray();
+            var results = Results(request.Permissions);
             Looper.MainLooper.PostAndWait(() => request.Activity.OnRequestPermissionsResult(request.RequestCode, request.Permissions, results));
         }
+
+        static Permission[] Results(string[] permissions) => permissions.Select(p => Application.GrantedPermissions.Contains(p) ? Permission.Granted : Permission.Denied).ToArray();
 
         internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
             var request = new PermissionRequest(activity, permissions, requestCode);
             if (permissions.All(p => Application.GrantedPermissions.Contains(p) || !Application.IsDeclared(p)))
             {
-                Looper.MainLooper.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Application.GrantedPermissions.Contains(p) ? Permission.Granted : Permission.Denied).ToArray()));
+                Looper.MainLooper.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, Results(permissions)));
                 return;
             }
             lock (_permissionRequests)

@@ -983,35 +983,32 @@ namespace Android.Views
         // How the children are placed: one after the other (a LinearLayout's orientation), else over each other.
         internal virtual Android.Widget.Orientation? Stacking => null;
 
-        // The children measured within this layout's specs (their layout params' width and height), and this layout
-        // sized around them.
-        // Children with a weight (a LinearLayout's) share what the others leave along the stacking direction.
+        // The children measured within this layout's specs (their layout params' width and height), those with a
+        // weight (a LinearLayout's) sharing what the others leave along the stacking direction; this layout is sized
+        // around them.
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            int width = 0, height = 0;
             var shown = _children.Where(c => c.Visibility != ViewStates.Gone).ToList();
-            var weighted = shown.Where(c => Stacking != null && WeightOf(c) > 0).ToList();
-            void Add(View child)
-            {
-                width = Stacking == Android.Widget.Orientation.Horizontal ? width + child.MeasuredWidth : Math.Max(width, child.MeasuredWidth);
-                height = Stacking == Android.Widget.Orientation.Vertical ? height + child.MeasuredHeight : Math.Max(height, child.MeasuredHeight);
-            }
+            var weighted = shown.Where(c => WeightOf(c) > 0).ToList();
+            var vertical = Stacking == Android.Widget.Orientation.Vertical;
+            var horizontal = Stacking == Android.Widget.Orientation.Horizontal;
             foreach (var child in shown.Except(weighted))
             {
                 var lp = child.LayoutParameters;
                 child.Measure(GetChildMeasureSpec(widthMeasureSpec, PaddingLeft + PaddingRight, lp.Width), GetChildMeasureSpec(heightMeasureSpec, PaddingTop + PaddingBottom, lp.Height));
-                Add(child);
             }
-            var vertical = Stacking == Android.Widget.Orientation.Vertical;
-            var left = Math.Max(0, MeasureSpec.GetSize(vertical ? heightMeasureSpec : widthMeasureSpec) - (vertical ? height + PaddingTop + PaddingBottom : width + PaddingLeft + PaddingRight));
+            var left = Math.Max(0, vertical
+                ? MeasureSpec.GetSize(heightMeasureSpec) - PaddingTop - PaddingBottom - shown.Except(weighted).Sum(c => c.MeasuredHeight)
+                : MeasureSpec.GetSize(widthMeasureSpec) - PaddingLeft - PaddingRight - shown.Except(weighted).Sum(c => c.MeasuredWidth));
             var total = weighted.Sum(WeightOf);
             foreach (var child in weighted)
             {
                 var lp = child.LayoutParameters;
                 var share = MeasureSpec.MakeMeasureSpec((int)(left * WeightOf(child) / total), MeasureSpecMode.Exactly);
                 child.Measure(vertical ? GetChildMeasureSpec(widthMeasureSpec, PaddingLeft + PaddingRight, lp.Width) : share, vertical ? share : GetChildMeasureSpec(heightMeasureSpec, PaddingTop + PaddingBottom, lp.Height));
-                Add(child);
             }
+            var width = horizontal ? shown.Sum(c => c.MeasuredWidth) : shown.Select(c => c.MeasuredWidth).DefaultIfEmpty().Max();
+            var height = vertical ? shown.Sum(c => c.MeasuredHeight) : shown.Select(c => c.MeasuredHeight).DefaultIfEmpty().Max();
             SetMeasuredDimension(ResolveSize(width + PaddingLeft + PaddingRight, widthMeasureSpec), ResolveSize(height + PaddingTop + PaddingBottom, heightMeasureSpec));
         }
 
@@ -1299,18 +1296,15 @@ namespace Android.Views
                 return root;
             }
             var attrs = new XmlAttributeSet(xml);
-            var view = CreateView(xml, context, attrs);
-            var layoutParams = root?.GenerateLayoutParams(attrs);
-            if (root != null && !attachToRoot)
-            {
-                view.LayoutParameters = layoutParams;
-            }
-            InflateChildren(xml, view);
-            view.FinishInflate();
+            var view = InflateTree(xml, context, attrs);
             if (root != null && attachToRoot)
             {
-                root.AddView(view, layoutParams);
+                root.AddView(view, root.GenerateLayoutParams(attrs));
                 return root;
+            }
+            if (root != null)
+            {
+                view.LayoutParameters = root.GenerateLayoutParams(attrs);
             }
             return view;
         }
@@ -1339,11 +1333,7 @@ namespace Android.Views
                     continue;
                 }
                 var attrs = new XmlAttributeSet(child);
-                var view = CreateView(child, group.Context, attrs);
-                var layoutParams = group.GenerateLayoutParams(attrs);
-                InflateChildren(child, view);
-                view.FinishInflate();
-                group.AddView(view, layoutParams);
+                group.AddView(InflateTree(child, group.Context, attrs), group.GenerateLayoutParams(attrs));
             }
         }
 
@@ -1359,11 +1349,9 @@ namespace Android.Views
                 return;
             }
             var attrs = new XmlAttributeSet(xml);
-            var view = CreateView(xml, parent.Context, attrs);
+            var view = InflateTree(xml, parent.Context, attrs);
             var sized = includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "layout_width") != null && includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "layout_height") != null;
             var layoutParams = parent.GenerateLayoutParams(sized ? includeAttrs : attrs);
-            InflateChildren(xml, view);
-            view.FinishInflate();
             if (ResourceId(includeAttrs.GetAttributeValue(Apk.AndroidNamespace, "id")) is var id && id != 0)
             {
                 view.Id = id;
@@ -1373,6 +1361,15 @@ namespace Android.Views
                 view.Visibility = Visibility(visibility);
             }
             parent.AddView(view, layoutParams);
+        }
+
+        // The element's view with its children inflated.
+        View InflateTree(XElement xml, Context context, XmlAttributeSet attrs)
+        {
+            var view = CreateView(xml, context, attrs);
+            InflateChildren(xml, view);
+            view.FinishInflate();
+            return view;
         }
 
         View CreateView(XElement xml, Context context, XmlAttributeSet attrs)

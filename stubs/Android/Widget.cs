@@ -845,10 +845,10 @@ namespace Android.Widget
         {
         }
 
-        // What the view shows: the drawable set (a resource, a bitmap or another drawable).
         Drawable _drawable;
 
-        // The picture shown; a new one lays the window out again (its size follows the picture).
+        // What the view shows: the drawable set (a resource, a bitmap or another drawable); a new one lays the window
+        // out again (the view's size follows the picture).
         public virtual Drawable Drawable
         {
             get => _drawable;

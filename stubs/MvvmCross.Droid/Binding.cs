@@ -151,7 +151,7 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         }
 
         /// <summary>The layout id of a list's MvxItemTemplate attribute ("@layout/name"), 0 when it has none.</summary>
-        public static int ReadItemTemplateId(Context context, IAttributeSet attrs) =>
+        public static int ReadItemTemplateId(IAttributeSet attrs) =>
             attrs?.GetAttributeResourceValue(ResAuto, "MvxItemTemplate", 0) ?? 0;
     }
 
@@ -390,7 +390,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public MvxRadioGroup(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            ItemTemplateId = MvxBindingAttribute.ReadItemTemplateId(context, attrs);
+            ItemTemplateId = MvxBindingAttribute.ReadItemTemplateId(attrs);
         }
 
         public int ItemTemplateId { get; set; }

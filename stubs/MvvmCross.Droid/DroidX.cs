@@ -265,7 +265,7 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             SetLayoutManager(new MvxGuardedLinearLayoutManager(context));
             Adapter = new MvxRecyclerAdapter(new MvxAndroidBindingContext(context, new MvxSimpleLayoutInflaterHolder(LayoutInflater.From(context))));
-            var templateId = MvxBindingAttribute.ReadItemTemplateId(context, attrs);
+            var templateId = MvxBindingAttribute.ReadItemTemplateId(attrs);
             // MvxTemplateSelector: the selector class ("Type, Assembly") that picks each item's layout, the
             // item template being its default.
             if (attrs?.GetAttributeValue(MvxBindingAttribute.ResAuto, "MvxTemplateSelector") is string selector)

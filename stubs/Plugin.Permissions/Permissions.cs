@@ -122,9 +122,6 @@ namespace Plugin.Permissions
             Permission.Location or Permission.LocationAlways or Permission.LocationWhenInUse => new[] { "android.permission.ACCESS_FINE_LOCATION", "android.permission.ACCESS_COARSE_LOCATION" },
             Permission.Phone => new[] { "android.permission.READ_PHONE_STATE", "android.permission.CALL_PHONE" },
             Permission.Storage => new[] { "android.permission.READ_EXTERNAL_STORAGE", "android.permission.WRITE_EXTERNAL_STORAGE" },
-            Permission.Microphone => new[] { "android.permission.RECORD_AUDIO" },
-            Permission.Sms => new[] { "android.permission.RECEIVE_SMS", "android.permission.READ_SMS" },
-            Permission.Calendar => new[] { "android.permission.READ_CALENDAR", "android.permission.WRITE_CALENDAR" },
             _ => new string[0],
         };
 
