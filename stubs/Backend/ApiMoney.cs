@@ -873,7 +873,7 @@ namespace ZentaTo.Backend
                 Total = State.Money(tx.Total), TotalWithInterest = State.Money(tx.Total + interest), Customer = c.S.Customer(tx.PayerId)?.FullName,
                 Currency = currency.IsoCodeA, Symbol = currency.Symbol, CatRegionId = store.RegionId, Iso = c.S.Country(store.RegionId)?.Iso,
                 MerchantCode = store.MerchantCode, TerminalCode = "ZT" + store.Id.ToString("D6"), IvaPercentage = iva, CompanyCode = store.MerchantCode,
-                Taxes = new List<TaxResultVm> { new TaxResultVm { Name = "IVA", Value = iva + "%", Amount = State.Money(tx.Amount), Tax = State.Money(tx.Tax) } }
+                Taxes = new List<TaxResultVm> { new TaxResultVm { Name = "IVA", Value = iva + "%", Amount = State.Money(tx.Tax), Tax = State.Money(tx.Tax) } }
             };
         }
 

@@ -82,6 +82,10 @@ namespace ZentaTo.Device
         {
             // The app installed on the device: its assembly carries the manifest, resources and activities.
             System.Reflection.Assembly.Load("ZentaTo.Customer.Droid");
+            // A phone always has a language: where this machine gives none, the one of the app's texts.
+            if (System.Globalization.CultureInfo.CurrentCulture.Name.Length == 0)
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture =
+                    System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("es-EC");
             Directory.CreateDirectory(dataFolder);
             Application.DataRoot = dataFolder;
             Plugin.Settings.CrossSettings.FilePath = Path.Combine(dataFolder, "settings.json");
@@ -388,29 +392,36 @@ namespace ZentaTo.Device
         private static void RenderTree(StringBuilder text, View root, string indent)
         {
             var resources = Application.Context.Resources;
+            var rows = new HashSet<View>();
             foreach (var view in ViewLookup.All(root))
             {
-                if (view.Id <= 0 || !view.IsShown || view.Id == Android.Resource.Id.Content)
+                if (!view.IsShown || view.Id == Android.Resource.Id.Content)
                     continue;
-                string name;
+                string name = null;
                 try
                 {
-                    name = resources.GetResourceEntryName(view.Id);
+                    if (view.Id > 0)
+                        name = resources.GetResourceEntryName(view.Id);
                 }
                 catch (Android.Content.Res.Resources.NotFoundException)
                 {
-                    continue;
                 }
-                var line = new StringBuilder($"{indent}{name} <{view.GetType().Name}>");
+                var shows = new StringBuilder();
                 if (view is CompoundButton check)
-                    line.Append(check.Checked ? " [x]" : " [ ]");
+                    shows.Append(check.Checked ? " [x]" : " [ ]");
                 if (view is TextView textView)
                 {
                     if (!string.IsNullOrEmpty(textView.Text))
-                        line.Append($" \"{textView.Text}\"");
+                        shows.Append($" \"{textView.Text}\"");
                     else if (!string.IsNullOrEmpty(textView.Hint))
-                        line.Append($" hint \"{textView.Hint}\"");
+                        shows.Append($" hint \"{textView.Hint}\"");
                 }
+                if (view is Google.Android.Material.TextField.TextInputLayout field && !string.IsNullOrEmpty(field.Hint))
+                    shows.Append($" hint \"{field.Hint}\"");
+                // A view without an id is printed when it shows a text, unless its list row prints it.
+                if (name == null && (shows.Length == 0 || rows.Contains(view)))
+                    continue;
+                var line = new StringBuilder($"{indent}{name ?? "-"} <{view.GetType().Name}>").Append(shows);
                 if (view is Android.Webkit.WebView page && page.Url != null)
                     line.Append(" " + page.Url);
                 if (view is ImageView image)
@@ -418,8 +429,11 @@ namespace ZentaTo.Device
                 if (!view.Enabled)
                     line.Append(" (disabled)");
                 text.AppendLine(line.ToString());
-                foreach (var item in DeviceHooks.ListItems(view).Select((t, i) => (t, i)))
-                    text.AppendLine($"{indent}  [{item.i}] {item.t}");
+                var items = DeviceHooks.ListItems(view).ToList();
+                for (var i = 0; i < items.Count; i++)
+                    text.AppendLine($"{indent}  [{i}] {items[i]}");
+                if (items.Count > 0)
+                    rows.UnionWith(ViewLookup.All(view));
             }
         }
     }

@@ -309,7 +309,7 @@ namespace ZentaTo.Tests
                 var terms = device.Do("tap btnTerm");
                 Assert.Contains("TermsView", terms);
                 var url = System.Text.RegularExpressions.Regex.Match(terms, @"webView <WebView> (\S+)").Groups[1].Value;
-                Assert.StartsWith(backend.Url + "terms/", url);
+                Assert.Equal(backend.Url + "terms/es/ec", url);
                 Assert.Contains("Términos", backend.Http.GetStringAsync(url).Result);
                 Assert.Contains("MyAccountView", device.Do("back"));
 

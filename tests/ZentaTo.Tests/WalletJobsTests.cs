@@ -11,8 +11,8 @@ namespace ZentaTo.Tests
         private static string Post(Backend backend, string path, string json) =>
             backend.Http.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
 
-        private static string Charge(Backend backend, string phone, int storeId, string amount, string reference) =>
-            Post(backend, "_admin/charges", $"{{\"Phone\":\"{phone}\",\"StoreId\":{storeId},\"Amount\":{amount},\"Tax\":0,\"Currency\":1,\"Type\":1,\"Reference\":\"{reference}\"}}");
+        private static string Charge(Backend backend, string phone, int storeId, string amount, string reference, string tax = "0") =>
+            Post(backend, "_admin/charges", $"{{\"Phone\":\"{phone}\",\"StoreId\":{storeId},\"Amount\":{amount},\"Tax\":{tax},\"Currency\":1,\"Type\":1,\"Reference\":\"{reference}\"}}");
 
         /// <summary>J14 from the main menu: the store's QR scanned, USD where the store takes more currencies, 2.00 with the Visa card;
         /// back on the main menu from the summary.</summary>
@@ -34,6 +34,16 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(device, "=== TransactionSummaryView");
             device.Do("back");
             Steps.WaitForScreen(device, "=== MainMenuView", 10);
+        }
+
+        /// <summary>Pays the store's charge that the payment screen shows, with the password; back from its summary.</summary>
+        private static void PayShownCharge(Backend backend, Device device, string id)
+        {
+            device.Do("tap fpsp_send_button");
+            device.Do("answer Clave1234");
+            backend.WaitFor(@"\[TX\] " + id + " approved");
+            Steps.WaitForScreen(device, "=== TransactionSummaryView");
+            device.Do("back");
         }
 
         /// <summary>A new customer with the Visa card, on the wallets tab of "my account".</summary>
@@ -218,7 +228,8 @@ namespace ZentaTo.Tests
             Assert.DoesNotContain("[1]", screen);
         }
 
-        // J23: each store payment in the history opens the receipt of its store's country (EC, NI, SV, PA, HN).
+        // J23: each store payment in the history opens the receipt of its store's country (EC, NI, SV, PA, HN); the
+        // Ecuador receipt's tax line shows the tax of the store's charge.
         [Fact]
         public void EachRegionOpensItsOwnVoucher()
         {
@@ -226,17 +237,23 @@ namespace ZentaTo.Tests
             using var device = new Device(backend);
             Steps.Register(backend, device, "995000022");
             Steps.AddActiveCard(device);
-            PayStore(backend, device, "593995000022", 1, "Café del Centro");
+            var id = System.Text.RegularExpressions.Regex.Match(Charge(backend, "593995000022", 1, "9.40", "Mesa 1", "1.13"), "\"Id\":(\\d+)").Groups[1].Value;
+            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
+            PayShownCharge(backend, device, id);
+            Steps.WaitForScreen(device, "=== MainMenuView", 10);
             PayStore(backend, device, "593995000022", 4, "Farmacia Managua", true);
             PayStore(backend, device, "593995000022", 5, "Súper Selectos Escalón");
             PayStore(backend, device, "593995000022", 6, "Restaurante Casco Viejo");
             PayStore(backend, device, "593995000022", 7, "Pulpería La Esquina", true);
             device.Do("tap navigation_transactions");
-            Steps.WaitForScreen(device, "[4] USD 2.00 | USD");
+            Steps.WaitForScreen(device, "[4] USD 10.53 | USD");
             var expected = new[] { "VoucherHnView", "VoucherPaView", "VoucherSaView", "VoucherNiView", "VoucherEcView" };
             for (var i = 0; i < expected.Length; i++)
             {
-                Assert.Contains("=== " + expected[i], device.Do("item recycler_view " + i));
+                var voucher = device.Do("item recycler_view " + i);
+                Assert.Contains("=== " + expected[i], voucher);
+                if (i == 4)
+                    Assert.Contains("tv_rate <TextView> \"$ 1.13\"", voucher);
                 Assert.Contains("=== TransactionLisView", device.Do("back"));
             }
         }
@@ -291,11 +308,7 @@ namespace ZentaTo.Tests
             Assert.Contains("[notification 0] Restaurante Casco Viejo: " + Texts.Of("TransactionRequest", "Restaurante Casco Viejo", "$ 4.50 (USD)"), screen);
             Assert.Contains("=== MainMenuView", device.Do("notification 0"));
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Restaurante Casco Viejo\"");
-            device.Do("tap fpsp_send_button");
-            device.Do("answer Clave1234");
-            backend.WaitFor(@"\[TX\] " + id + " approved");
-            Steps.WaitForScreen(device, "=== TransactionSummaryView");
-            device.Do("back");
+            PayShownCharge(backend, device, id);
             screen = device.Do($"push NotificationType=2 TransactionId={id} Name=Restaurante_Casco_Viejo Amount=450 TransactionType=1 StatusId=3 Currency=USD Symbol=$");
             Assert.Contains("[notification 0] Restaurante Casco Viejo: " + Texts.Of("TransactionWithUserApproved", "Restaurante Casco Viejo"), screen);
             screen = device.Do("notification 0");

@@ -109,6 +109,9 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
             set.Bind(imgSelectCurrency).For(v => v.Visibility).To(vm => vm.VisibilityCurrency).WithConversion("Visibility");
             set.Bind(txtCurrency).To(vm => vm.Currency);
             set.Bind(btnContinue).To(vm => vm.ChargeCommand);
+            set.Bind(_edtAmount).For(v => v.Hint).To(vm => vm.AmountString);
+            set.Bind(edtReference).For(v => v.Hint).To(vm => vm.AddNoteString);
+            set.Bind(btnContinue).For(v => v.Text).To(vm => vm.GenerateString);
             set.Apply();
 		}
 
