@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using System.Threading.Tasks;
 using ZentaTo.Resources.CatCustomerV3;
 using ZentaTo.Resources;
 using Common = ZentaTo.Resources.Common;
@@ -253,7 +254,14 @@ namespace ZentaTo.Customer.Core.Business
                 Mvx.IoCProvider.Resolve<ICrashServices>().CustomLogging("Última url llamada: " + requestUrl);
                 // Blocks on the async send; a timeout after _timeout seconds ends up in the
                 // OperationCanceledException handler.
-                var response = httpClient.SendAsync(request).GetAwaiter().GetResult();
+                Task<HttpResponseMessage> sendTask;
+                // The default headers are copied into the request when the send starts, so the
+                // start is taken under the same lock as the header updates.
+                lock (block)
+                {
+                    sendTask = httpClient.SendAsync(request);
+                }
+                var response = sendTask.GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     responseString = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -308,6 +316,7 @@ namespace ZentaTo.Customer.Core.Business
                 var device = (int)deviceInfo.CurrentPlatform();
                 var clientModel = deviceInfo.DeviceModel();
                 var os = deviceInfo.DeviceOs();
+                Task<HttpResponseMessage> postTask;
                 // Clears the shared auth client's defaults and sets them again for each call,
                 // because the device headers and position can differ between calls.
                 lock (block)
@@ -321,24 +330,25 @@ namespace ZentaTo.Customer.Core.Business
                     // values do not throw.
                     HttpClientAuth.DefaultRequestHeaders.TryAddWithoutValidation("X-Notification-Token", firebaseToken);
                     HttpClientAuth.DefaultRequestHeaders.TryAddWithoutValidation(CLIENTPOSITION, coordinates);
+
+                    string lang = CultureInfo.CurrentUICulture?.Parent?.ToString();
+                    HttpClientAuth.DefaultRequestHeaders.AcceptLanguage.Clear();
+                    HttpClientAuth.DefaultRequestHeaders.AcceptLanguage.Add(
+                        new StringWithQualityHeaderValue(string.IsNullOrEmpty(lang) ? "es" : lang)
+                    );
+
+                    var values = new List<KeyValuePair<string, string>>
+                    {
+                        new KeyValuePair<string, string>(clientField, username),
+                        new KeyValuePair<string, string>(passwordField, password),
+                        new KeyValuePair<string, string>("type", type.ToString()),
+                        new KeyValuePair<string, string>("grant_type", grantType),
+                        new KeyValuePair<string, string>("token", customerToken)
+                    };
+                    var encodedContent = new FormUrlEncodedContent(values);
+                    postTask = HttpClientAuth.PostAsync("token", encodedContent);
                 }
-
-                string lang = CultureInfo.CurrentUICulture?.Parent?.ToString();
-                HttpClientAuth.DefaultRequestHeaders.AcceptLanguage.Clear();
-                HttpClientAuth.DefaultRequestHeaders.AcceptLanguage.Add(
-                    new StringWithQualityHeaderValue(string.IsNullOrEmpty(lang) ? "es" : lang)
-                );
-
-                var values = new List<KeyValuePair<string, string>>
-                {
-                    new KeyValuePair<string, string>(clientField, username),
-                    new KeyValuePair<string, string>(passwordField, password),
-                    new KeyValuePair<string, string>("type", type.ToString()),
-                    new KeyValuePair<string, string>("grant_type", grantType),
-                    new KeyValuePair<string, string>("token", customerToken)
-                };
-                var encodedContent = new FormUrlEncodedContent(values);
-                var response = HttpClientAuth.PostAsync("token", encodedContent).GetAwaiter().GetResult();
+                var response = postTask.GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode)
                 {
                     responseString = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
