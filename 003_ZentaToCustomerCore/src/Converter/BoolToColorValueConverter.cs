@@ -13,7 +13,7 @@ namespace ZentaTo.Customer.Core.Converter
         protected override Color Convert(object value, object parameter, CultureInfo culture)
         {
             if ((bool)value)
-                return Color.FromArgb(255, 151, 33, 100);
+                return Color.FromArgb(100, 151, 33, 255);
             else
                 return Color.FromArgb(255, 151, 33, 255);
         }
