@@ -46,14 +46,14 @@ namespace ZentaTo.Customer.Core.Converter
            : MvxValueConverter
         {
             /// <summary>
-            /// Unlike the card converter, a null value is not replaced here before ToString is
-            /// called.
+            /// As in the card converter, a null value is treated as an empty string before
+            /// ToString is called.
             /// </summary>
             public override object Convert(object value, Type targetType, object parameter,
                 CultureInfo culture)
             {
                 // Clean up all non-digits
-                var oValto = Regex.Replace(value.ToString(), "\\D", "");
+                var oValto = Regex.Replace((value ?? "").ToString(), "\\D", "");
 
                 // Check 3, 7 or 10 digit formatting
                 if (oValto.Length <= 3)
