@@ -44,7 +44,7 @@ namespace ZentaTo.Customer.Core.Helpers
 		/// This is the same hue as ActiveColor with alpha lowered to 100, so it renders
 		/// semi-transparent.
 		/// </summary>
-		public static Color LockedColor = Color.FromArgb(255, 151, 33, 100);
+		public static Color LockedColor = Color.FromArgb(100, 151, 33, 255);
 		/// <summary>
 		/// UrlForImage treats any image containing this value as having no image.
 		/// </summary>
