@@ -200,7 +200,7 @@ namespace ZentaTo.Customer.Core.Helpers
 			// Only strings with three '/'-separated parts are parsed. Anything else returns the
 			// current time.
 			if (dateString.Split('/').Length == 3)
-				return DateTime.ParseExact(dateString, format, null);
+				return DateTime.ParseExact(dateString, format, CultureInfo.InvariantCulture);
 
 			return DateTime.Now;
 		}
