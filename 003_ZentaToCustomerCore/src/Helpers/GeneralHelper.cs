@@ -518,9 +518,12 @@ namespace ZentaTo.Customer.Core.Helpers
 
             amount = amount.Replace(',', '.');
 
+            if (amount.IndexOf('.') < 0)
+                amount += ".00";
+
             // Splits at the first '.', and the decimal part keeps the dot. Example: "USD 12,50"
-            // gives ("12", ".50"). An amount with no separator, such as "12", makes IndexOf return
-            // -1 and Substring throws.
+            // gives ("12", ".50"). An amount with no separator, such as "12", gets ".00" appended
+            // first.
             return new Tuple<string, string>(amount.Substring(0, amount.IndexOf('.')), amount.Substring(amount.IndexOf('.')));
         }
 
@@ -841,9 +844,9 @@ namespace ZentaTo.Customer.Core.Helpers
                         // A card counts as expired only when its month start is in the past and
                         // its month differs from the current month. So a card is still valid
                         // during its own expiry month, for example "03/2024" in March 2024. A
-                        // month from the same calendar month of a previous year is never flagged,
-                        // because only the Month is compared.
-                        if (DateTime.Compare(d, now) < 0 && d.Month != now.Month)
+                        // month from the same calendar month of a previous year is flagged,
+                        // because the Year is compared too.
+                        if (DateTime.Compare(d, now) < 0 && (d.Month != now.Month || d.Year != now.Year))
                             expired = true;
                         else
                             expired = false;
