@@ -1,6 +1,7 @@
 // Stand-in for the Firebase Realtime Database REST protocol (not available here): GET {path}.json with orderBy /
-// limitToFirst / limitToLast, PUT / PATCH / POST / DELETE writes, and Accept: text/event-stream streams that send
-// "put" / "patch" events (data {"path", "data"}) and keep-alive events, as the app's database client expects.
+// equalTo (on keys) / limitToFirst / limitToLast, PUT / PATCH / POST / DELETE writes, and Accept: text/event-stream
+// streams that send "put" / "patch" events (data {"path", "data"}) and keep-alive events, as the app's database client
+// expects.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,7 +92,7 @@ namespace ZentaTo.Backend
             }
         }
 
-        /// <summary>orderBy ("$key", "$value" or a child name, JSON-quoted) with limitToFirst / limitToLast.</summary>
+        /// <summary>orderBy ("$key", "$value" or a child name, JSON-quoted) with equalTo (on keys) and limitToFirst / limitToLast.</summary>
         private static JToken Query(JToken value, IQueryCollection query)
         {
             if (!(value is JObject obj) || (!query.ContainsKey("orderBy") && !query.ContainsKey("limitToFirst") && !query.ContainsKey("limitToLast")))
@@ -101,6 +102,8 @@ namespace ZentaTo.Backend
                 ? obj.Properties().OrderBy(p => p.Name, KeyComparer.Instance)
                 : obj.Properties().OrderBy(p => orderBy == "$value" ? p.Value : (p.Value as JObject)?.SelectToken(orderBy.Replace('/', '.')), ValueComparer.Instance).ThenBy(p => p.Name, KeyComparer.Instance);
             var list = children.ToList();
+            if (orderBy == "$key" && query.ContainsKey("equalTo"))
+                list = list.Where(p => p.Name == JToken.Parse(query["equalTo"].ToString()).ToString()).ToList();
             if (int.TryParse(query["limitToFirst"], out var first))
                 list = list.Take(first).ToList();
             if (int.TryParse(query["limitToLast"], out var last))

@@ -1,5 +1,5 @@
 // Replacement for FirebaseDatabase.net (Firebase.Database, not served for net10.0): a Realtime Database client over its
-// REST protocol. Reads are GET {url}{path}.json?auth=..&orderBy=..&limitToFirst/limitToLast=..; AsObservable streams
+// REST protocol. Reads are GET {url}{path}.json?auth=..&orderBy=..&equalTo=..&limitToFirst/limitToLast=..; AsObservable streams
 // the same URL with Accept: text/event-stream, applies put/patch events to a local copy of the tree and emits one
 // event per changed child, reconnecting after a dropped connection until the subscription is disposed.
 using System;
@@ -276,6 +276,7 @@ namespace Firebase.Database.Query
         public FirebaseQuery OrderBy(string propertyName) => With("orderBy", JsonConvert.ToString(propertyName));
         public FirebaseQuery LimitToFirst(int count) => With("limitToFirst", count.ToString());
         public FirebaseQuery LimitToLast(int count) => With("limitToLast", count.ToString());
+        public FirebaseQuery EqualTo(string value) => With("equalTo", JsonConvert.ToString(value));
 
         private FirebaseQuery With(string name, string value) =>
             new FirebaseQuery(Client, Path, _parameters.Append(new KeyValuePair<string, string>(name, value)).ToArray());

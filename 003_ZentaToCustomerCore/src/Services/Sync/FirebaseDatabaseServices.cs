@@ -155,11 +155,12 @@ namespace ZentaTo.Customer.Core.Services.Sync
                 var config = _firebase
                     .Child($"config/c{countryCode}/")
                     .OrderByKey()
+                    .EqualTo(CustomerEnums.AppGroup.Supplier.ToString().ToLower())
                     .LimitToFirst(1)
                     .OnceAsync<ConfigClient>().GetAwaiter().GetResult();
 
-                // Only the first child by key order is checked. Settings change only when that
-                // child is the lowercased Supplier group.
+                // Only the child whose key matches the Supplier group is read. Settings change only
+                // when that child is the lowercased Supplier group.
                 if (config.IsNotNullOrEmpty())
                 {
                     var conf = config.FirstOrDefault();
