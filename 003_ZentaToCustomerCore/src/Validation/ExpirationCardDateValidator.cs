@@ -17,10 +17,14 @@ namespace ZentaTo.Customer.Core.Validation
 
         protected override bool IsValid(PropertyValidatorContext context)
         {
-            // Expects "MM/YYYY". Any other format, or a null value, throws here instead of failing
+            // Expects "MM/YYYY". Any other format, or a null value, fails
             // validation.
-            string[] arrayDate = ((string)context.PropertyValue).Split("/".ToCharArray());
-            DateTime date = new DateTime(Convert.ToInt32(arrayDate[1]), Convert.ToInt32(arrayDate[0]), 1);
+            string[] arrayDate = ((string)context.PropertyValue ?? string.Empty).Split("/".ToCharArray());
+            int month, year;
+            if (arrayDate.Length != 2 || !int.TryParse(arrayDate[0], out month) || !int.TryParse(arrayDate[1], out year)
+                || month < 1 || month > 12 || year < 1 || year > 9999)
+                return false;
+            DateTime date = new DateTime(year, month, 1);
 
             // A card expiring in the current month still counts as valid; an earlier month this
             // year does not.
