@@ -167,8 +167,8 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
 
             if (parameter.Cvv.IsNotNullOrEmpty())
             {
-                // The CVV goes through the expiry-date formatter.
-                Cvv = parameter.Cvv.FormatExpirationdate();
+                // The CVV is kept as given.
+                Cvv = parameter.Cvv;
             }
         }
 
@@ -233,11 +233,10 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
             if (!string.IsNullOrEmpty(expirationDate))
             {
                 // The month comes from the first two characters and the year from after '/'. A
-                // failed parse gives 0, so an invalid month keeps today's date. A valid month with
-                // a year of 0 would throw in the DateTime constructor.
+                // failed parse gives 0, so an invalid month or year keeps today's date.
                 int.TryParse(expirationDate.Substring(0, 2), out var month);
                 int.TryParse(expirationDate.Substring(expirationDate.IndexOf('/') + 1), out var year);
-                if (month > 0 && month <= 12)
+                if (month > 0 && month <= 12 && year > 0)
                 {
                     defaultSelectedDate = new DateTime(year, month, 1);
                 }
