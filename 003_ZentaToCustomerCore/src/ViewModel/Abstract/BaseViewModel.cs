@@ -636,7 +636,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
                 // Prepare must run before Initialize so that the parameter is in place when
                 // initialization starts.
                 Prepare(parameterValue);
-                await base.Initialize();
+                await Initialize();
             }
         }
 
