@@ -1435,7 +1435,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract.MainMenu
                             {
                                 _database.Execute(realm =>
                                 {
-                                    var c = realm.All<CurrencyDbRealm>().Where(x => x.Name == scannedResult.Currency).First();
+                                    var c = realm.All<CurrencyDbRealm>().Where(x => x.Name == scannedResult.Currency).FirstOrDefault();
                                     if (c != null)
                                         currencyId = c.Id;
                                 });
