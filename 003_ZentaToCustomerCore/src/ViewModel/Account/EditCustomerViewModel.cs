@@ -324,9 +324,11 @@ namespace ZentaTo.Customer.Core.ViewModel.Account
                 {
                     CityParents = CatalogData.GetParents(initialdData.City.Value);
 
-                    // A city id whose parents cannot be fetched stops loading here, so no
-                    // provinces are loaded and the province and city lists stay empty.
-                    if (CityParents == null) return;
+                    // A city id whose parents cannot be fetched as a full chain is treated as no
+                    // saved city, so provinces are loaded from the configured country.
+                    if (CityParents == null || CityParents.HasErrors || CityParents.Result == null ||
+                        CityParents.Result.Count < 3)
+                        CityParents = null;
                 }
 
                 if (CityParents != null)
