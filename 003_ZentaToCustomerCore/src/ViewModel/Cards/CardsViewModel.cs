@@ -277,6 +277,9 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
                 // Gift cards without an expiration date always sort first. The others sort by date
                 // ascending, so the soonest expiry comes first.
                 var comparer = Comparer<CardDb>.Create((x, y) => {
+                    if (x.ExpirationDate.IsNullOrEmpty() && y.ExpirationDate.IsNullOrEmpty())
+                        return 0;
+
                     if (x.ExpirationDate.IsNullOrEmpty())
                         return -1;
 
@@ -543,7 +546,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
             if (IsBusy == false && Total > Elements.Count)
             {
                 IsRefreshing = true;
-                await LoadGiftCards(_next * 10);
+                await LoadGiftCards(_next * 20);
                 IsRefreshing = false;
             }
         }
@@ -587,7 +590,8 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
                 // Every card from this call is marked opaque, so tapping it shows the blocked
                 // notice and deleting it is refused.
                 List<CardModel> list = LoadData(result.Result.Cards, true);
-                Elements.AddRange(list);
+                if (list != null)
+                    Elements.AddRange(list);
 
                 _loading = false;
             });
