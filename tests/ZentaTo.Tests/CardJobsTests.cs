@@ -192,7 +192,9 @@ namespace ZentaTo.Tests
             device.Do("tap etExpirationDateEdit");
             device.Do("date 2030-08-01");
             device.Do("tap swButtonPayDefault");
-            Assert.Contains("[0] MI MASTERCARD | 520000XXXXXX0007", device.Do("tap btnSave"));
+            // A new expiry asks for the password again, and the stored security code is sent with it.
+            device.Do("tap btnSave");
+            Assert.Contains("[0] MI MASTERCARD | 520000XXXXXX0007", device.Do("answer Clave1234"));
             screen = device.Do("item recyclerview 0");
             Assert.Contains("edtCardHolder <EditText> \"Ana M Perez\"", screen);
             Assert.Contains("etExpirationDateEdit <EditText> \"08/2030\"", screen);

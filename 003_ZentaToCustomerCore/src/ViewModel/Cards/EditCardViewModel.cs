@@ -37,6 +37,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
         private string _image;
         private string _status;
         private string _cardCvv;
+        private string _originalExpirationDate;
 
         private bool _isDefault;
         private bool _enabledEdit;
@@ -139,6 +140,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
                     IsExpired = GeneralHelper.IsCardExpired(ExpirationDate);
                     _configId = card.ConfigId;
                     _cardCvv = card.Cvv;
+                    _originalExpirationDate = ExpirationDate;
                 }
             }
         }
@@ -164,9 +166,9 @@ namespace ZentaTo.Customer.Core.ViewModel.Cards
             var password = string.Empty;
 
             Tuple<bool, string> auth = null;
-            // This copy of the expiry is taken before the request, so only the CVV check in the
-            // condition below can trigger authentication.
-            var expirationDateWithZero = ExpirationDate;
+            // This is the expiry as loaded, so a new CVV or a changed expiry in the condition
+            // below triggers authentication.
+            var expirationDateWithZero = _originalExpirationDate ?? ExpirationDate;
             if (!string.IsNullOrEmpty(Cvv) || ExpirationDate != expirationDateWithZero)
             {
                 var authentication = await AuthenticationHelper.RequestAuthenticationAsync(GetType());
