@@ -30,13 +30,13 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
         }
 
         /// <summary>
-        /// Leaving the screen closes it with a null result, and the call blocks until the close
-        /// completes.
+        /// Leaving the screen closes it with a null result; the close is started without waiting
+        /// for it to complete.
         /// </summary>
         public override void ViewDisappearing()
         {
             base.ViewDisappearing();
-            CloseResultAsync(null).GetAwaiter().GetResult();
+            _ = CloseResultAsync(null);
         }
     }
 }
