@@ -29,12 +29,12 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
 
         /// <summary>
         /// Closing with null on every disappearance means leaving the screen returns nothing.
-        /// Blocking on the task waits until the close completes.
+        /// The close is started without blocking the UI thread.
         /// </summary>
         public override void ViewDisappearing()
         {
             base.ViewDisappearing();
-            CloseResultAsync(null).GetAwaiter().GetResult();
+            _ = CloseResultAsync(null);
         }
     }
 }
