@@ -105,9 +105,8 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                     }
                     else if(auth!=null)
                         await UserDialogs.AlertAsync(auth.Errors.First());
-                // Any other failure, including a null result, retries with no limit or delay until
-                // the server answers without errors.
-                return await VerifyToken(token);
+                // Any other failure, including a null result, fails the check.
+                return false;
             }
 
             return auth.Result;
