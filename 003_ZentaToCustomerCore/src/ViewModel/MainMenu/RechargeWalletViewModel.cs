@@ -128,10 +128,9 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
         private async Task AcceptTransactionAction()
         {
             // The card is re-read from the local database by the selected card's id rather than
-            // trusting the in-memory model, so status and type checks use the stored values; this
-            // dereferences _selectedCard, so a card must have been chosen by Prepare or a
-            // CardChangeMessenger first.
-            var card = _database.Execute(realm => realm.Find<CardDbRealm>(Convert.ToInt64(_selectedCard.Id)).ToCardDb());
+            // trusting the in-memory model, so status and type checks use the stored values; with
+            // no card chosen by Prepare or a CardChangeMessenger, card stays null.
+            var card = _selectedCard == null ? null : _database.Execute(realm => realm.Find<CardDbRealm>(Convert.ToInt64(_selectedCard.Id)).ToCardDb());
             if (!CanPayWithCard(card)) return;
             // The amount is sanitized for the current currency before parsing, so formatting
             // characters typed by the user do not reach the decimal conversion.
