@@ -270,6 +270,11 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 _tokenDeferred = Messenger.Subscribe<DeferredMessenger>(async x => await OnNavigateDeferred(x));
             }
 
+            if (_tokenCard == null)
+            {
+                _tokenCard = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<CardChangeMessenger>(OnCardChange);
+            }
+
             if (_purchase != null && _purchase.Type != (int)PurchaseType.PurchaseAuto)
             {
                 if (Currencies.IsNullOrEmpty())
@@ -372,8 +377,12 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
 
                             await LoadExchange(CurrentCurrency(), wallet.CurrencyName);
                         }
-                        // _exchange stays at its last value, 1 by default, when the currencies
-                        // match or the rate fails to load.
+                        else
+                        {
+                            _exchange = 1m;
+                        }
+                        // _exchange is 1 when the currencies match, and stays at its last value
+                        // when the rate fails to load.
                         sum *= _exchange;
 
                         decimal walletAmount = wallet.GetBalance();
@@ -544,7 +553,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                         if (_purchase?.Type == (int)PurchaseType.PurchaseAuto && !currencies.Contains(SelectedCurrencyItem?.Name))
                         {
                             decimal sumOfAll = justWallet ? Amount.ToDecimal() + TaxStore.ToDecimal() + TipStore.ToDecimal() : AmountDec + Tip + Tax;
-                            string amount = !justWallet ? (sumOfAll * _exchange).ToString().FormatForDecimal() : _pendingPay.FormatForDecimal();
+                            string amount = !_lockWallets ? (sumOfAll * _exchange).ToString().FormatForDecimal() : _pendingPay.FormatForDecimal();
                             var text = GeneralHelper.TextForAmountTransfer(Utilities,
                                 $"{SelectedCurrencyItem?.Name} {sumOfAll.ToString().FormatForDecimal()}", $"{Settings.IsoCode} {amount}", $"1 {SelectedCurrencyItem?.Name}", _exchange.ToString(), Settings.IsoCode);
                             if (!await UserDialogs.ConfirmHtmlAsync(text, Utilities.GetStringResource(Resources.Common.Strings.Information), OkText, CancelText))
@@ -1011,12 +1020,12 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 // keep a bare number.
                 Amount = isWallet && _purchase?.Type == (int)PurchaseType.PurchasePhoneCharge
                     ? $"{CurrentCurrency()} {(subtraction / _exchange).ToString().FormatForDecimal()}"
-                    : (subtraction / _exchange).ToString().FormatForDecimal();
+                    : (isWallet ? subtraction / _exchange : subtraction).ToString().FormatForDecimal();
             }
             else
             {
                 Amount = "0.00";
-                cardAmount = Math.Abs(subtraction);
+                cardAmount = isWallet ? Math.Abs(subtraction) / _exchange : Math.Abs(subtraction);
                 // After the amount is covered, cardAmount holds the balance left over, which is
                 // then applied to tax.
                 subtraction = Tax - cardAmount;
@@ -1091,7 +1100,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 multiple.Cards.Add(new PaymentCardVm
                 {
                     CardId = id,
-                    Cvv = Convert.FromBase64String(cvv),
+                    Cvv = Convert.FromBase64String(string.IsNullOrEmpty(cvv) ? string.Empty : cvv),
                     Type = type
                 });
             }
