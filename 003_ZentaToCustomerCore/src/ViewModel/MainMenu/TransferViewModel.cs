@@ -456,8 +456,8 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
 
                 var currency = SelectedCurrencyItem?.Name;
 
-                if (currency != wallet.CurrencyName)
-                    await ExchangeRate(currency, wallet.CurrencyName);
+                if (currency != wallet.CurrencyName && !await ExchangeRate(currency, wallet.CurrencyName))
+                    return;
 
                 // This is the amount expressed in the wallet's currency; it is the value compared
                 // against the balance.
