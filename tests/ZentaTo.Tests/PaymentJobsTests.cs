@@ -209,12 +209,8 @@ namespace ZentaTo.Tests
             Assert.Contains("StoresMembersListView", device.Do("tap btn_autopay"));
             device.Do("allow");
             device.Do("type edtSearch Caf");
-            var found = device.Do("enter edtSearch");
-            if (found.Contains("=== StoresMembersListView")) // a single result may open by itself (StoresMembersListViewModel)
-            {
-                Assert.Contains("[0] Café del Centro", found);
-                device.Do("item recycler 0");
-            }
+            // The only store found opens by itself.
+            device.Do("enter edtSearch");
             Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
             device.Do("type fpsp_total_amount 20.00");
             device.Do("type fpsp_total_amount 20.00");

@@ -376,16 +376,15 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
             if (loadingTask != null)
             {
                 var finished = false;
-                // ContinueWith returns the async lambda's Task without unwrapping it, so this
-                // await finishes once the lambda first yields, and the finished flag may still be
-                // false when it is read below.
+                // ContinueWith returns the async lambda's Task, which is unwrapped so this await
+                // finishes only after the lambda has set the finished flag read below.
                 await loadingTask.ContinueWith(async t =>
                 {
                     await RaisePropertyChanged(() => HaveDataVisibility);
                     IsRefreshing = false;
                     await RaisePropertyChanged(() => EmptyVisibility);
                     finished = t.Result;
-                });
+                }).Unwrap();
                 // For store search a failed or rejected load stops here. For card holder search a
                 // failed load still falls through to the single-result check on whatever Elements
                 // holds.
@@ -505,13 +504,14 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
             if (!this.ValidateAndGetRegionCode(search, _selectedCountryItem.Prefix, _selectedCountryItem.Iso).Valid)
                 return false;
             ServiceResult<CustomersP2PResultVm> result = null;
-            // Only one member is requested, and the first customer is read without checking that
-            // any were returned.
+            // Only one member is requested, and the first customer is read when any were returned.
             await ExecuteCommand(() => { result = ClientData.ListMembers(search, offset, 1); });
             if (!ValidResult(result, offset))
                 return false;
             var res = result.Result;
             Total = res.Total;
+            if (res.Customers == null || !res.Customers.Any())
+                return false;
             var cus = res.Customers[0];
             var person = new PersonSearchModel(false)
             {
@@ -823,11 +823,19 @@ namespace ZentaTo.Customer.Core.ViewModel.Stores
             foreach (var history in list)
             {
                 // Only entries whose number is all digits are shown, because they are parsed as
-                // "+" followed by the digits. This keeps Parse from throwing on stored text.
+                // "+" followed by the digits. An entry whose number does not parse is skipped.
                 if (history.PhoneNumber.All(c => char.IsDigit(c)))
                 {
-                    var phoneNumber = _phoneNumberUtil.Parse("+" + history.PhoneNumber, "");
-                    var format = _phoneNumberUtil.Format(phoneNumber, PhoneNumberFormat.INTERNATIONAL);
+                    string format;
+                    try
+                    {
+                        var phoneNumber = _phoneNumberUtil.Parse("+" + history.PhoneNumber, "");
+                        format = _phoneNumberUtil.Format(phoneNumber, PhoneNumberFormat.INTERNATIONAL);
+                    }
+                    catch (NumberParseException)
+                    {
+                        continue;
+                    }
                     var customer = new PersonSearchModel(true)
                     {
                         IdMember = history.CustomerId,
