@@ -347,8 +347,8 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
 
         protected override async Task NavigateAction(PurchaseSummaryModel selected)
         {
-            // A pending item navigates away first, and then still falls through to the type switch
-            // below.
+            // A pending item navigates away first. On iOS it then still falls through to the type
+            // switch below; elsewhere this view is closed and nothing more is done.
             if (selected.StatusId == (int)TransactionStatus.Pending)
             {
                 if (Mvx.IoCProvider.Resolve<IDeviceServices>().CurrentPlatform() == DeviceTypeEnum.iOS)
@@ -359,6 +359,7 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
                 {
                     await NavigationService.Navigate<MainMenuViewModel>();
                     await NavigationService.Close(this);
+                    return;
                 }
             }
 
