@@ -114,8 +114,8 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
 
         /// <summary>
         /// Looks up the currency by CurrencyId in the local Realm database to get its name and
-        /// symbol. If the currency is not stored, Find returns null, and reading Curr.Name then
-        /// throws.
+        /// symbol. If the currency is not stored, Find returns null, and the default symbol is
+        /// kept.
         /// </summary>
         protected override void RealPrepare(TransferLinkModel parameter)
         {
@@ -125,8 +125,11 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
             {
                 var Curr = realm.Find<CurrencyDbRealm>(parameter.CurrencyId);
 
-                Currency = Curr.Name;
-                _symbol = Curr.Symbol;
+                if (Curr != null)
+                {
+                    Currency = Curr.Name;
+                    _symbol = Curr.Symbol;
+                }
             });
 
             Link = parameter.Link;
