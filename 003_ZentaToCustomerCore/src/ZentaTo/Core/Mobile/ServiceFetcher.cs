@@ -58,7 +58,7 @@ namespace ZentaTo.Core.Mobile {
                     // This runs only when the body was parsed. A body that can't be parsed is
                     // logged as a non-fatal crash instead.
                     SendFirebaseEvent(ex.Message);
-                } catch (JsonReaderException exr) {
+                } catch (JsonException exr) {
                     _crashServices.SetKey("Error", null);
                     _crashServices.SetKey("Error", "Respuesta en formato incorrecto");
                     _crashServices.LogNoFatalException(exr, "Data " + ex.Message);
@@ -84,7 +84,7 @@ namespace ZentaTo.Core.Mobile {
                         }
                     }
                     SendFirebaseEvent(ex.Message);
-                } catch (JsonReaderException exr) {
+                } catch (JsonException exr) {
                     _crashServices.SetKey("Error", null);
                     _crashServices.SetKey("Error", "Respuesta en formato incorrecto");
                     _crashServices.LogNoFatalException(exr, "Data " + ex.Message);
