@@ -13,8 +13,8 @@ using System;
 namespace ZentaTo.Customer.Droid.Adapters
 {
     /// <summary>
-    /// Rows for payment cards. GetView fills the convertView it receives and never inflates one, so
-    /// convertView must not be null.
+    /// Rows for payment cards. GetView fills the convertView it receives, and inflates a row when
+    /// convertView is null.
     /// </summary>
     public class CardsDataAdapter : ArrayAdapter<CardModel>
     {
@@ -26,6 +26,11 @@ namespace ZentaTo.Customer.Droid.Adapters
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             var item = GetItem(position);
+
+            if (convertView == null)
+            {
+                convertView = LayoutInflater.From(Context).Inflate(Resource.Layout.layout_row_item, parent, false);
+            }
 
             var logo = convertView.FindViewById<ImageView>(Resource.Id.IvFile);
             var txtId = convertView.FindViewById<TextView>(Resource.Id.TxtCardId);
