@@ -19,12 +19,17 @@ namespace ZentaTo.Customer.Droid.Adapters
         }
 
         /// <summary>
-        /// Like CardsDataAdapter, this fills the convertView it receives without inflating, so
-        /// convertView must not be null. Id, name and amount are set on every row.
+        /// Like CardsDataAdapter, this fills the convertView it receives, and inflates the row
+        /// layout when convertView is null. Id, name and amount are set on every row.
         /// </summary>
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             var item = GetItem(position);
+
+            if (convertView == null)
+            {
+                convertView = LayoutInflater.From(Context).Inflate(Resource.Layout.layout_row_wallet, parent, false);
+            }
 
             var logo = convertView.FindViewById<ImageView>(Resource.Id.IvFile);
             var txtId = convertView.FindViewById<TextView>(Resource.Id.TxtWalletId);
