@@ -178,6 +178,10 @@ namespace ZentaTo.Customer.Droid.CustomControls
 
             public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
             {
+                if (request != null && !request.IsForMainFrame)
+                {
+                    return;
+                }
                 _authorizationListener?.AuthorizationWebPageLoadingError((int)error.ErrorCode, error.Description);
             }
 
