@@ -8,9 +8,9 @@ namespace ZentaTo.Customer.Droid.Helper
         public static int ConvertDpToPixel(this int dp)
         {
             var metrics = Application.Context.Resources.DisplayMetrics;
-            // Scales by physical horizontal dpi over 160. For example, at 320 xdpi, 10 dp gives 20
+            // Scales by the logical density (density dpi over 160). For example, at 320 dpi, 10 dp gives 20
             // px.
-            int px = (int)Math.Round(dp * (metrics.Xdpi / (int)Android.Util.DisplayMetricsDensity.Default));
+            int px = (int)Math.Round(dp * metrics.Density);
             return px;
         }
     }
