@@ -26,7 +26,7 @@ namespace ZentaTo.Customer.Droid.Helper
             if (value != null)
             {
                 var text = value.ToString();
-                var editText = (EditText)target;
+                var editText = (TextView)target;
                 var regx = new Regex(@"((http|https):\/\/)?[-a-zA-Z0-9@:%._\+~#=]{2,256}\.[a-z]{2,6}\b([-a-zA-Z0-9@:%_\+.~#?&//=]*)");
                 var matches = regx.Matches(text);
 
