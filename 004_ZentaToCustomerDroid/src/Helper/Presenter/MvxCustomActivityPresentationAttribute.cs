@@ -39,10 +39,10 @@ namespace ZentaTo.Customer.Droid.Helper.Presenter
         {
             var context = Mvx.IoCProvider.Resolve<IMvxAndroidGlobals>().ApplicationContext;
             EnterAnimation = !string.IsNullOrEmpty(enterAnimation)
-                ? context.Resources.GetIdentifier(enterAnimation, "animation", context.PackageName)
+                ? context.Resources.GetIdentifier(enterAnimation, "anim", context.PackageName)
                 : int.MinValue;
             ExitAnimation = !string.IsNullOrEmpty(exitAnimation)
-                ? context.Resources.GetIdentifier(exitAnimation, "animation", context.PackageName)
+                ? context.Resources.GetIdentifier(exitAnimation, "anim", context.PackageName)
                 : int.MinValue;
         }
     }
