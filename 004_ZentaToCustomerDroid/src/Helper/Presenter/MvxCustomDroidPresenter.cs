@@ -332,10 +332,10 @@ namespace ZentaTo.Customer.Droid.Helper.Presenter
             if (view.ViewModel != viewModel)
                 return Task.FromResult(false);
 
-            // If the view came from the plugin fallback, CurrentActivity may be null, and
-            // IsActivityAlive decides whether anything is finished.
-            if (CurrentActivity.IsActivityAlive())
-                CurrentActivity.Finish();
+            // The activity that holds the view is finished, whether it came from the tracked
+            // current activity or the plugin fallback.
+            if (view is Activity activity && activity.IsActivityAlive())
+                activity.Finish();
 
             return Task.FromResult(true);
         }
