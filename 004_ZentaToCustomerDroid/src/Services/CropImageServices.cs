@@ -38,7 +38,7 @@ namespace ZentaTo.Customer.Droid.Services
 			var ntcs = new TaskCompletionSource<byte[]>(requestId);
 
 			if (Interlocked.CompareExchange(ref _completionSource, ntcs, null) != null)
-				return null;
+				return Task.FromResult<byte[]>(null);
 
 			var currentAct = CrossCurrentActivity.Current;
 			var activity = currentAct.Activity;
