@@ -236,7 +236,7 @@ namespace ZentaTo.Customer.Droid.Services
                 // The activity is fetched again because the request completes asynchronously and
                 // the foreground activity may have changed.
                 var currentActivity = CrossCurrentActivity.Current?.Activity;
-                if (currentActivity != null)
+                if (currentActivity != null && p0.IsSuccessful)
                 {
                     var result = p0.GetResult(Java.Lang.Class.FromType(typeof(ReviewInfo)));
 
