@@ -85,6 +85,7 @@ namespace ZentaTo.Customer.Droid.Services
             
             if (currentActivity == null)
             {
+                Interlocked.CompareExchange(ref _completionSource, null, tcs);
                 return Task.FromResult<ScanCardModel>(null);
             }
 
