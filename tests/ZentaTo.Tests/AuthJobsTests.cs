@@ -305,6 +305,7 @@ namespace ZentaTo.Tests
                 var account = device.Do("tap navigation_myaccount");
                 Assert.Contains("textViewPhoneNumber <TextView> \"(+593) 991000080\"", account);
                 Assert.Contains("\"Ana Pérez\"", account);
+                Assert.Contains("txtVersionFooter <TextView> \"Version ", account);
 
                 var terms = device.Do("tap btnTerm");
                 Assert.Contains("TermsView", terms);

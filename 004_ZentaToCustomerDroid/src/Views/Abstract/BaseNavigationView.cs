@@ -27,7 +27,6 @@ namespace ZentaTo.Customer.Droid.Views.Abstract
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            SetContentView(ContentViewId);
             navigationView = FindViewById<BottomNavigationView>(Resource.Id.navigation);
             // The people-search menu is used only when both SearchPeople and Wallet are on.
             navigationView.InflateMenu(Settings.SearchPeople && Settings.Wallet ? Resource.Menu.bottom_navigation_menu_with_people_search : Resource.Menu.bottom_navigation_menu_without_people_search);
