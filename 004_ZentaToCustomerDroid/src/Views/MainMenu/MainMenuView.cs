@@ -419,10 +419,9 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
 					return;
 				}
 
-				// GetChildAt indexes the pager's attached children, not adapter positions. Only
-				// the pages near the current one are attached, so this view may not be the current
-				// wallet, and it may be null.
-				var ac = _viewPager.GetChildAt(_viewPager.CurrentItem);
+				// Each page is tagged with its adapter position, so the current wallet page is
+				// found by tag. It may be null if that page is not attached.
+				var ac = _viewPager.FindViewWithTag(_viewPager.CurrentItem);
 				if (ac == null)
 				{
 					return;
@@ -735,10 +734,10 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
 			}
 
 			// pos must be smaller than the number of dots now in the strip, or GetChildAt returns
-			// null. That holds when the strip was built for the same list as the positions being
-			// reported.
+			// null and no dot is highlighted. That holds when the strip was built for the same list
+			// as the positions being reported.
 			var yo = (TextView)_dotLayout.GetChildAt(pos);
-			yo.SetTextColor(ContextCompat.GetColorStateList(this, Resource.Color.baseColorTxt));
+			yo?.SetTextColor(ContextCompat.GetColorStateList(this, Resource.Color.baseColorTxt));
 		}
 
 		protected override void OnDestroy()
@@ -749,6 +748,11 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
 				// still be null here if no wallets ever arrived.
 				_token?.Dispose();
 				_tokenAnullEnabled?.Dispose();
+
+				if (_interaction != null)
+				{
+					_interaction.Requested -= OnInteractionRequested;
+				}
 
 				_viewPager.PageSelected -= PageSelected;
 				_viewPager = null;
@@ -836,6 +840,7 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
 				txtCenter.Text = amount.Item2;
 
 				viewItem.Click += V_Click;
+				viewItem.Tag = position;
 
 				var viewPager = container.JavaCast<ViewPager>();
 				viewPager.AddView(viewItem);
