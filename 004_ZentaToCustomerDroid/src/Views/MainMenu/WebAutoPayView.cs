@@ -92,6 +92,8 @@ namespace ZentaTo.Customer.Droid.Views.MainMenu
                     errorDescription = GetString(Resource.String.authProcessError);
                     break;
             }
+
+            RunOnUiThread(() => Toast.MakeText(this, errorDescription, ToastLength.Long).Show());
         }
     }
 }
