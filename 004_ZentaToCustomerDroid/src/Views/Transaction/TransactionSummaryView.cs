@@ -122,9 +122,9 @@ namespace ZentaTo.Customer.Droid.Views.Transaction
             new Dictionary<bool, InputTypes>
             {
                 {true, InputTypes.ClassNumber | InputTypes.NumberFlagSigned },
-                {false, InputTypes.TextVariationEmailAddress }
+                {false, InputTypes.ClassText | InputTypes.TextVariationEmailAddress }
             }
-            , InputTypes.TextVariationEmailAddress);
+            , InputTypes.ClassText | InputTypes.TextVariationEmailAddress);
 
             set.Bind(textViewKeyType).For(v => v.Visibility).To(vm => vm.CodePrefixVisibility).WithConversion("Visibility");
             set.Bind(editTextKey).To(vm => vm.Prefix);
