@@ -229,7 +229,7 @@ namespace ZentaTo.Tests
         }
 
         // J23: each store payment in the history opens the receipt of its store's country (EC, NI, SV, PA, HN); the
-        // Ecuador receipt's tax line shows the tax of the store's charge.
+        // Panama receipt captions its subtotal, and the Ecuador receipt's tax line shows the tax of the store's charge.
         [Fact]
         public void EachRegionOpensItsOwnVoucher()
         {
@@ -252,6 +252,8 @@ namespace ZentaTo.Tests
             {
                 var voucher = device.Do("item recycler_view " + i);
                 Assert.Contains("=== " + expected[i], voucher);
+                if (i == 1)
+                    Assert.Contains("voucher_pa_subtotal_text <TextView> \"" + Texts.Of("Subtotal") + "\"", voucher);
                 if (i == 4)
                     Assert.Contains("tv_rate <TextView> \"$ 1.13\"", voucher);
                 Assert.Contains("=== TransactionLisView", device.Do("back"));

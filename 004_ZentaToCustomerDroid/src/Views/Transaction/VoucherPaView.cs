@@ -105,8 +105,8 @@ namespace ZentaTo.Customer.Droid.Views.Transaction
             set.Bind(copeText1).To(vm => vm.CopyText);
             set.Bind(tax).To(vm => vm.Tax);
             set.Bind(taxText).To(vm => vm.TaxText);
-            set.Bind(subtotal).To(vm => vm.SubtotalText);
-            set.Bind(subtotalText).To(vm => vm.Subtotal);
+            set.Bind(subtotal).To(vm => vm.Subtotal);
+            set.Bind(subtotalText).To(vm => vm.SubtotalText);
             set.Bind(copyText2).To(vm => vm.CopyText);
             set.Bind(reference0).To(x => x.ReferenceText);
             set.Bind(annulmentText).To(vm => vm.AnnulmentText);
