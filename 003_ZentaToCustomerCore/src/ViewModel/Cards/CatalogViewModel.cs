@@ -25,13 +25,13 @@ namespace ZentaTo.Customer.Core.ViewModel.Abstract
         }
 
         /// <summary>
-        /// Every disappearance closes this screen with a null result, blocking until that close
-        /// finishes.
+        /// Every disappearance closes this screen with a null result; the close is started without
+        /// waiting for it to complete.
         /// </summary>
         public override void ViewDisappearing()
         {
             base.ViewDisappearing();
-            CloseResultAsync(null).GetAwaiter().GetResult();
+            _ = CloseResultAsync(null);
         }
     }
 }

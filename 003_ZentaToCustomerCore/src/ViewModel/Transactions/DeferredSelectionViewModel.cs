@@ -130,9 +130,9 @@ namespace ZentaTo.Customer.Core.ViewModel.Transactions
         public override void ViewDisappearing()
         {
             base.ViewDisappearing();
-            // Blocks until the close finishes, passing null. If a result was already returned,
+            // Starts the close with null without waiting for it. If a result was already returned,
             // this second close depends on how the base class handles it.
-            CloseResultAsync(null).GetAwaiter().GetResult();
+            _ = CloseResultAsync(null);
         }
     }
 }
