@@ -180,7 +180,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                     Amount = _amountDec,
                     CardId = _selectedCard.Id,
                     CurrencyId = SelectedCurrencyItem.Id,
-                    Cvv = Convert.FromBase64String(card.Cvv),
+                    Cvv = Convert.FromBase64String(card.Cvv ?? string.Empty),
                     Lat = Settings.MobileLatitude,
                     Lng = Settings.MobileLongitude,
                     Password = auth.Item1 ? auth.Item2 : Mvx.IoCProvider.Resolve<ICryptoServices>().GetDigest(auth.Item2)

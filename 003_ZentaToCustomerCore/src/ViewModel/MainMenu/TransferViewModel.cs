@@ -596,13 +596,13 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
             if (_lockWallets)
             {
                 transaction.CardId = _selectedCardId;
-                transaction.Cvv = Convert.FromBase64String(card?.Cvv);
+                transaction.Cvv = Convert.FromBase64String(card?.Cvv ?? string.Empty);
                 transaction.DebitedWalletId = wallet.Id;
             }
             else if (!IsWallet)
             {
                 transaction.CardId = _selectedCardId;
-                transaction.Cvv = Convert.FromBase64String(card?.Cvv);
+                transaction.Cvv = Convert.FromBase64String(card?.Cvv ?? string.Empty);
             }
             else
                 transaction.DebitedWalletId = wallet.Id;
