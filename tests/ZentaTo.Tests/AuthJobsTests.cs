@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ZentaTo.Tests
 {
-    /// <summary>Issue 6: phone verification (J1, J2), registration (J3), sign-in (J4), forgotten password (J5), account and logout (J27).</summary>
+    /// <summary>Phone verification, registration, sign-in, forgotten password, account and logout.</summary>
     public class AuthJobsTests
     {
         // A first launch up to the start of registration, Ecuador chosen.
@@ -20,7 +20,7 @@ namespace ZentaTo.Tests
             device.Do("item recyclerView 1");
         }
 
-        // J1 up to the code screen; returns the code the server sent by SMS.
+        // Phone verification up to the code screen; returns the code the server sent by SMS.
         private static string ReachCodeScreen(Backend backend, Device device, string phone)
         {
             OpenRegistration(device, phone);
@@ -182,7 +182,7 @@ namespace ZentaTo.Tests
             using (var device = new Device(backend, data))
                 Assert.Contains("RegisterCustomerView", device.Do("type txtCode " + ReachCodeScreen(backend, device, "991000050")));
 
-            // J1: the server answers "verified" (status 2) and the form opens without a new code.
+            // Phone verification: the server answers "verified" (status 2) and the form opens without a new code.
             using (var device = new Device(backend, data))
             {
                 Assert.Contains("VerifyCustomerView", device.Screen);
@@ -196,7 +196,7 @@ namespace ZentaTo.Tests
                 Assert.Throws<TimeoutException>(() => backend.WaitFor(@"\[SMS\] to \+593991000050", from, 1));
             }
 
-            // J4: login answers 2076 and the app takes the typed password into the form (no e-mail asked).
+            // Sign-in: login answers 2076 and the app takes the typed password into the form (no e-mail asked).
             using (var device = new Device(backend, data))
             {
                 OpenLogin(device);

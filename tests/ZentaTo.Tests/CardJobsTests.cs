@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ZentaTo.Tests
 {
-    /// <summary>J9–J13: adding cards (3-D Secure), completing missing data or CVV, activation, edit/denied/delete, card and gift-card lists.</summary>
+    /// <summary>Adding cards (3-D Secure), completing missing data or CVV, activation, edit/denied/delete, card and gift-card lists.</summary>
     public class CardJobsTests
     {
         /// <summary>From the main menu: My account → add card, then the form, saved with the password.</summary>

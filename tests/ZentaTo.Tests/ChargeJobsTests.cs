@@ -7,7 +7,7 @@ using Xunit;
 namespace ZentaTo.Tests
 {
     /// <summary>Store charges and annulment requests waiting for the customer, a payment split over several cards, and the
-    /// home screen's cards after a payment (issue 9: J15, J8), from the device.</summary>
+    /// home screen's cards after a payment, from the device.</summary>
     public class ChargeJobsTests
     {
         /// <summary>What the store side does: a charge (type 1) or an annulment request (type 6, of an approved payment)
@@ -21,7 +21,7 @@ namespace ZentaTo.Tests
         private static void WithdrawCharge(Backend backend, string id) =>
             Assert.True(backend.Http.PostAsync("_admin/charges/" + id + "/cancel", null).Result.IsSuccessStatusCode);
 
-        // J15: the store withdraws its charge while it is open on the phone. Declining it shows the server's message
+        // The store withdraws its charge while it is open on the phone. Declining it shows the server's message
         // and closes the payment; paying the next withdrawn one ends on the summary of the canceled charge.
         [Fact]
         public void ChargeSettledBeforeTheAnswerShowsTheServersMessage()
@@ -47,7 +47,7 @@ namespace ZentaTo.Tests
             Assert.Contains("textViewNumberTransactionText <TextView> \"" + id + "\"", screen);
         }
 
-        // J15: a payment's annulment request is declined (the payment stands); of two more requests for it, the first is
+        // A payment's annulment request is declined (the payment stands); of two more requests for it, the first is
         // accepted (the payment is reversed) and the second then meets the server's "already annulled" (2063).
         [Fact]
         public void AnnulmentRequestsAreDeclinedAndAccepted()
@@ -84,7 +84,7 @@ namespace ZentaTo.Tests
             Assert.DoesNotContain("SendPayFragment", device.Do("ok"));
         }
 
-        // J15: a charge larger than the gift card on top: the card pays what it holds, the Visa the rest, and the payment
+        // A charge larger than the gift card on top: the card pays what it holds, the Visa the rest, and the payment
         // ends on the split's own summary, one row per card; back home the gift card item shows its empty balance.
         [Fact]
         public void ChargeSplitOverTwoCardsEndsOnItsOwnSummary()
@@ -116,7 +116,7 @@ namespace ZentaTo.Tests
             Assert.Contains("TxtCardPan <TextView> \"USD 0.00\"", screen);
         }
 
-        // J8: the store charge waiting for the seeded customer opens right after registering and is paid with the card on
+        // The store charge waiting for the seeded customer opens right after registering and is paid with the card on
         // top; back home the new balance shows on that card's item and no other. The home screen switches to the wallets
         // and back to the cards.
         [Fact]

@@ -151,7 +151,7 @@ namespace ZentaTo.Tests
     /// <summary>Steps a person takes on the device that many jobs start from.</summary>
     public static class Steps
     {
-        /// <summary>J1–J3 on a first launch: Ecuador phone 593 + <paramref name="phone"/>, code by SMS, the form, no fingerprint;
+        /// <summary>Registration on a first launch: Ecuador phone 593 + <paramref name="phone"/>, code by SMS, the form, no fingerprint;
         /// the app opens "add card" over the main menu, and back leaves it on the main menu.</summary>
         public static void Register(Backend backend, Device device, string phone, string password = "Clave1234")
         {
@@ -159,7 +159,7 @@ namespace ZentaTo.Tests
             Assert.Contains("MainMenuView", device.Do("back"));
         }
 
-        /// <summary>J1–J3 up to the fingerprint offer, declined; returns the screen that follows the registration.</summary>
+        /// <summary>Registration up to the fingerprint offer, declined; returns the screen that follows the registration.</summary>
         public static string FillRegistration(Backend backend, Device device, string phone, string password = "Clave1234")
         {
             Answer(device, "? permission", "allow");
@@ -189,7 +189,7 @@ namespace ZentaTo.Tests
             return Answer(device, "--- Confirm", "cancel");
         }
 
-        /// <summary>J1: "verify" and the terms accepted; returns the confirmation. The app reads the chosen country's terms
+        /// <summary>Phone verification: "verify" and the terms accepted; returns the confirmation. The app reads the chosen country's terms
         /// in the background and takes no answer until it has them (busy, its spinner gone with the country picker): a
         /// confirmation without the terms link is declined and asked for again.</summary>
         public static string AcceptTerms(Device device)

@@ -3,10 +3,10 @@ using Xunit;
 
 namespace ZentaTo.Tests
 {
-    /// <summary>Home screen, paying a store, store charges and payment requests (issue 9), from the device.</summary>
+    /// <summary>Home screen, paying a store, store charges and payment requests, from the device.</summary>
     public class PaymentJobsTests
     {
-        /// <summary>J1–J3 for a customer with a payment waiting (the seeded 593 991234567's store charge, or a link at launch):
+        /// <summary>Registration for a customer with a payment waiting (the seeded 593 991234567's store charge, or a link at launch):
         /// the add-card screen may or may not come before the payment opens; it is left with back if it shows.</summary>
         private static void RegisterUntilPayment(Backend backend, Device device, string phone)
         {
@@ -19,7 +19,7 @@ namespace ZentaTo.Tests
                 device.Do("back");
         }
 
-        // J8 + J15: the store charge waiting on the server opens by itself on the home screen and is paid with
+        // The store charge waiting on the server opens by itself on the home screen and is paid with
         // the card on top (the prepaid card); the summary shows the server's approval.
         [Fact]
         public void WaitingStoreChargeOpensByItselfAndIsAccepted()
@@ -37,7 +37,7 @@ namespace ZentaTo.Tests
             Assert.Contains("\"Transacción aprobada\"", screen);
             Assert.Contains("textViewNumberTransactionText <TextView> \"100001\"", screen);
 
-            // J15 annulment: the store asks twice to annul that payment; the first request is accepted and the
+            // Annulment: the store asks twice to annul that payment; the first request is accepted and the
             // payment reversed; answering the second, already settled on the server, shows the server's message.
             // The card used (the one on top) shows the balance the server left on it.
             var home = device.Do("back");
@@ -60,7 +60,7 @@ namespace ZentaTo.Tests
             Assert.Contains("La transacción ya fue anulada o no puede anularse", device.Do("answer Clave1234"));
         }
 
-        // J15: declining the waiting charge cancels it on the server and closes the payment screen. A new charge of
+        // Declining the waiting charge cancels it on the server and closes the payment screen. A new charge of
         // 60.00 is larger than the prepaid card on top: the rest is paid with the Visa, and the payment split over
         // the two cards ends on its own summary screen.
         [Fact]
@@ -98,7 +98,7 @@ namespace ZentaTo.Tests
             Assert.Matches(@"\[0\] USD \d+\.00 \| \S+ \| \d+\n\s+\[1\] USD \d+\.00 \| 411111XX\.\.\. \| \d+", screen);
         }
 
-        // J14: the store's QR scanned on the device opens the payment; an amount below the minimum is refused by the
+        // The store's QR scanned on the device opens the payment; an amount below the minimum is refused by the
         // validator; 5.00 with the Visa card is processed by the server and the polled status ends on the summary.
         [Fact]
         public void StoreFoundByItsQrIsPaid()
@@ -107,7 +107,7 @@ namespace ZentaTo.Tests
             using var device = new Device(backend);
             Steps.Register(backend, device, "994000011");
             Steps.AddActiveCard(device);
-            var home = device.Do("tap swCards"); // J8: the home screen switches between the cards and the wallets
+            var home = device.Do("tap swCards"); // the home screen switches between the cards and the wallets
             Assert.Contains("swCards <SwitchCompat> [x]", home);
             Assert.Contains("txtCapacityDigit <TextView> \"USD\"", home);
             Assert.Contains("swCards <SwitchCompat> [ ]", device.Do("tap swCards"));
@@ -128,7 +128,7 @@ namespace ZentaTo.Tests
             Assert.Contains("\"CAFÉ DEL CENTRO\"", screen);
         }
 
-        // J8: a payment link given at launch opens the store payment with the link's amount once the customer is in.
+        // A payment link given at launch opens the store payment with the link's amount once the customer is in.
         [Fact]
         public void PaymentLinkGivenAtLaunchOpensItsPayment()
         {
@@ -143,7 +143,7 @@ namespace ZentaTo.Tests
             Assert.Contains("12.50", screen);
         }
 
-        // J22 + J17: A requests 3.00 "Cena": the server gives a payment link, shared in a text through the share sheet; B scans
+        // A requests 3.00 "Cena": the server gives a payment link, shared in a text through the share sheet; B scans
         // that link (a person, no store), pays it by card, and A's wallet grows on the server.
         [Fact]
         public void PaymentRequestLinkIsSharedAndPaidByAnotherCustomer()
@@ -183,7 +183,7 @@ namespace ZentaTo.Tests
             var state = backend.Http.GetStringAsync("_admin/state").Result;
             Assert.Matches("\"CustomerId\":1,\"Currency\":\"USD\",\"Balance\":300", state);
 
-            // J17 again, by phone: the recent-transfers list shows A; A's number found by search opens the transfer,
+            // A transfer again, by phone: the recent-transfers list shows A; A's number found by search opens the transfer,
             // where an amount below the currency's minimum is refused by the validator.
             b.Do("back");
             Steps.WaitForScreen(b, "=== MainMenuView");
@@ -198,7 +198,7 @@ namespace ZentaTo.Tests
             Assert.Contains(Texts.Of("MinimumAmountLimit", "USD 1.00"), b.Do("tap btnAccept"));
         }
 
-        // J14 by search: the store found by name is paid with a deferred plan of the Visa card.
+        // By search: the store found by name is paid with a deferred plan of the Visa card.
         [Fact]
         public void StoreFoundBySearchIsPaidWithADeferredPlan()
         {
@@ -225,7 +225,7 @@ namespace ZentaTo.Tests
             Assert.Contains("textViewPaymentDeferredText <TextView> \"3 meses sin intereses\"", screen);
         }
 
-        // J16 (+ J8): B scans A's personal QR and sends 2.00 by P2P; the request opens by itself on A's home
+        // B scans A's personal QR and sends 2.00 by P2P; the request opens by itself on A's home
         // screen and A accepts it to a card.
         [Fact]
         public void P2pSentByQrIsAcceptedByTheReceiver()
@@ -268,7 +268,7 @@ namespace ZentaTo.Tests
             backend.WaitFor(@"\[P2P\] " + id + @" canceled by \+593994000016");
         }
 
-        // J14 by the store's web shop: the store found by search shows its ServiceUrl page; a page token the server
+        // By the store's web shop: the store found by search shows its ServiceUrl page; a page token the server
         // does not know closes it, so does an error the page reports (shown); with the page's own token the chosen
         // product sets the amount, paid by Visa.
         [Fact]
@@ -308,7 +308,7 @@ namespace ZentaTo.Tests
             Assert.Contains("\"TIENDA ONLINE ZENTATO\"", Steps.WaitForScreen(device, "TransactionSummaryView"));
         }
 
-        // J14 from the wallet: with the wallet empty, choosing it on the pay screen is refused by the app; recharged
+        // From the wallet: with the wallet empty, choosing it on the pay screen is refused by the app; recharged
         // with 30.00 from the Visa card (the search comes back on the home screen), it pays 12.50 and shows 17.50, as
         // on the server.
         [Fact]

@@ -62,7 +62,7 @@ namespace ZentaTo.Tests
             device.Do("type edt_phone_number 991234568");
             Assert.Contains("Ecuador (593)", device.Do("tap edt_country"));
             device.Do("item recyclerView 1");
-            // J1: the terms to accept are the country's own, linked in the confirmation.
+            // The terms to accept are the country's own, linked in the confirmation.
             var terms = Steps.AcceptTerms(device);
             Assert.Contains("    terms \"" + backend.Url + "terms/es/ec\"", terms);
             Assert.Contains(Texts.Of("AcceptTerms", "<br/>", "<br/>", "<a href='" + backend.Url + "terms/es/ec'>", "</a>"), terms);

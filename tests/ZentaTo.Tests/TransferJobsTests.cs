@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ZentaTo.Tests
 {
-    /// <summary>P2P money and wallet transfers between two customers on the same backend (issue 9, J16 and J17), from the device.</summary>
+    /// <summary>P2P money and wallet transfers between two customers on the same backend, from the device.</summary>
     public class TransferJobsTests
     {
         /// <summary>From the main menu: "send to a person", the number typed in the search box and Enter; the transfer screen opens.</summary>
@@ -19,7 +19,7 @@ namespace ZentaTo.Tests
 
         private static string State(Backend backend) => backend.Http.GetStringAsync("_admin/state").Result;
 
-        // J17: B finds A by phone and sends 4.00 "Almuerzo" from the Visa; A's wallet grows on the server, and on A's home
+        // B finds A by phone and sends 4.00 "Almuerzo" from the Visa; A's wallet grows on the server, and on A's home
         // screen when the server's push arrives. A sends 1.50 of that wallet money back to B, found by phone too; A's recent
         // transfers then list B, and the item opens a new transfer.
         [Fact]
@@ -69,7 +69,7 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(a, "TransferFragment");
         }
 
-        // J17 by contact: the contacts button asks for the permission and lists the phone's contacts; the number of the
+        // By contact: the contacts button asks for the permission and lists the phone's contacts; the number of the
         // one chosen (E.164, as Android keeps it) is searched on the server and opens the transfer to it. By QR: once the
         // server's configuration turns P2P off, a person's scanned QR opens the wallet transfer instead of P2P.
         [Fact]
@@ -99,7 +99,7 @@ namespace ZentaTo.Tests
             Assert.Contains("txtSenderIdentification <TextView> \"+593 99 600 0097\"", Steps.WaitForScreen(device, "TransferFragment"));
         }
 
-        // J17 error paths: the customer's own number is refused with the server's message; an unregistered number is
+        // Transfer error paths: the customer's own number is refused with the server's message; an unregistered number is
         // asked to confirm; with an empty wallet and no card the transfer is refused on the device; with a card the
         // money goes out and the server holds it until the number registers.
         [Fact]
@@ -139,7 +139,7 @@ namespace ZentaTo.Tests
             Assert.Contains("\"Transacción aprobada\"", Steps.WaitForScreen(device, "TransactionSummaryView"));
         }
 
-        // J16 (+ J29): B sends 2.50 by P2P to A (A's personal QR); A, on the account screen, gets the push, and its
+        // B sends 2.50 by P2P to A (A's personal QR); A, on the account screen, gets the push, and its
         // tap opens the request on the home screen. A wrong password is refused with the server's message and the
         // request stays; the right one accepts it to A's card.
         [Fact]
@@ -177,7 +177,7 @@ namespace ZentaTo.Tests
             Steps.WaitForScreen(a, Texts.Of("TransactionP2PApproved", "A. Pérez"));
         }
 
-        // J16 error paths: a scanned code that is not a customer's QR is refused; a customer with no card to receive P2P
+        // P2P error paths: a scanned code that is not a customer's QR is refused; a customer with no card to receive P2P
         // money (no card in common with the sender) is refused on the device before the send screen opens.
         [Fact]
         public void P2pToACustomerWithoutACardInCommonIsRefused()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ZentaTo.Tests
 {
-    /// <summary>Wallets, payouts and bank accounts, transaction history and receipts, push notifications (issue 10), from the device.</summary>
+    /// <summary>Wallets, payouts and bank accounts, transaction history and receipts, push notifications, from the device.</summary>
     public class WalletJobsTests
     {
         private static string Post(Backend backend, string path, string json) =>
@@ -14,7 +14,7 @@ namespace ZentaTo.Tests
         private static string Charge(Backend backend, string phone, int storeId, string amount, string reference, string tax = "0") =>
             Post(backend, "_admin/charges", $"{{\"Phone\":\"{phone}\",\"StoreId\":{storeId},\"Amount\":{amount},\"Tax\":{tax},\"Currency\":1,\"Type\":1,\"Reference\":\"{reference}\"}}");
 
-        /// <summary>J14 from the main menu: the store's QR scanned, USD where the store takes more currencies, 2.00 with the Visa card;
+        /// <summary>From the main menu: the store's QR scanned, USD where the store takes more currencies, 2.00 with the Visa card;
         /// back on the main menu from the summary.</summary>
         private static void PayStore(Backend backend, Device device, string phone, int storeId, string name, bool pickUsd = false)
         {
@@ -54,7 +54,7 @@ namespace ZentaTo.Tests
             Assert.Contains("MyAccountView", device.Do("tap navigation_myaccount"));
         }
 
-        /// <summary>J18 from the wallets tab: recharge the amount from the card on top, with the password.</summary>
+        /// <summary>From the wallets tab: recharge the amount from the card on top, with the password.</summary>
         private static string Recharge(Device device, string amount)
         {
             Assert.Contains("RechargeWalletFragment", device.Do("tap rechargeWalletTextView"));
@@ -63,7 +63,7 @@ namespace ZentaTo.Tests
             return device.Do("answer Clave1234");
         }
 
-        /// <summary>J21 on the create-bank-account screen: every catalog from the server, Ecuador, Banco Guayaquil, Quito; no address yet.</summary>
+        /// <summary>On the create-bank-account screen: every catalog from the server, Ecuador, Banco Guayaquil, Quito; no address yet.</summary>
         private static string FillBankAccount(Device device)
         {
             device.Do("type editAccountNumber 2200123456");
@@ -83,7 +83,7 @@ namespace ZentaTo.Tests
             return device.Do("item recyclerView 2");
         }
 
-        // J18 + J19: a recharge from the card grows the wallet on the server and in the wallets list; an amount below the
+        // A recharge from the card grows the wallet on the server and in the wallets list; an amount below the
         // minimum is refused; "movements" opens the wallet site in the browser with the session token, and it lists the
         // recharge. A recharge from "my account" goes to the home screen below it, not to a new one each time (whose
         // subscriptions would pile up), and charges the card swiped to the top there.
@@ -112,7 +112,7 @@ namespace ZentaTo.Tests
             Assert.Matches(@"Recarga de billetera</td><td>\+USD 12\.50<", backend.Http.GetStringAsync(page).Result);
         }
 
-        // J18: a recharge with a wrong password is refused by the server (its message shown) and the wallet stays as it was.
+        // A recharge with a wrong password is refused by the server (its message shown) and the wallet stays as it was.
         [Fact]
         public void RechargeWithAWrongPasswordIsRefused()
         {
@@ -131,7 +131,7 @@ namespace ZentaTo.Tests
             Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 0.00 | USD", device.Do("tap navigation_myaccount"));
         }
 
-        // J20 + J21: with no bank account the payout asks to create one (catalogs from the server; without an address the
+        // With no bank account the payout asks to create one (catalogs from the server; without an address the
         // form refuses it); an amount over the balance is refused; the fee and the net amount are shown to confirm and the
         // payout wires the net amount and takes the wallet down.
         [Fact]
@@ -168,7 +168,7 @@ namespace ZentaTo.Tests
             Assert.Contains("[0] " + Texts.Of("MyBalance") + " | $ | $ 10.00 | USD", device.Do("ok"));
         }
 
-        // J20 + J21: an account registered outside the app without its data is completed (document, address, province
+        // An account registered outside the app without its data is completed (document, address, province
         // and city) when the payout is asked, and then the payout goes through.
         [Fact]
         public void AccountWithMissingDataIsCompletedBeforeThePayout()
@@ -200,7 +200,7 @@ namespace ZentaTo.Tests
             device.Do("answer Clave1234");
             backend.WaitFor(@"\[BANK\] wire \d+ of USD 9\.85 \(fee 0\.15\) to Banco Pichincha 9900112233 \(Ana Perez\)");
         }
-        // J23: the history lists every transaction (10 a page; dragging to the end loads the next page) and the search
+        // The history lists every transaction (10 a page; dragging to the end loads the next page) and the search
         // by store name asks the server for that store only.
         [Fact]
         public void HistoryPagesAndSearchesByStore()
@@ -228,7 +228,7 @@ namespace ZentaTo.Tests
             Assert.DoesNotContain("[1]", screen);
         }
 
-        // J23: each store payment in the history opens the receipt of its store's country (EC, NI, SV, PA, HN); the
+        // Each store payment in the history opens the receipt of its store's country (EC, NI, SV, PA, HN); the
         // Panama receipt captions its subtotal, and the Ecuador receipt's tax line shows the tax of the store's charge.
         [Fact]
         public void EachRegionOpensItsOwnVoucher()
@@ -260,7 +260,7 @@ namespace ZentaTo.Tests
             }
         }
 
-        // J24: from a payment's summary the receipt goes by e-mail (a malformed address is refused first) and by SMS
+        // From a payment's summary the receipt goes by e-mail (a malformed address is refused first) and by SMS
         // (the server sends both), and the detail is shared as a picture.
         [Fact]
         public void ReceiptIsSentByEmailAndSmsAndShared()
@@ -294,7 +294,7 @@ namespace ZentaTo.Tests
             Assert.Contains("opened outside the app: Intent { act=android.intent.action.CHOOSER", device.Do("tap buttonShareDetails"));
         }
 
-        // J29: a store's charge, its result, a P2P request and a general message arrive as pushes; each shows its notification
+        // A store's charge, its result, a P2P request and a general message arrive as pushes; each shows its notification
         // (a request's with who asks and the amount) and its tap opens the screen PushNotificationManager chooses (main menu,
         // summary, main menu, main menu with the message).
         [Fact]
