@@ -98,7 +98,7 @@ namespace ZentaTo.Customer.Droid.Views.Auth
             set.Bind(btnDelete).To(vm => vm.DeleteCardCommand).CommandParameter(false);
             // Status 3 maps to one drawable, and every other status falls back to the second. Both
             // ids are compiled resource ids, so they must be updated if the resource set changes.
-            set.Bind(statusImg).For("DrawableId").To(vm => vm.StatusId).WithDictionaryConversion(new Dictionary<int, int>{ { 3, 2131231021 } }, 2131231037);
+            set.Bind(statusImg).For("DrawableId").To(vm => vm.StatusId).WithDictionaryConversion(new Dictionary<int, int>{ { 3, Resource.Drawable.tag_balance_block_h } }, Resource.Drawable.tag_limit_balance_h);
             set.Bind(tvStatus).To(vm => vm.Status);
             set.Bind(lyBottonHeader).For(v => v.Visibility).To(vm => vm.DefaultVisibility).WithConversion("Visibility", null);
             set.Bind(swButtonPayDefault).For(v => v.Checked).To(vm => vm.IsDefault);

@@ -7,7 +7,7 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
 	{
 		protected override int Layout {
 			get {
-				return 2131558520;
+				return Resource.Layout.CardsListFragment;
 			}
 		}
 

@@ -17,8 +17,8 @@ namespace ZentaTo.Customer.Droid.Views.Fragment
     [Register(nameof(SearchAutopayP2pFragment))]
     public class SearchAutopayP2pFragment : TopBaseFragment<SearchAutopayP2pViewModel>, IMvxOverridePresentationAttribute
     {
-        private const int EnterAnimation = 2130772011;
-        private const int ExitAnimation = 2130772008;
+        private const int EnterAnimation = Resource.Animation.Right_out;
+        private const int ExitAnimation = Resource.Animation.Left_in;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
