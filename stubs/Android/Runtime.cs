@@ -2,7 +2,7 @@
 // the members the project calls. There is no Java VM: every managed object is its own peer. Handles are small
 // numbers naming live objects (JNIEnv resolves them), method ids name (method, signature) pairs, and a JNI call on
 // an object runs the managed member of the same name by reflection (getByteCount -> ByteCount); anything else the
-// generated binding code (001/002) calls answers a default without side effects.
+// generated binding code (the Play Core and spinner date picker bindings) calls answers a default without side effects.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 // Stand-in for Google Play Core (its Java library and bindings are not served by any registry; no Play Store here):
-// the tasks and in-app review that 004 calls, and the asset-pack types the 001 binding names but does not hold.
-// Tasks complete at once: their listeners run from the UI thread's queue. The review flow "shows" nothing; it is
-// recorded in ReviewManagerFactory.LaunchedFlows for the device.
+// the tasks and in-app review that ZentaTo.Customer.Droid calls, and the asset-pack types the Play Core binding names
+// but does not hold. Tasks complete at once: their listeners run from the UI thread's queue. The review flow "shows"
+// nothing; it is recorded in ReviewManagerFactory.LaunchedFlows for the device.
 using System;
 using System.Collections.Generic;
 using Android.App;

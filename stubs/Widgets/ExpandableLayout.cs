@@ -1,7 +1,7 @@
 // The expandable layout the app's list rows use (a C# port of a collapsible-container library whose file is missing
-// from the repository; 004's ExpansionListener belongs to it). States: 0 collapsed, 1 collapsing, 2 expanding,
-// 3 expanded. Nothing is animated: an animated change reports the moving state, then the final one, to the expansion
-// listener; a collapsed layout is Gone.
+// from the repository; ZentaTo.Customer.Droid's ExpansionListener belongs to it). States: 0 collapsed, 1 collapsing,
+// 2 expanding, 3 expanded. Nothing is animated: an animated change reports the moving state, then the final one, to
+// the expansion listener; a collapsed layout is Gone.
 using System;
 using Android.Content;
 using Android.Runtime;

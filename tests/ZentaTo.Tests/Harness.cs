@@ -139,10 +139,10 @@ namespace ZentaTo.Tests
         }
     }
 
-    /// <summary>The app's string texts (004 Resources/values/strings.xml), formatted with the values given.</summary>
+    /// <summary>The app's string texts (ZentaTo.Customer.Droid Resources/values/strings.xml), formatted with the values given.</summary>
     public static class Texts
     {
-        private static readonly Dictionary<string, string> All = System.Xml.Linq.XDocument.Load(Path.Combine(Program.Root, "004_ZentaToCustomerDroid", "Resources", "values", "strings.xml"))
+        private static readonly Dictionary<string, string> All = System.Xml.Linq.XDocument.Load(Path.Combine(Program.Root, "ZentaTo.Customer.Droid", "Resources", "values", "strings.xml"))
             .Root.Elements("string").ToDictionary(e => e.Attribute("name").Value, e => e.Value.Replace("\\n", "\n"));
 
         public static string Of(string name, params object[] values) => values.Length == 0 ? All[name] : string.Format(All[name], values);
