@@ -103,7 +103,7 @@ namespace ZentaTo.Customer.Droid.Services
             if (currentActivity == null)
             {
                 // Without an activity the result is an empty string, the same as a cancelled scan.
-                return await Task.FromResult(string.Empty);
+                return string.Empty;
             }
 
             MobileBarcodeScanner.Initialize(currentActivity.Application);
