@@ -103,7 +103,10 @@ namespace ZentaTo.Backend
                 : obj.Properties().OrderBy(p => orderBy == "$value" ? p.Value : (p.Value as JObject)?.SelectToken(orderBy.Replace('/', '.')), ValueComparer.Instance).ThenBy(p => p.Name, KeyComparer.Instance);
             var list = children.ToList();
             if (orderBy == "$key" && query.ContainsKey("equalTo"))
-                list = list.Where(p => p.Name == JToken.Parse(query["equalTo"].ToString()).ToString()).ToList();
+            {
+                var key = JToken.Parse(query["equalTo"].ToString()).ToString();
+                list = list.Where(p => p.Name == key).ToList();
+            }
             if (int.TryParse(query["limitToFirst"], out var first))
                 list = list.Take(first).ToList();
             if (int.TryParse(query["limitToLast"], out var last))
