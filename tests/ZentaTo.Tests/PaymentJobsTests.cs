@@ -283,8 +283,7 @@ namespace ZentaTo.Tests
                 device.Do("tap btn_autopay");
                 device.Do("allow");
                 device.Do("type edtSearch Tienda");
-                if (device.Do("enter edtSearch").Contains("=== StoresMembersListView")) // a single result may open by itself
-                    device.Do("item recycler 0");
+                device.Do("enter edtSearch"); // the only store found opens by itself
                 return System.Text.RegularExpressions.Regex.Match(Steps.WaitForScreen(device, "=== WebAutoPayView"), @"webView <AutoPayWebView> (\S+)").Groups[1].Value;
             }
             OpenShop();
