@@ -139,12 +139,14 @@ namespace ZentaTo.Backend
             Program.Map("GET", "api/transactions/sc/{id:long}/status", "access", c =>
             {
                 var tx = Visible(c, c.RouteLong("id"));
+                if (c.S.StatusHold == "fail")
+                    throw new ApiException(1000, "Servicio no disponible");
                 // Balance is what the app writes back to the payer it used: the ZentaTo/gift card, or else the wallet (units).
                 var prepaid = tx.Parts.Select(x => c.S.Cards.FirstOrDefault(k => k.Id == x.CardId)).LastOrDefault(x => x != null && x.Prepaid);
                 var wallet = c.S.Wallets.FirstOrDefault(w => w.Id == tx.Parts.LastOrDefault(x => x.WalletId != null)?.WalletId);
                 return new TransactionStatusVm
                 {
-                    Id = tx.Id, Status = tx.Status, Message = tx.Message,
+                    Id = tx.Id, Status = c.S.StatusHold == "pending" ? 1 : tx.Status, Message = tx.Message,
                     Balance = prepaid != null ? State.Money(prepaid.Balance) : wallet != null ? State.Money(wallet.Balance / 100m) : null,
                     Multiple = tx.Multiple, ShowVoucher = ShowVoucher(tx)
                 };

@@ -1,5 +1,5 @@
 // Stand-in for the ZentaTo backend: web pages the app opens (3-D Secure, web shop, terms, wallet movements), uploaded photos, and
-// /_admin hooks for local runs and tests (store charges, annulment requests, payment links, state dump).
+// /_admin hooks for local runs and tests (store charges, annulment requests, payment links, status service, state dump).
 using System;
 using System.IO;
 using System.Linq;
@@ -181,6 +181,12 @@ window.onload = function () {{ if (window.interface) interface.onPageLoad(token)
                 c.S.BankAccountOwners[account.Id] = customer.Id;
                 Program.Print($"[BANK] account {account.Id} {account.BankName} {account.AccountNumber} registered for +{customer.Phone} without its address");
                 return new JObject { ["Id"] = account.Id };
+            });
+            Program.Map("POST", "/_admin/status/{mode}", null, c =>
+            {
+                // The bank has not settled yet (pending), the status service is down (fail), or back to normal.
+                c.S.StatusHold = c.Route("mode") == "normal" ? null : c.Route("mode");
+                return true;
             });
             Program.Map("GET", "/_admin/state", null, c => new JObject
             {

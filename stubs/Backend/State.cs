@@ -324,6 +324,9 @@ namespace ZentaTo.Backend
         public readonly Dictionary<string, int> ShopTokens = new Dictionary<string, int>();
         /// <summary>Device token → the customer who last logged in on it (several accounts may share a device).</summary>
         public readonly Dictionary<string, int> DeviceLogins = new Dictionary<string, int>();
+        /// <summary>What the transaction status service answers while a test holds it: "pending" for every
+        /// transaction, or "fail"; null answers each transaction's own state.</summary>
+        public string StatusHold;
 
         private int _nextCustomer = 1;
         private int _nextCard = 1001;

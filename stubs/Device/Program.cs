@@ -64,7 +64,7 @@ namespace ZentaTo.Device
   back                the back key                             screen          print the screen again
   ok / cancel         answer the dialog shown                  choose N|TEXT   pick a choice of the dialog
   answer TEXT         type TEXT into the dialog and accept     date YYYY-MM-DD pick a date in the dialog
-  allow / deny        answer a permission request              finger ok|fail|cancel   touch the fingerprint sensor
+  allow / deny        answer a permission request              finger ok|fail|cancel|fallback   the fingerprint sensor
   photo PATH          give a photo file to the camera/gallery  scan TEXT       the camera scans a QR code with TEXT
   card NUMBER MM/YYYY CVV [HOLDER]   the camera scans a card   sms TEXT        an SMS arrives
   push KEY=VALUE ...  a push message arrives                   notification N  tap notification N
@@ -89,6 +89,7 @@ namespace ZentaTo.Device
             Directory.CreateDirectory(dataFolder);
             Application.DataRoot = dataFolder;
             Plugin.Settings.CrossSettings.FilePath = Path.Combine(dataFolder, "settings.json");
+            Xamarin.Essentials.SecureStorage.FilePath = Path.Combine(dataFolder, "securestorage.json");
             Realms.RealmConfiguration.DefaultDirectory = dataFolder;
             if (serverUrl != null)
             {
@@ -109,6 +110,7 @@ namespace ZentaTo.Device
                 {
                     "ok" => FingerprintAuthenticationResultStatus.Succeeded,
                     "fail" => FingerprintAuthenticationResultStatus.Failed,
+                    "fallback" => FingerprintAuthenticationResultStatus.FallbackRequested,
                     _ => FingerprintAuthenticationResultStatus.Canceled
                 };
             DeviceHooks.Install(this);

@@ -165,8 +165,8 @@ namespace ZentaTo.Tests
             device.Do("choose 1");
             device.Do("photo " + photo);
             device.Do("tap buttonRegister");
-            device.Do("finger cancel");
-            device.Do("cancel");
+            // The fingerprint offer answered with "use the password" goes on as a declined one.
+            Assert.Contains("RegisterCardView", device.Do("finger fallback"));
             Assert.Contains("MainMenuView", device.Do("back"));
 
             var id = backend.WaitFor(@"\[CUSTOMER\] registered (\d+) \+593991000040 Ana Pérez", from).Groups[1].Value;
@@ -230,7 +230,8 @@ namespace ZentaTo.Tests
             using var first = new Device(backend);
             Steps.Register(backend, first, "991000060");
 
-            using var device = new Device(backend);
+            var data = Device.NewFolder();
+            using var device = new Device(backend, data);
             device.Do("allow");
             device.Do("allow");
             device.Do("allow");
@@ -245,6 +246,10 @@ namespace ZentaTo.Tests
             device.Do("ok");
             backend.WaitFor(@"\[CUSTOMER\] \+593991000060 now bound to device", from);
             Assert.Contains("MainMenuView", device.Do("finger ok"));
+            // What signs in for the fingerprint, and the database's key, are not in the plain settings.
+            var settings = File.ReadAllText(Path.Combine(data, "settings.json"));
+            Assert.DoesNotContain("fingerprint_password_key", settings);
+            Assert.DoesNotContain("DatabaseEncryptionKey", settings);
             // The first device, unlinked, is sent to its login with the app's toast.
             Steps.WaitForScreen(first, "toast: " + Texts.Of("SessionExpired"));
             first.Dispose();
@@ -292,6 +297,10 @@ namespace ZentaTo.Tests
             Assert.Contains("finger", Login(device, "991000070", "Nueva5678"));
             device.Do("finger cancel");
             Assert.Contains("MainMenuView", device.Do("cancel"));
+            // The offer answered with "use the password" goes on to the main screen too.
+            Logout(device);
+            Assert.Contains("finger", Login(device, "991000070", "Nueva5678"));
+            Assert.Contains("MainMenuView", device.Do("finger fallback"));
         }
 
         [Fact]

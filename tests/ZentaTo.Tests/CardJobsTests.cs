@@ -177,6 +177,9 @@ namespace ZentaTo.Tests
             using var device = new Device(backend);
             Steps.Register(backend, device, "993000007");
             Assert.Contains("DeniedCardView", AddCard(device, "Negada", "5200000000000007"));
+            // Delete asks to remove the card (declined here); editing goes on below.
+            Assert.Contains(Texts.Of("DeleteCardConfirmation", "520000XXXXXX0007"), device.Do("tap btnDelete"));
+            device.Do("cancel");
             Assert.Contains("opened outside the app: tel:", device.Do("tap btnOk"));
             Assert.Contains("EditCardView", device.Do("tap btnEditCard"));
             device.Do("type etCVVEdit 123");

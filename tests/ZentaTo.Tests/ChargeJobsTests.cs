@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace ZentaTo.Tests
@@ -45,6 +46,34 @@ namespace ZentaTo.Tests
             var screen = Steps.WaitForScreen(device, "TransactionSummaryView");
             Assert.Contains("textViewZentatoVoucher <TextView> \"Cancelada\"", screen);
             Assert.Contains("textViewNumberTransactionText <TextView> \"" + id + "\"", screen);
+        }
+
+        // A payment's status is asked every five seconds until it is settled: an error of the status service ends the
+        // asking, and so does closing the payment while its status stays pending.
+        [Fact]
+        public void PaymentStatusIsNoLongerAskedAfterAnErrorOrOnceThePaymentCloses()
+        {
+            using var backend = new Backend();
+            using var device = new Device(backend);
+            Steps.Register(backend, device, "997000004");
+            Steps.AddActiveCard(device);
+            const string status = @"GET /api/transactions/sc/\d+/status -> ";
+            backend.Http.PostAsync("_admin/status/fail", null).Result.EnsureSuccessStatusCode();
+            Steps.PayScannedStore(device, 2, "Supermercado La Favorita", "2.00");
+            backend.WaitFor(status + "400");
+            Steps.WaitForScreen(device, "Servicio no disponible");
+            Thread.Sleep(7000);
+            Assert.Equal(1, backend.Count(status));
+            device.Do("ok");
+            Assert.DoesNotContain("SendPayFragment", device.Do("back"));
+
+            backend.Http.PostAsync("_admin/status/pending", null).Result.EnsureSuccessStatusCode();
+            Steps.PayScannedStore(device, 2, "Supermercado La Favorita", "2.00");
+            backend.WaitFor(status + "200");
+            var closed = backend.Lines;
+            Assert.DoesNotContain("SendPayFragment", device.Do("back"));
+            Thread.Sleep(12000);
+            Assert.True(backend.Count(status, closed) <= 1);
         }
 
         // A payment's annulment request is declined (the payment stands); of two more requests for it, the first is

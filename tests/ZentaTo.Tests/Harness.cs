@@ -232,6 +232,18 @@ namespace ZentaTo.Tests
             WaitForScreen(device, $"TxtCardPan <TextView> \"{number.Substring(0, 6)}XXXXXX{number.Substring(12)}\"");
         }
 
+        /// <summary>From the main menu: the store's QR scanned and the amount paid with the card shown, with the password.</summary>
+        public static void PayScannedStore(Device device, int storeId, string name, string amount)
+        {
+            if (device.Do("tap btn_p2p").Contains("? permission"))
+                device.Do("allow");
+            device.Do("scan https://links.example/?data=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"StoreId\":" + storeId + "}")));
+            WaitForScreen(device, "fpsp_textview_store_name <TextView> \"" + name + "\"");
+            device.Do("type fpsp_total_amount " + amount);
+            device.Do("tap fpsp_send_button");
+            device.Do("answer Clave1234");
+        }
+
         /// <summary>Lets time pass on the device until the screen shows the text (the app polls every 5–10 s).</summary>
         public static string WaitForScreen(Device device, string text, int seconds = 30)
         {

@@ -269,13 +269,7 @@ namespace ZentaTo.Tests
             using var device = new Device(backend);
             Steps.Register(backend, device, "995000023");
             Steps.AddActiveCard(device);
-            if (device.Do("tap btn_p2p").Contains("? permission"))
-                device.Do("allow");
-            device.Do("scan https://links.example/?data=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"StoreId\":1}")));
-            Steps.WaitForScreen(device, "fpsp_textview_store_name <TextView> \"Café del Centro\"");
-            device.Do("type fpsp_total_amount 3.00");
-            device.Do("tap fpsp_send_button");
-            device.Do("answer Clave1234");
+            Steps.PayScannedStore(device, 1, "Café del Centro", "3.00");
             var id = backend.WaitFor(@"\[TX\] (\d+) approved: \+593995000023 paid Café del Centro USD 3\.00").Groups[1].Value;
             Steps.WaitForScreen(device, "textViewZentatoVoucher <TextView> \"Transacción aprobada\"");
             device.Do("tap buttonSendEmail");

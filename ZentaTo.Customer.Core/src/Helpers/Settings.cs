@@ -2,12 +2,13 @@ using ZentaTo.Customer.Core.Business;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using System;
+using Xamarin.Essentials;
 
 namespace ZentaTo.Customer.Core.Helpers
 {
     /// <summary>
-    /// Typed access to values kept in device settings through Plugin.Settings. Each getter returns
-    /// its default until a value is first written.
+    /// Typed access to values kept in device settings through Plugin.Settings, and to the two secrets
+    /// kept in secure storage. Each getter returns its default until a value is first written.
     /// </summary>
     public static class Settings
     {
@@ -290,9 +291,10 @@ namespace ZentaTo.Customer.Core.Helpers
 
         public static string DatabaseEncryptionKey
         {
-            // This key uses the exact property name without lowercasing, unlike most keys here.
-            get { return AppSettings.GetValueOrDefault("DatabaseEncryptionKey", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("DatabaseEncryptionKey", value); }
+            // This key uses the exact property name without lowercasing, unlike most keys here. It is kept
+            // in secure storage (encrypted with a key the Android Keystore holds), not in plain settings.
+            get { return SecureStorage.GetAsync("DatabaseEncryptionKey").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("DatabaseEncryptionKey", value).Wait(); }
         }
         #endregion
 
@@ -322,8 +324,9 @@ namespace ZentaTo.Customer.Core.Helpers
 
         public static string FingerPrintPassword
         {
-            get { return AppSettings.GetValueOrDefault(FingerPrintPasswordKey, FingerPrintPasswordDefault); }
-            set { AppSettings.AddOrUpdateValue(FingerPrintPasswordKey, value); }
+            // Kept in secure storage like the database key: it signs in as the password does.
+            get { return SecureStorage.GetAsync(FingerPrintPasswordKey).Result ?? FingerPrintPasswordDefault; }
+            set { SecureStorage.SetAsync(FingerPrintPasswordKey, value).Wait(); }
         }
 
         public static string DeviceToken

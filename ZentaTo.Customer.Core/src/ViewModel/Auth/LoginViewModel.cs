@@ -519,8 +519,10 @@ namespace ZentaTo.Customer.Core.ViewModel.Auth
                             // RegisterFingerPrintAsync and InitializationAction skip fingerprint
                             // steps afterwards.
                             Settings.FingerPrintAvailable = (int) FingerprintAvailabilityPreference.Unavailable;
+                            if (save) await NavigateToMainAsync();
                             break;
                         case FingerprintAuthenticationResultStatus.FallbackRequested:
+                            if (save) await NavigateToMainAsync();
                             break;
                         default:
                             message = Utilities.GetStringResource(ZentaTo.Resources.Customer.Strings.FingerprintNotRecognized) ?? "";

@@ -44,6 +44,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
         private bool _amountEnabled;
         private bool _visibilityAutopay;
         private bool _enterSummary;
+        private bool _viewDestroyed;
         private bool _lockWallets;
         private int _selectedZentaToCardId;
         private int _selectedWalletId;
@@ -304,6 +305,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
+            _viewDestroyed = viewFinishing;
             DisponseTokes();
             base.ViewDestroy(viewFinishing);
         }
@@ -760,10 +762,10 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                 if (_purchase?.Type == (int)PurchaseType.PurchasePhoneCharge || _purchase?.Type == (int)PurchaseType.PurchaseAuto)
                 {
                     // Phone charge and autopay results are polled every 5 seconds until the status
-                    // is Approved or Canceled. There is no limit on attempts, and a null or
-                    // errored result keeps polling.
+                    // is Approved or Canceled, the service answers an error or the view is
+                    // destroyed. A null result keeps polling.
                     bool approved = false;
-                    while (!approved)
+                    while (!approved && !_viewDestroyed)
                     {
                         await Task.Delay(5000);
 
@@ -774,6 +776,7 @@ namespace ZentaTo.Customer.Core.ViewModel.MainMenu
                             if (result.HasErrors)
                             {
                                 ValidationHandler.Instance.ShowErrors(result.Errors, result.Severiry, true);
+                                break;
                             }
                             else if (result.Result.Status == (int)TransactionStatusEnum.Approved || result.Result.Status == (int)TransactionStatusEnum.Canceled)
                             {

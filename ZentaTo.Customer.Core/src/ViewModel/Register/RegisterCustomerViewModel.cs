@@ -818,8 +818,8 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
                     var message = utils.GetStringResource(CustomerStrings.FingerprintNotRecognized);
 
                     // Too many attempts and a failed scan both continue to main. A cancel asks
-                    // whether to retry, and retry re-enters FinalizeRegister. Other statuses end
-                    // here without navigating.
+                    // whether to retry, and retry re-enters FinalizeRegister. Other statuses
+                    // continue to main too.
                     switch (answerFinger.Item2)
                     {
                         case FingerprintAuthenticationResultStatus.TooManyAttempts:
@@ -853,6 +853,12 @@ namespace ZentaTo.Customer.Core.ViewModel.Register
                                         await GoMain();
                                 }
                             });
+
+                            break;
+
+                        default:
+
+                            await GoMain();
 
                             break;
                     }

@@ -100,16 +100,16 @@ namespace ZentaTo.Customer.Droid.Views.Auth
             set.Bind(txtMessage)
                 .To(vm => vm.Message);
 
+            // The command always gets false as its parameter from this button.
             set.Bind(btnDelete)
-                .To(vm => vm.EditCardCommand);
+                .To(vm => vm.DeleteCardCommand)
+                .CommandParameter(false);
 
             set.Bind(btnEditCard)
                 .To(vm => vm.EditCardCommand);
 
-            // The command always gets false as its parameter from this button.
             set.Bind(btnReenter)
-                .To(vm => vm.DeleteCardCommand)
-                .CommandParameter(false);
+                .To(vm => vm.EditCardCommand);
 
             set.Apply();
         }
